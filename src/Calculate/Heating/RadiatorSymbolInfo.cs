@@ -1,0 +1,27 @@
+using Autodesk.Revit.DB;
+
+namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
+{
+    /// <summary>
+    /// Pairs a family symbol with its power and length. ToString reads symbol.Id, so symbol must
+    /// not be null.
+    /// </summary>
+    public class RadiatorSymbolInfo
+    {
+        public FamilySymbol symbol;
+        public double Power;
+        public double Length;
+
+        public RadiatorSymbolInfo(FamilySymbol symbol, double Power, double Length)
+        {
+            this.symbol = symbol;
+            this.Power = Power;
+            this.Length = Length;
+        }
+        
+        public override string ToString()
+        {
+            return "symbolId=" + symbol.Id + ";Power=" + Power + ";Length=" + Length;
+        }
+    }
+}
