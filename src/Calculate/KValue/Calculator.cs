@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Calculator;
 using Autodesk.Revit.DB.Structure;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using System.Windows.Forms;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Logging;
 using Autodesk.Revit.DB.Architecture;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.KValue

@@ -1,0 +1,35 @@
+using System.Reflection;
+using Autodesk.Revit.UI;
+
+namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
+{
+    /// <summary>
+    /// The add-in's start: one ribbon panel with a push button per job.
+    /// </summary>
+    public class App : IExternalApplication
+    {
+        public const string PanelName = "Extentions Smart Browser";
+
+        public Result OnStartup(UIControlledApplication application)
+        {
+            RibbonPanel panel = application.CreateRibbonPanel(PanelName);
+            string path = Assembly.GetExecutingAssembly().Location;
+            AddButton(panel, path, "ConvertToFaceBased", "Convert to Face Based", typeof(ConvertToFaceBasedCommand));
+            AddButton(panel, path, "TotalMass", "Total Mass", typeof(TotalMassCommand));
+            AddButton(panel, path, "StructureMass", "Structure Mass", typeof(StructureMassCommand));
+            AddButton(panel, path, "StructureVolume", "Structure Volume", typeof(StructureVolumeCommand));
+            AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
+            return Result.Succeeded;
+        }
+
+        public Result OnShutdown(UIControlledApplication application)
+        {
+            return Result.Succeeded;
+        }
+
+        private static void AddButton(RibbonPanel panel, string path, string name, string text, System.Type command)
+        {
+            panel.AddItem(new PushButtonData(name, text, path, command.FullName));
+        }
+    }
+}
