@@ -12,6 +12,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
 
         public Result OnStartup(UIControlledApplication application)
         {
+            Common.ConfigAppDomain.InitAppDomain(application.ControlledApplication.Language.ToString(),
+                Properties.Resources.ApplicationData_Product, Properties.Resources.ApplicationData_SubProduct, null, PanelName);
             RibbonPanel panel = application.CreateRibbonPanel(PanelName);
             string path = Assembly.GetExecutingAssembly().Location;
             AddButton(panel, path, "ConvertToFaceBased", "Convert to Face Based", typeof(ConvertToFaceBasedCommand));
@@ -19,6 +21,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "StructureMass", "Structure Mass", typeof(StructureMassCommand));
             AddButton(panel, path, "StructureVolume", "Structure Volume", typeof(StructureVolumeCommand));
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
+            AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
+            AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
             return Result.Succeeded;
         }
 

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.CallApplications;
 using Autodesk.Revit.Exceptions;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common

@@ -1,8 +1,5 @@
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Grid;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Grid.EventHandlerUtilities;
 using Autodesk.Revit.DB;
 using System.Windows.Forms;
 using Ac.Mui;

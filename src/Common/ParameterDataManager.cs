@@ -240,12 +240,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                 }
                 else if (dataView.Count > 1)
                 {
-                    for (int i = 0; i < dataView.Count; i++)
+                    for (int i = dataView.Count; i > 0; i--)
                     {
                         try
                         {
                             // Index 0 is deleted each time because a deleted row leaves the view
-                            // and the remaining rows move up.
+                            // and the remaining rows move up; the count is taken once, before the
+                            // view shrinks.
                             dataView[0].Delete();
                         }
                         catch { }

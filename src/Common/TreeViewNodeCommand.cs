@@ -7,7 +7,6 @@ using Autodesk.Revit.UI.Selection;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.DB.Analysis;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common

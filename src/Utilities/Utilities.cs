@@ -173,4 +173,50 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 
         #endregion Public Methods 
     }
+
+    /// <summary>
+    /// Small helpers shared by the add-in: messages, document regeneration, selection.
+    /// </summary>
+    public static class Utilities
+    {
+        public static void RegenerateDocument(Document document)
+        {
+            document.Regenerate();
+        }
+
+        public static void ShowText(string text)
+        {
+            System.Windows.Forms.MessageBox.Show(text, Common.ConfigAppDomain.GetComponentDisplayName(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+        }
+
+        public static void ShowTextError(string text)
+        {
+            System.Windows.Forms.MessageBox.Show(text, Common.ConfigAppDomain.GetComponentDisplayName(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+        }
+
+        /// <summary>
+        /// The text of a message code in the user's language.
+        /// </summary>
+        public static string GetMessageText(string code)
+        {
+            return Ac.Mui.Localization.GetString(code);
+        }
+
+        public static System.Collections.Generic.List<string> Clone(System.Collections.Generic.List<string> list)
+        {
+            return list == null ? null : new System.Collections.Generic.List<string>(list);
+        }
+
+        /// <summary>
+        /// Makes the elements the document's selection.
+        /// </summary>
+        public static void SelectElements<T>(UIDocument uiDocument, System.Collections.Generic.IEnumerable<T> elements) where T : Element
+        {
+            uiDocument.Selection.Elements.Clear();
+            foreach (T element in elements)
+            {
+                uiDocument.Selection.Elements.Add(element);
+            }
+        }
+    }
 }

@@ -11,6 +11,8 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using System.Windows.Forms;
 using Ac.Mui;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using View = Autodesk.Revit.DB.View;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 {

@@ -11,6 +11,12 @@ namespace Ac.Mui
             return key;
         }
 
+        /// <summary>Returns the key followed by the arguments.</summary>
+        public static string GetString(string key, params object[] args)
+        {
+            return args == null || args.Length == 0 ? key : key + " " + string.Join(" ", args);
+        }
+
         /// <summary>Sets the text of the control and of every nested control and menu item from its name.</summary>
         public static void SetControlsText(Control control)
         {

@@ -10,7 +10,7 @@ namespace Autodesk.Revit.ApplicationServices
         Russian = 10,
     }
 
-    public class Application
+    public partial class Application
     {
         internal readonly List<Document> documents = new List<Document>();
 
@@ -76,7 +76,7 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class Application
+    public partial class Application
     {
         internal Application() { }
 
@@ -116,7 +116,7 @@ namespace Autodesk.Revit.Creation
         }
     }
 
-    public class Document : ItemFactoryBase
+    public partial class Document : ItemFactoryBase
     {
         internal Document(Autodesk.Revit.DB.Document document) : base(document) { }
     }

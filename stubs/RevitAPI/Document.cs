@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document : APIObject
     {
-        internal readonly Autodesk.Revit.UI.Selection.SelElementSet selection = new Autodesk.Revit.UI.Selection.SelElementSet();
+        internal readonly SelElementSet selection = new SelElementSet();
         internal readonly Queue<object> picks = new Queue<object>();
         internal readonly SortedDictionary<int, Element> elements = new SortedDictionary<int, Element>();
         internal int nextId = 1;
@@ -28,6 +28,7 @@ namespace Autodesk.Revit.DB
             Create = new Autodesk.Revit.Creation.Document(this);
             Title = "Project";
             PathName = "";
+            DisplayUnitSystem = DisplayUnit.METRIC;
         }
 
         public Application Application { get; private set; }
@@ -120,6 +121,7 @@ namespace Autodesk.Revit.DB
             element.Id = new ElementId(nextId++);
             if (element.UniqueId == null) element.UniqueId = Guid.NewGuid().ToString();
             elements[element.Id.IntegerValue] = element;
+            ParameterBindings.ApplyTo(element);
             return element;
         }
 
@@ -130,6 +132,7 @@ namespace Autodesk.Revit.DB
             doc.PathName = Path.GetFullPath(path);
             doc.Title = (string)root.Attribute("title") ?? Path.GetFileNameWithoutExtension(path);
             doc.IsFamilyDocument = (bool?)root.Attribute("family") ?? false;
+            doc.DisplayUnitSystem = (string)root.Attribute("units") == "Imperial" ? DisplayUnit.IMPERIAL : DisplayUnit.METRIC;
             foreach (XElement x in root.Elements("Element"))
             {
                 Element e = CreateElement((string)x.Attribute("class"));
@@ -142,6 +145,7 @@ namespace Autodesk.Revit.DB
             {
                 doc.elements[Element.ReadId(x, "id").IntegerValue].ReadXml(x);
             }
+            doc.ReadBindings(root);
             return doc;
         }
 
@@ -156,7 +160,9 @@ namespace Autodesk.Revit.DB
         {
             XElement root = new XElement("Model", new XAttribute("title", Title));
             if (IsFamilyDocument) root.Add(new XAttribute("family", true));
+            if (DisplayUnitSystem == DisplayUnit.IMPERIAL) root.Add(new XAttribute("units", "Imperial"));
             foreach (Element e in elements.Values) root.Add(e.WriteXml());
+            WriteBindings(root);
             return root;
         }
 
@@ -178,7 +184,9 @@ namespace Autodesk.Revit.DB
         /// <summary>Each element's state as the model file has it, for rolling back and for updaters.</summary>
         internal Dictionary<int, Tuple<Element, XElement>> TakeSnapshot()
         {
-            return elements.ToDictionary(p => p.Key, p => Tuple.Create(p.Value, p.Value.WriteXml()));
+            Dictionary<int, Tuple<Element, XElement>> snapshot = elements.ToDictionary(p => p.Key, p => Tuple.Create(p.Value, p.Value.WriteXml()));
+            SnapshotBindings(snapshot);
+            return snapshot;
         }
 
         internal void Restore(Dictionary<int, Tuple<Element, XElement>> snapshot, int savedNextId)
@@ -193,6 +201,7 @@ namespace Autodesk.Revit.DB
                 p.Value.Item1.ReadXml(p.Value.Item2);
             }
             nextId = savedNextId;
+            RestoreBindings(snapshot);
         }
     }
 

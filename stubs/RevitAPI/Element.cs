@@ -198,6 +198,7 @@ namespace Autodesk.Revit.DB
                     }
                 }
             }
+            ReadExtras(x);
         }
 
         internal virtual XElement WriteXml()
@@ -236,6 +237,7 @@ namespace Autodesk.Revit.DB
                 }
                 x.Add(px);
             }
+            WriteExtras(x);
             return x;
         }
 
@@ -272,7 +274,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ElementType : Element
+    public partial class ElementType : Element
     {
         protected internal ElementType() { }
     }

@@ -78,12 +78,31 @@ namespace Autodesk.Revit.DB
         Schedule,
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         protected internal View() { }
 
         internal ViewType viewType = ViewType.FloorPlan;
         internal int scale = 100;
+        internal System.Collections.Generic.HashSet<int> hidden = new System.Collections.Generic.HashSet<int>();
+
+        /// <summary>Hides the elements in this view (the model file keeps their ids in "hidden").</summary>
+        public void Hide(ElementSet elements)
+        {
+            CheckModifiable();
+            foreach (Element e in elements) hidden.Add(e.Id.IntegerValue);
+        }
+
+        public void Unhide(ElementSet elements)
+        {
+            CheckModifiable();
+            foreach (Element e in elements) hidden.Remove(e.Id.IntegerValue);
+        }
+
+        internal bool IsHidden(Element element)
+        {
+            return hidden.Contains(element.Id.IntegerValue);
+        }
 
         public ViewType ViewType { get { return viewType; } }
         public string ViewName { get { return Name; } }
@@ -97,12 +116,15 @@ namespace Autodesk.Revit.DB
             base.ReadXml(x);
             viewType = (ViewType)System.Enum.Parse(typeof(ViewType), (string)x.Attribute("viewType") ?? "FloorPlan");
             scale = (int?)x.Attribute("scale") ?? 100;
+            string h = (string)x.Attribute("hidden");
+            hidden = new System.Collections.Generic.HashSet<int>(string.IsNullOrEmpty(h) ? new int[0] : h.Split(',').Select(int.Parse));
         }
 
         internal override XElement WriteXml()
         {
             XElement x = base.WriteXml();
             x.Add(new XAttribute("viewType", viewType.ToString()), new XAttribute("scale", scale));
+            if (hidden.Count > 0) x.Add(new XAttribute("hidden", string.Join(",", hidden.OrderBy(i => i))));
             return x;
         }
     }
@@ -230,7 +252,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A placed family type; the model file names its host with the attribute "host".</summary>
-    public class FamilyInstance : Instance
+    public partial class FamilyInstance : Instance
     {
         internal ElementId hostId = ElementId.InvalidElementId;
         internal bool handFlipped;
@@ -245,6 +267,11 @@ namespace Autodesk.Revit.DB
         }
 
         public Element Host { get { return Document.GetElement(hostId); } }
+
+        /// <summary>The family instance this one is nested in (the model file's "superComponent").</summary>
+        public Element SuperComponent { get { return Document.GetElement(superComponentId); } }
+
+        internal ElementId superComponentId = ElementId.InvalidElementId;
 
         public bool HandFlipped { get { return handFlipped; } }
         public bool FacingFlipped { get { return facingFlipped; } }
@@ -265,13 +292,14 @@ namespace Autodesk.Revit.DB
 
         internal override bool DependsOn(int id)
         {
-            return hostId.IntegerValue == id;
+            return hostId.IntegerValue == id || superComponentId.IntegerValue == id;
         }
 
         internal override void ReadXml(XElement x)
         {
             base.ReadXml(x);
             hostId = ReadId(x, "host");
+            superComponentId = ReadId(x, "superComponent");
             handFlipped = (bool?)x.Attribute("handFlipped") ?? false;
             facingFlipped = (bool?)x.Attribute("facingFlipped") ?? false;
         }
@@ -280,6 +308,7 @@ namespace Autodesk.Revit.DB
         {
             XElement x = base.WriteXml();
             if (hostId != ElementId.InvalidElementId) x.Add(new XAttribute("host", hostId.IntegerValue));
+            if (superComponentId != ElementId.InvalidElementId) x.Add(new XAttribute("superComponent", superComponentId.IntegerValue));
             if (handFlipped) x.Add(new XAttribute("handFlipped", true));
             if (facingFlipped) x.Add(new XAttribute("facingFlipped", true));
             return x;

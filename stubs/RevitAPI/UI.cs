@@ -226,19 +226,6 @@ namespace Autodesk.Revit.UI.Selection
         bool AllowReference(Reference reference, XYZ position);
     }
 
-    public class SelElementSet : ElementSet
-    {
-        public void Add(Element element)
-        {
-            Insert(element);
-        }
-
-        public void Remove(Element element)
-        {
-            Erase(element);
-        }
-    }
-
     /// <summary>The host's selection of a document and the picks it has queued.</summary>
     public class Selection
     {
@@ -323,6 +310,20 @@ namespace Autodesk.Revit.UI.Selection
 
 namespace Autodesk.Revit.DB
 {
+    /// <summary>The selected elements (the older API's selection set).</summary>
+    public class SelElementSet : ElementSet
+    {
+        public void Add(Element element)
+        {
+            Insert(element);
+        }
+
+        public void Remove(Element element)
+        {
+            Erase(element);
+        }
+    }
+
     public class Reference : APIObject
     {
         internal Reference(Element element)

@@ -66,6 +66,12 @@ namespace RevitHost
             return Document;
         }
 
+        /// <summary>What Revit hands a command: the UI application with the open document.</summary>
+        public ExternalCommandData CommandData
+        {
+            get { return new ExternalCommandData(uiApplication); }
+        }
+
         public void Select(IEnumerable<int> ids)
         {
             uiApplication.ActiveUIDocument.Selection.SetElementIds(ids.Select(i => new ElementId(i)).ToList());
@@ -90,7 +96,7 @@ namespace RevitHost
             message = "";
             try
             {
-                return command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
+                return command.Execute(CommandData, ref message, new ElementSet());
             }
             catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {

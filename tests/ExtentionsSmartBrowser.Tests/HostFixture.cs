@@ -17,6 +17,20 @@ namespace ExtentionsSmartBrowser.Tests
     {
         private static HostSession session;
 
+        static Host()
+        {
+            // The add-in's per-user settings files go to a folder of the test run.
+            string home = Path.Combine(Path.GetTempPath(), "esb-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            Environment.SetEnvironmentVariable("APPDATA", home);
+        }
+
+        public static string AppData
+        {
+            get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); }
+        }
+
         public static string RepositoryFile(string relative)
         {
             DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
@@ -31,6 +45,13 @@ namespace ExtentionsSmartBrowser.Tests
             if (session == null) session = new HostSession(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExtentionsSmartBrowser.addin"));
             session.Open(RepositoryFile(Path.Combine("examples", "model.xml")));
             return session;
+        }
+
+        public static Transaction Transaction(this Document document)
+        {
+            Transaction t = new Transaction(document, "test");
+            t.Start();
+            return t;
         }
 
         public static Result Press(string button, params int[] selection)

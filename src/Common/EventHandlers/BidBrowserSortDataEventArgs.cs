@@ -6,10 +6,7 @@ using System.Data;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Formats;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.BidSerializ;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Styles;
 
 
 

@@ -1,4 +1,4 @@
-namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Resources.vz {
+namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.vz {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

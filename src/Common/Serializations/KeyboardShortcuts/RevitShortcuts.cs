@@ -48,8 +48,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.Keyboa
                     {
                         strShortcuts = sr.ReadToEnd();
                     }
-                    // The file's content is wrapped in a RevitShortcuts element so it deserializes
-                    // as this class with its Shortcuts list.
+                    // The file's XML declaration is dropped and its content wrapped in a
+                    // RevitShortcuts element so it deserializes as this class with its Shortcuts list.
+                    strShortcuts = System.Text.RegularExpressions.Regex.Replace(strShortcuts, @"^\s*<\?xml[^>]*\?>", "");
                     strShortcuts = "<RevitShortcuts>" + strShortcuts + "</RevitShortcuts>";
 
                       rev = Serializer.DeserializeXml(strShortcuts, typeof(RevitShortcuts)) as RevitShortcuts ;

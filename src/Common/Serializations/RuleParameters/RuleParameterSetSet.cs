@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Resources;
 using System.Data;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Windows.WindowUserParameter;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.RuleParameters
 {

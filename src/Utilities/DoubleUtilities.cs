@@ -1,0 +1,22 @@
+using System;
+
+namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
+{
+    public class DoubleUtilities
+    {
+        public const double Tolerance = 1e-9;
+
+        public static bool IsDoublesEqual(double a, double b)
+        {
+            return Math.Abs(a - b) < Tolerance;
+        }
+
+        /// <summary>
+        /// Drops the fraction (toward zero) after rounding away floating-point noise, so 2.9999999999 gives 3.
+        /// </summary>
+        public static double RoundTruncate(double value)
+        {
+            return Math.Truncate(Math.Round(value, 6));
+        }
+    }
+}
