@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class SpatialElement : Element
+    public partial class SpatialElement : Element
     {
         internal List<XYZ> boundary = new List<XYZ>();
 

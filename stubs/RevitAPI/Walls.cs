@@ -160,7 +160,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Wall : HostObject
+    public partial class Wall : HostObject
     {
         internal bool flipped;
 
