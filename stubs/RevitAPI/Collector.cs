@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
 
         internal override bool Passes(Element e)
         {
-            return ((int)e.categoryId == category) != inverted;
+            return (!(e is Family) && (int)e.categoryId == category) != inverted;
         }
     }
 
@@ -54,7 +54,7 @@ namespace Autodesk.Revit.DB
 
         internal override bool Passes(Element e)
         {
-            return categories.Contains((int)e.categoryId);
+            return !(e is Family) && categories.Contains((int)e.categoryId);
         }
     }
 

@@ -28,7 +28,7 @@ namespace Autodesk.Revit.DB
             set { CheckModifiable(); name = value; }
         }
 
-        public Category Category
+        public virtual Category Category
         {
             get { return categoryId == BuiltInCategory.INVALID || Document == null ? null : Document.Settings.Categories.get_Item(categoryId); }
         }

@@ -163,7 +163,10 @@ namespace Autodesk.Revit.DB
             return new HashSet<ElementId>(Document.elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == Id).Select(s => s.Id));
         }
 
-        public Category FamilyCategory { get { return Category; } }
+        /// <summary>A family itself has no category, as in Revit; its types and instances have the family's category.</summary>
+        public override Category Category { get { return null; } }
+
+        public Category FamilyCategory { get { return base.Category; } }
 
         internal FamilyHostingBehavior Hosting
         {
