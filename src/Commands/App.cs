@@ -23,6 +23,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "ExplodeWalls", "Explode Walls", typeof(ExplodeWallsCommand));
+            AddButton(panel, path, "InsertBeam", "Insert Beam", typeof(InsertBeamCommand));
             return Result.Succeeded;
         }
 

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB.Structure;
 using Ac.Mui;
 using System.Collections.Generic;
 using Ac.Gui;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 {

@@ -71,9 +71,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
             double AxisOffset = 0;
             double OverLength = 0;
 
-            // OverLength from this call is the span the beam must cover; AxisOffset is not used in
-            // this method.
-            Util.GetWidthAndHeight(element, ref AxisOffset, ref OverLength);
+            // OverLength from this call is the opening's width, the span the beam must cover;
+            // AxisOffset (its height) is not used in this method.
+            Util.GetWidthAndHeight(element, ref OverLength, ref AxisOffset);
 
             double minLong = double.MaxValue;
             double minDif = double.MaxValue;
@@ -164,8 +164,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
                         HashSet<double> builderSum = new HashSet<double>();
 
 
-                        // Unlike the single-type search, the pair search uses AxisOffset, not
-                        // OverLength, as the span.
+                        // The pair search takes the opening's width into AxisOffset as the span.
                         Util.GetWidthAndHeight(element, ref AxisOffset, ref OverLength);
 
                         double minLong = double.MaxValue;

@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.InsertWindows;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.InsertDoor;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using System.Windows.Forms;
 

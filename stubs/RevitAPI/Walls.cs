@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
         public ElementId MaterialId { get; set; }
     }
 
-    public class CompoundStructure
+    public partial class CompoundStructure
     {
         private readonly List<CompoundStructureLayer> layers;
 
@@ -123,7 +123,7 @@ namespace Autodesk.Revit.DB
         Stacked = 2,
     }
 
-    public class WallType : HostObjAttributes
+    public partial class WallType : HostObjAttributes
     {
         internal WallKind kind = WallKind.Basic;
 
@@ -160,7 +160,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Wall : HostObject
+    public partial class Wall : HostObject
     {
         internal bool flipped;
 
@@ -232,12 +232,14 @@ namespace Autodesk.Revit.DB
         {
             base.ReadXml(x);
             flipped = (bool?)x.Attribute("flipped") ?? false;
+            joinDisallowed = ((string)x.Attribute("joinDisallowed") ?? "").Split(' ').Where(s => s.Length > 0).Select(int.Parse).ToList();
         }
 
         internal override XElement WriteXml()
         {
             XElement x = base.WriteXml();
             if (flipped) x.Add(new XAttribute("flipped", true));
+            if (joinDisallowed.Count > 0) x.Add(new XAttribute("joinDisallowed", string.Join(" ", joinDisallowed)));
             return x;
         }
     }
