@@ -1,4 +1,4 @@
-// Stand-in for Revit's API: the model bounding boxes (Element.get_BoundingBox) of walls, family instances,
+// Stand-in for Revit's API: the model bounding boxes (Element.get_BoundingBox) of family instances,
 // rooms and spaces, axis-aligned in model coordinates:
 //   wall: its location curve widened by the type's width, from the curve up by its unconnected height;
 //   family instance: its point with the type's (or instance's) width and height (FAMILY_WIDTH_PARAM,
@@ -39,30 +39,6 @@ namespace Autodesk.Revit.DB
                 }
             }
             return fallback;
-        }
-    }
-
-    public partial class Wall
-    {
-        public override BoundingBoxXYZ get_BoundingBox(View view)
-        {
-            LocationCurve lc = Location as LocationCurve;
-            if (lc == null) return null;
-            IList<XYZ> points = lc.Curve.Tessellate();
-            double half = Width / 2;
-            List<XYZ> corners = new List<XYZ>();
-            foreach (XYZ p in points)
-            {
-                foreach (double dx in new[] { -half, half })
-                {
-                    foreach (double dy in new[] { -half, half })
-                    {
-                        corners.Add(new XYZ(p.X + dx, p.Y + dy, p.Z));
-                        corners.Add(new XYZ(p.X + dx, p.Y + dy, p.Z + Height));
-                    }
-                }
-            }
-            return BoxAround(corners);
         }
     }
 

@@ -130,23 +130,6 @@ namespace Autodesk.Revit.DB
             return 1;
         }
 
-        /// <summary>Width and height of the instance's box: its or its type's width and height parameters, else 1 ft.</summary>
-        internal double InstanceWidth { get { return Size(BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.FAMILY_WIDTH_PARAM, "Width"); } }
-
-        internal double InstanceHeight { get { return Size(BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.FAMILY_HEIGHT_PARAM, "Height"); } }
-
-        public override BoundingBoxXYZ get_BoundingBox(View view)
-        {
-            LocationPoint lp = Location as LocationPoint;
-            if (lp == null) return null;
-            double half = InstanceWidth / 2;
-            return new BoundingBoxXYZ
-            {
-                Min = new XYZ(lp.Point.X - half, lp.Point.Y - half, lp.Point.Z),
-                Max = new XYZ(lp.Point.X + half, lp.Point.Y + half, lp.Point.Z + InstanceHeight),
-            };
-        }
-
         internal override void RefreshComputed()
         {
             AddParameter(LabelUtils.GetLabelFor(BuiltInParameter.HOST_ID_PARAM), BuiltInParameter.HOST_ID_PARAM, ParameterType.Invalid, StorageType.ElementId, true).Load(hostId);
