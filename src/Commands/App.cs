@@ -23,11 +23,17 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "SortGrids", "Sort Grids", typeof(SortGridsCommand));
+            AddButton(panel, path, "AutoSortGrids", "Auto Sort Grids", typeof(AutoSortGridsCommand));
+            AddButton(panel, path, "SwingDirection", "Swing Direction", typeof(SwingDirectionCommand));
+            AddButton(panel, path, "HandFlip", "Hand Flip", typeof(HandFlipCommand));
+            Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
             return Result.Succeeded;
         }
 
         public Result OnShutdown(UIControlledApplication application)
         {
+            Common.Controls.SortGrids.GridUpdater.UnregisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 

@@ -6,7 +6,7 @@ namespace Autodesk.Revit.DB
         protected internal DatumPlane() { }
     }
 
-    public class Grid : DatumPlane
+    public partial class Grid : DatumPlane
     {
         protected internal Grid() { }
 

@@ -133,6 +133,8 @@ namespace Autodesk.Revit.DB
             }
         }
 
+        public override bool IsCyclic { get { return true; } }
+
         public override double Length { get { return Radius * Sweep; } }
 
         public override XYZ Evaluate(double parameter, bool normalized)

@@ -19,7 +19,7 @@ using Ac.Mui;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
 {
-    public class AutoSortGrids
+    public partial class AutoSortGrids
     {
 
         /// <summary>

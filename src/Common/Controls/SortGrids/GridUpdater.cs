@@ -94,7 +94,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
             if (isCurved == true)
                 namesSorted.Add("C");
 
-            SortGrids.AutoSortGrids.AutomaticSort(data.GetDocument(), namesSorted);
+            AutoSortGrids.AutomaticSort(data.GetDocument(), namesSorted);
         }
         
         public String GetAdditionalInformation()
