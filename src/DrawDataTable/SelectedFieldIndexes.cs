@@ -1,5 +1,4 @@
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.NestedObjects;
 using Autodesk.Revit.DB;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable

@@ -128,7 +128,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FilteredElementCollector : IEnumerable<Element>
+    public partial class FilteredElementCollector : IEnumerable<Element>
     {
         private IEnumerable<Element> elements;
 

@@ -105,7 +105,7 @@ namespace Autodesk.Revit.DB
         }
 
         public ViewType ViewType { get { return viewType; } }
-        public string ViewName { get { return Name; } }
+        public string ViewName { get { return Name; } set { Name = value; } }
         public int Scale { get { return scale; } }
         public Level GenLevel { get { return Level; } }
 

@@ -61,7 +61,7 @@ namespace Autodesk.Revit.DB
         protected internal GroupType() { }
     }
 
-    public class Group : Element
+    public partial class Group : Element
     {
         internal List<ElementId> members = new List<ElementId>();
 
