@@ -23,6 +23,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "DrawTable", "Draw Table", typeof(DrawTableCommand));
+            AddButton(panel, path, "CostReport", "Cost Report", typeof(CostReportCommand));
+            AddButton(panel, path, "ExportToMSProject", "Export to MS Project", typeof(ExportToMSProjectCommand));
             return Result.Succeeded;
         }
 

@@ -11,6 +11,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MSProject
     public class ExportMain
     {
         /// <summary>
+        /// The program that opens the file: the setting BID_MSPROJECT_PROGRAM (an environment
+        /// variable) when it is set, else Microsoft Project's WinProj.exe.
+        /// </summary>
+        private static string MSProjectProgram
+        {
+            get { return Environment.GetEnvironmentVariable("BID_MSPROJECT_PROGRAM") ?? "WinProj.exe"; }
+        }
+
+        /// <summary>
         /// Requires all eight grouping columns; the first missing one shows a message and stops the
         /// export.
         /// </summary>
@@ -39,7 +48,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MSProject
             try
             {
                 // The path is quoted because the temp path may contain spaces.
-                System.Diagnostics.Process.Start("WinProj.exe", "\"" + xmlFile + "\"");
+                System.Diagnostics.Process.Start(MSProjectProgram, "\"" + xmlFile + "\"");
             }
             catch
             {
