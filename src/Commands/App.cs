@@ -30,6 +30,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SwingDirection", "Swing Direction", typeof(SwingDirectionCommand));
             AddButton(panel, path, "HandFlip", "Hand Flip", typeof(HandFlipCommand));
             Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
+            AddButton(panel, path, "DrawTable", "Draw Table", typeof(DrawTableCommand));
+            AddButton(panel, path, "CostReport", "Cost Report", typeof(CostReportCommand));
+            AddButton(panel, path, "ExportToMSProject", "Export to MS Project", typeof(ExportToMSProjectCommand));
             return Result.Succeeded;
         }
 
