@@ -55,12 +55,6 @@ namespace Autodesk.Revit.DB
             get { return new WallTypeSet(elements.Values.OfType<WallType>().ToList()); }
         }
 
-        public bool Move(Element element, XYZ translation)
-        {
-            CheckModifiable();
-            return element.Location != null && element.Location.Move(translation);
-        }
-
         /// <summary>Turns the element's location about the axis (right-handed about the axis' direction).</summary>
         public bool Rotate(Element element, Line axis, double angle)
         {

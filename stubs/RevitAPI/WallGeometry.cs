@@ -409,8 +409,6 @@ namespace Autodesk.Revit.DB
             Normal = plane.Normal;
         }
 
-        public override bool IsCyclic { get { return fullCircle; } }
-
         /// <summary>True when the point (on the circle) lies within the arc's span.</summary>
         internal bool OnArc(XYZ point)
         {
