@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
 {
@@ -45,6 +47,85 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         public static XYZ GetBoundingBoxMidPoint(BoundingBoxXYZ box)
         {
             return (box.Min + box.Max) / 2;
+        }
+        public static XYZ GetMiddlePointOfCurve(Curve curve)
+        {
+            return curve.Evaluate(0.5, true);
+        }
+
+        /// <summary>The curve made endless (the same line through its start, along its direction).</summary>
+        public static Line MakeLineUnbound(ref Autodesk.Revit.ApplicationServices.Application app, Line line)
+        {
+            return app.Create.NewLineUnbound(line.GetEndPoint(0), line.Direction);
+        }
+
+        /// <summary>
+        /// The points where the curve crosses the faces of the element's solids; the faces are added to
+        /// the list.
+        /// </summary>
+        public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element, ref List<Face> faces, ExternalCommandData commandData)
+        {
+            List<XYZ> points = new List<XYZ>();
+            Options options = commandData.Application.Application.Create.NewGeometryOptions();
+            options.ComputeReferences = true;
+            GeometryElement geometry = element.get_Geometry(options);
+            if (geometry == null)
+            {
+                return points;
+            }
+            foreach (GeometryObject geometryObject in geometry.Objects)
+            {
+                Solid solid = geometryObject as Solid;
+                if (solid == null)
+                {
+                    continue;
+                }
+                foreach (Face face in solid.Faces)
+                {
+                    faces.Add(face);
+                    IntersectionResultArray results;
+                    if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
+                    {
+                        foreach (IntersectionResult result in results)
+                        {
+                            points.Add(result.XYZPoint);
+                        }
+                    }
+                }
+            }
+            return points;
+        }
+
+        public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)
+        {
+            List<Face> faces = new List<Face>();
+            Options options = new Options();
+            List<XYZ> points = new List<XYZ>();
+            GeometryElement geometry = element.get_Geometry(options);
+            if (geometry == null)
+            {
+                return points;
+            }
+            foreach (GeometryObject geometryObject in geometry.Objects)
+            {
+                Solid solid = geometryObject as Solid;
+                if (solid == null)
+                {
+                    continue;
+                }
+                foreach (Face face in solid.Faces)
+                {
+                    IntersectionResultArray results;
+                    if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
+                    {
+                        foreach (IntersectionResult result in results)
+                        {
+                            points.Add(result.XYZPoint);
+                        }
+                    }
+                }
+            }
+            return points;
         }
     }
 }

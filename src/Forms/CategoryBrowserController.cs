@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertWindowCS;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using ApplicationData = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.ApplicationData;

@@ -6,7 +6,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Class;
 using Form = System.Windows.Forms.Form;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms

@@ -92,7 +92,7 @@ namespace Autodesk.Revit.Creation
 
         public Line NewLine(XYZ start, XYZ end, bool bound)
         {
-            return Line.CreateBound(start, end);
+            return bound ? Line.CreateBound(start, end) : Line.CreateUnbound(start, end - start);
         }
 
         public Arc NewArc(XYZ end0, XYZ end1, XYZ pointOnArc)

@@ -279,7 +279,7 @@ namespace Autodesk.Revit.DB
         protected internal ElementType() { }
     }
 
-    public class Location : APIObject
+    public partial class Location : APIObject
     {
         internal Element owner;
 
@@ -289,7 +289,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class LocationPoint : Location
+    public partial class LocationPoint : Location
     {
         private XYZ point;
         private double rotation;
@@ -316,7 +316,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class LocationCurve : Location
+    public partial class LocationCurve : Location
     {
         private Curve curve;
 

@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public abstract class Curve : GeometryObject
+    public abstract partial class Curve : GeometryObject
     {
         public abstract XYZ GetEndPoint(int index);
 
@@ -49,7 +49,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Line : Curve
+    public partial class Line : Curve
     {
         private readonly XYZ start;
         private readonly XYZ end;
@@ -297,7 +297,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A solid with its volume; the stand-in keeps no faces.</summary>
-    public class Solid : GeometryObject
+    public partial class Solid : GeometryObject
     {
         internal Solid(double volume)
         {

@@ -79,7 +79,7 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; internal set; }
     }
 
-    public class UIDocument
+    public partial class UIDocument
     {
         public UIDocument(Document document)
         {

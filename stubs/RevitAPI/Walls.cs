@@ -215,7 +215,7 @@ namespace Autodesk.Revit.DB
         public override GeometryElement get_Geometry(Options options)
         {
             GeometryElement g = new GeometryElement();
-            g.Objects.items.Add(new Solid(Width * CurveLength * Height));
+            g.Objects.items.Add(Solid.OfWall(this, Width * CurveLength * Height));
             return g;
         }
 

@@ -42,7 +42,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ReplaceType
                // model. A null result, meaning the pick was abandoned, leads to Cancelled below.
                if(famInstances.Count == 0)
                {
-                    Element element = SelectionUtils.PromptUserToSelectInModel(commandData, ObjectType.Element, new FamilyInstanceFilter(), Ac.Mui.Localization.GetString("messageSelectFamilyInstance"));
+                    Element element = SelectionUtils.PromptUserToSelectInModel(commandData, ObjectType.Element, new Common.SelectionFilter.FamilyInstanceFilter(), Ac.Mui.Localization.GetString("messageSelectFamilyInstance"));
                     if(element != null)
                     {
                          famInstances.Add(element as FamilyInstance);

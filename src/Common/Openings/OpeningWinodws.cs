@@ -10,7 +10,6 @@ using Application = Autodesk.Revit.ApplicationServices.Application;
 using Autodesk.Revit.NotificationSystem;
 using Autodesk.Revit.Utility;
 using Autodesk.Revit.DB.Structure;
-using Window = Autodesk.Revit.DB.Window;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 
@@ -61,11 +60,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
             {
                 NewTypeNaming newTypeNamingEntity = null;
 
-                newTypeNamingEntity = (Forms.NewTypeNaming)Utilities.ApplicationData.DeserializeXml(typeof(NewTypeNaming), Forms.TypeNamingXML.WindowsTypeNamingFile);
+                newTypeNamingEntity = (ExtentionsSmartBrowser.Forms.NewTypeNaming)Utilities.ApplicationData.DeserializeXml(typeof(NewTypeNaming), ExtentionsSmartBrowser.Forms.TypeNamingXML.WindowsTypeNamingFile);
 
                 // A stored naming entry equal to the default string means no custom naming, so
                 // default names are used.
-                if (newTypeNamingEntity != null) if (newTypeNamingEntity.Name == Forms.TypeNamingXML.DefaultString) newTypeNamingEntity = null;
+                if (newTypeNamingEntity != null) if (newTypeNamingEntity.Name == ExtentionsSmartBrowser.Forms.TypeNamingXML.DefaultString) newTypeNamingEntity = null;
                 string newSufix = "";    
                 if (newTypeNamingEntity != null)
                 {
@@ -105,7 +104,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                             // Dimensions come back in project display units, rounded (and floored
                             // for millimetres), so type lookup and naming match displayed sizes.
                             GetDimensions(el, ref width, ref height, el.Document);
-                            FamilySymbol fam_symbol = Forms.CategoryBrowserController.FindFamilySymbolInFamily(element_selected.Family, width, height, RevitDAA);
+                            FamilySymbol fam_symbol = ExtentionsSmartBrowser.Forms.CategoryBrowserController.FindFamilySymbolInFamily(element_selected.Family, width, height, RevitDAA);
                             if (fam_symbol == null)
                             {
                                 // New types are created inside a sub-transaction, so an outer
@@ -115,7 +114,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                                 string newTypeName = "";
                                 if (newTypeNamingEntity == null)
                                 {
-                                    newTypeName = Forms.CategoryBrowserController.FormatDefaultName(element_selected, el, element_selected.Family, RevitDAA);
+                                    newTypeName = ExtentionsSmartBrowser.Forms.CategoryBrowserController.FormatDefaultName(element_selected, el, element_selected.Family, RevitDAA);
                                 }
                                 else
                                 {
@@ -130,7 +129,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                                     newTypeName = newTypeNamingEntity.Name + newTypeNamingEntity.Separator + newSufix;
                                     newSufix = StringUtilities.getNextSymbolFromSymbol(newSufix);
                                 }
-                                if (Forms.CategoryBrowserController.IsFamilyTypeNameValid(newTypeName, element_selected.Family))
+                                if (ExtentionsSmartBrowser.Forms.CategoryBrowserController.IsFamilyTypeNameValid(newTypeName, element_selected.Family))
                                 {
                                     fam_symbol = (FamilySymbol)element_selected.Duplicate(newTypeName);
                                 }
@@ -141,7 +140,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                                     int inc = 1;
                                     string newTypeName2 = newTypeName;
                                     newTypeName2 = newTypeName2 + " " + inc;
-                                    while (!Forms.CategoryBrowserController.IsFamilyTypeNameValid(newTypeName2, element_selected.Family))
+                                    while (!ExtentionsSmartBrowser.Forms.CategoryBrowserController.IsFamilyTypeNameValid(newTypeName2, element_selected.Family))
                                     {
                                         newTypeName2 = newTypeName;
                                         inc = inc + 1;
