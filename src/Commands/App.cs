@@ -23,6 +23,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "ReplaceType", "Replace Type", typeof(ReplaceTypeCommand));
+            AddButton(panel, path, "ReplaceCurtainWalls", "Replace Curtain Walls", typeof(ReplaceCurtainWallsCommand));
+            AddButton(panel, path, "ReplaceWallsWithWindows", "Replace Walls with Windows", typeof(ReplaceWallsWithWindowsCommand));
+            AddButton(panel, path, "WindowAssemblies", "Window Assemblies", typeof(WindowAssembliesCommand));
+            AddButton(panel, path, "FamilyBrowser", "Family Browser", typeof(FamilyBrowserCommand));
+            AddButton(panel, path, "OpeningsLinked", "Openings (Linked)", typeof(OpeningsLinkedCommand));
+            AddButton(panel, path, "OpeningsLocal", "Openings (Local)", typeof(OpeningsLocalCommand));
             return Result.Succeeded;
         }
 
