@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms;
+using Xunit;
+
+namespace ExtentionsSmartBrowser.Tests
+{
+    public class ReplaceTypeTests
+    {
+        /// <summary>Chooses the type of that name in the browser's list of the dialog.</summary>
+        private static void ChooseType(Form form, string typeName)
+        {
+            ListView list = form.Find<ListView>("familyTypesListView");
+            list.SelectedItems.Clear();
+            list.Items.Cast<ListViewItem>().First(i => i.Text == typeName).Selected = true;
+        }
+
+        private static int TypeOf(Document document, int id)
+        {
+            return document.GetElement(new ElementId(id)).GetTypeId().IntegerValue;
+        }
+
+        [Fact]
+        public void ReplaceTypeGivesTheSelectedDeskTheChosenType()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "1200 x 600");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("ReplaceType", 54));
+            Assert.Equal(1910, TypeOf(Host.Saved(), 54));
+        }
+
+        [Fact]
+        public void ReplaceWindowKeepingItsSizeMakesASizedTypeOfTheNewFamily()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("ReplaceType", 1920));
+            Document saved = Host.Saved();
+            FamilySymbol type = (FamilySymbol)saved.GetElement(new ElementId(TypeOf(saved, 1920)));
+            Assert.Equal("Casement Window", type.Family.Name);
+            Assert.Equal(3.937, type.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Assert.Equal(4.921, type.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble(), 3);
+        }
+
+        [Fact]
+        public void ReplaceWindowTakingTheNewSizeUsesTheChosenType()
+        {
+            Ui.Answer(f =>
+            {
+                f.Find<CheckBox>("checkBoxKeepOldDimensions").Checked = false;
+                ChooseType(f, "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("ReplaceType", 52));
+            Assert.Equal(1901, TypeOf(Host.Saved(), 52));
+        }
+
+        [Fact]
+        public void WindowReplaceListsNoSkylights()
+        {
+            Ui.Answer(f =>
+            {
+                ListView list = f.Find<ListView>("familyTypesListView");
+                Assert.DoesNotContain(list.Items.Cast<ListViewItem>(), i => i.Text.StartsWith("Skylight"));
+                f.Close();
+            }, () => Host.Press("ReplaceType", 51));
+        }
+
+        [Fact]
+        public void FamilyBrowserPlacesTheDraggedTypeAtThePickedPoint()
+        {
+            var host = Host.Open();
+            host.Select(new[] { 54 });
+            host.QueuePick(new XYZ(20, 10, 0));
+            int before = host.Document.elements.Keys.Max();
+            string message;
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "1200 x 600");
+                // The dialog comes back after the placement: close it then.
+                f.VisibleChanged += (s, e) => { if (f.Visible) f.BeginInvoke(new Action(f.Close)); };
+                CategoryBrowserControl1 browser = f.Find<CategoryBrowserControl1>("catBrowser");
+                ListView list = browser.familyTypesListView;
+                typeof(ListView).GetMethod("OnItemDrag", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(list, new object[] { new ItemDragEventArgs(MouseButtons.Left, list.SelectedItems[0]) });
+            }, () => host.Press("FamilyBrowser", out message));
+            FamilyInstance placed = Host.Saved().elements.Values.OfType<FamilyInstance>().Single(i => i.Id.IntegerValue > before);
+            Assert.Equal(1910, placed.GetTypeId().IntegerValue);
+            Assert.Equal(20, ((LocationPoint)placed.Location).Point.X, 6);
+        }
+    }
+}
