@@ -59,32 +59,36 @@ namespace Autodesk.Revit.DB
         public bool Rotate(Element element, Line axis, double angle)
         {
             CheckModifiable();
-            if (element.Location == null) return false;
-            element.Location.Rotate(axis, angle);
-            return true;
+            return element.Location != null && element.Location.Rotate(axis, angle);
         }
     }
 
     public partial class Location
     {
-        internal virtual void Rotate(Line axis, double angle) { }
+        public virtual bool Rotate(Line axis, double angle)
+        {
+            return false;
+        }
     }
 
     public partial class LocationPoint
     {
-        internal override void Rotate(Line axis, double angle)
+        /// <summary>Turns the point about the axis; a vertical axis adds the angle to the rotation.</summary>
+        public override bool Rotate(Line axis, double angle)
         {
             Transform t = Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin);
             Point = t.OfPoint(point);
             rotation += angle * Math.Sign(axis.Direction.Z);
+            return true;
         }
     }
 
     public partial class LocationCurve
     {
-        internal override void Rotate(Line axis, double angle)
+        public override bool Rotate(Line axis, double angle)
         {
             Curve = curve.CreateTransformed(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
+            return true;
         }
     }
 
@@ -279,6 +283,7 @@ namespace Autodesk.Revit.Creation
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType)
         {
             document.CheckModifiable();
+            if (symbol == null) throw new Autodesk.Revit.Exceptions.ArgumentException("The symbol is null.");
             FamilyInstance instance = new FamilyInstance { categoryId = symbol.categoryId, typeId = symbol.Id, levelId = level == null ? ElementId.InvalidElementId : level.Id };
             XYZ point = location;
             double rotation = 0;

@@ -1,6 +1,7 @@
-// Stand-in for Revit's API: a wall's side faces (a planar or cylindrical face bounded by one edge loop: bottom,
-// end, top, end), its bounding box and computed width, wall joins (walls whose location curves meet at an end,
-// unless joins are disallowed at that end) and curve intersections.
+// Stand-in for Revit's API: faces (planar rectangles and vertical cylindrical faces, each bounded by one edge
+// loop: bottom, end, top, end) and where curves cross them, a wall's side faces, its bounding box and computed
+// width, wall joins (walls whose location curves meet at an end, unless joins are disallowed at that end) and
+// curve intersections.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,28 +106,96 @@ namespace Autodesk.Revit.DB
             return new BoundingBoxUV(new UV(0, 0), new UV(Bottom.Length, Height));
         }
 
-        public XYZ Evaluate(UV point)
+        public virtual XYZ Evaluate(UV point)
         {
             return Bottom.Evaluate(point.U, false) + XYZ.BasisZ * point.V;
         }
 
         public abstract XYZ ComputeNormal(UV point);
+
+        /// <summary>Where the curve crosses the face: Overlap with the points, or Disjoint (and no results).</summary>
+        public SetComparisonResult Intersect(Curve curve, out IntersectionResultArray results)
+        {
+            results = new IntersectionResultArray();
+            Line line = curve as Line;
+            if (line != null)
+            {
+                AddCrossing(line, results);
+            }
+            else
+            {
+                IList<XYZ> points = curve.Tessellate();
+                for (int i = 0; i + 1 < points.Count; i++)
+                {
+                    if (points[i].DistanceTo(points[i + 1]) > 1e-9) AddCrossing(Line.CreateBound(points[i], points[i + 1]), results);
+                }
+            }
+            if (results.Size == 0)
+            {
+                results = null;
+                return SetComparisonResult.Disjoint;
+            }
+            return SetComparisonResult.Overlap;
+        }
+
+        public SetComparisonResult Intersect(Curve curve)
+        {
+            IntersectionResultArray results;
+            return Intersect(curve, out results);
+        }
+
+        internal abstract void AddCrossing(Line line, IntersectionResultArray results);
     }
 
+    /// <summary>A rectangle: from Origin along XVector by its width (the bottom edge) and along YVector by its height.</summary>
     public class PlanarFace : Face
     {
         private readonly XYZ normal;
 
-        internal PlanarFace(IEnumerable<Curve> loop, XYZ normal) : base(loop)
+        /// <summary>The normal is XVector x YVector unless one is given.</summary>
+        internal PlanarFace(XYZ origin, XYZ xVector, XYZ yVector, double width, double height, XYZ normal = null)
+            : base(Rectangle(origin, xVector.Normalize() * width, yVector.Normalize() * height))
         {
-            this.normal = normal;
+            Origin = origin;
+            XVector = xVector.Normalize();
+            YVector = yVector.Normalize();
+            this.normal = normal ?? XVector.CrossProduct(YVector);
         }
 
+        private static IEnumerable<Curve> Rectangle(XYZ o, XYZ x, XYZ y)
+        {
+            return new Curve[] { Line.CreateBound(o, o + x), Line.CreateBound(o + x, o + x + y), Line.CreateBound(o + x + y, o + y), Line.CreateBound(o + y, o) };
+        }
+
+        public XYZ Origin { get; private set; }
+        public XYZ XVector { get; private set; }
+        public XYZ YVector { get; private set; }
         public XYZ Normal { get { return normal; } }
 
         public override XYZ ComputeNormal(UV point) { return normal; }
+
+        public override XYZ Evaluate(UV point)
+        {
+            return Origin + XVector * point.U + YVector * point.V;
+        }
+
+        internal override void AddCrossing(Line line, IntersectionResultArray results)
+        {
+            XYZ p0 = line.Origin;
+            XYZ d = line.GetEndPoint(1) - p0;
+            double denominator = normal.DotProduct(d);
+            if (Math.Abs(denominator) < 1e-12) return;
+            double t = normal.DotProduct(Origin - p0) / denominator;
+            if (line.IsBound && (t < -1e-9 || t > 1 + 1e-9)) return;
+            XYZ point = p0 + d * t;
+            double u = (point - Origin).DotProduct(XVector);
+            double v = (point - Origin).DotProduct(YVector);
+            if (u < -1e-9 || u > Bottom.Length + 1e-9 || v < -1e-9 || v > Height + 1e-9) return;
+            results.items.Add(new IntersectionResult { XYZPoint = point, Parameter = t * d.GetLength(), Distance = 0 });
+        }
     }
 
+    /// <summary>A vertical cylindrical face over its bottom arc.</summary>
     public class CylindricalFace : Face
     {
         private readonly bool outward;
@@ -142,6 +211,26 @@ namespace Autodesk.Revit.DB
             XYZ radial = (Bottom.Evaluate(point.U, false) - arc.Center).Normalize();
             return outward ? radial : radial.Negate();
         }
+
+        /// <summary>The line meets the circle in plan; the points within the arc's span and the face's height count.</summary>
+        internal override void AddCrossing(Line line, IntersectionResultArray results)
+        {
+            Arc arc = (Arc)Bottom;
+            double z = arc.GetEndPoint(0).Z;
+            XYZ p0 = line.Origin;
+            XYZ d = line.GetEndPoint(1) - p0;
+            double fx = p0.X - arc.Center.X, fy = p0.Y - arc.Center.Y;
+            double a = d.X * d.X + d.Y * d.Y, b = fx * d.X + fy * d.Y, c = fx * fx + fy * fy - arc.Radius * arc.Radius;
+            double disc = b * b - a * c;
+            if (a < 1e-12 || disc < 0) return;
+            foreach (double t in new[] { (-b - Math.Sqrt(disc)) / a, (-b + Math.Sqrt(disc)) / a })
+            {
+                XYZ point = p0 + d * t;
+                if (line.IsBound && (t < -1e-9 || t > 1 + 1e-9)) continue;
+                if (point.Z < z - 1e-9 || point.Z > z + Height + 1e-9 || !arc.OnArc(new XYZ(point.X, point.Y, arc.Center.Z))) continue;
+                if (!results.items.Any(r => r.XYZPoint.IsAlmostEqualTo(point, 1e-9))) results.items.Add(new IntersectionResult { XYZPoint = point, Parameter = t * d.GetLength() });
+            }
+        }
     }
 
     public class FaceArray : APIObject, IEnumerable
@@ -155,14 +244,6 @@ namespace Autodesk.Revit.DB
         {
             return items.GetEnumerator();
         }
-    }
-
-    public partial class Solid
-    {
-        private readonly FaceArray faces = new FaceArray();
-
-        /// <summary>The stand-in's solids list no faces.</summary>
-        public FaceArray Faces { get { return faces; } }
     }
 
     /// <summary>A reference to a face of an element.</summary>
@@ -263,7 +344,7 @@ namespace Autodesk.Revit.DB
                 Arc arc = (Arc)bottom;
                 return new CylindricalFace(loop, (arc.GetEndPoint(0) + normal).DistanceTo(arc.Center) > arc.Radius);
             }
-            return new PlanarFace(loop, normal);
+            return new PlanarFace(b0, b1 - b0, XYZ.BasisZ, bottom.Length, TopZ - BaseZ, normal);
         }
 
         public override BoundingBoxXYZ get_BoundingBox(View view)
@@ -350,52 +431,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum SetComparisonResult
-    {
-        Disjoint = 0,
-        Overlap = 1,
-        Subset = 2,
-        Superset = 3,
-        Equal = 4,
-    }
-
-    public class IntersectionResult : APIObject
-    {
-        internal IntersectionResult(XYZ point)
-        {
-            XYZPoint = point;
-        }
-
-        public XYZ XYZPoint { get; private set; }
-    }
-
-    public class IntersectionResultArray : APIObject, IEnumerable
-    {
-        internal readonly List<IntersectionResult> items = new List<IntersectionResult>();
-
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
-        public IntersectionResult this[int index] { get { return items[index]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return items.GetEnumerator();
-        }
-    }
-
-    public partial class Line
-    {
-        private bool unbound;
-
-        internal static Line CreateUnbound(XYZ origin, XYZ direction)
-        {
-            if (direction.IsZeroLength()) throw new Autodesk.Revit.Exceptions.ArgumentException("The direction is zero.");
-            return new Line(origin, origin + direction.Normalize()) { unbound = true };
-        }
-
-        public override bool IsBound { get { return !unbound; } }
-    }
-
     public partial class Arc
     {
         private bool fullCircle;
@@ -432,9 +467,11 @@ namespace Autodesk.Revit.DB
             results = new IntersectionResultArray();
             foreach (XYZ p in CrossPoints(this, curve).Where(p => Contains(this, p) && Contains(curve, p)))
             {
-                if (!results.items.Any(r => r.XYZPoint.IsAlmostEqualTo(p, 1e-9))) results.items.Add(new IntersectionResult(p));
+                if (!results.items.Any(r => r.XYZPoint.IsAlmostEqualTo(p, 1e-9))) results.items.Add(new IntersectionResult { XYZPoint = p });
             }
-            return results.Size > 0 ? SetComparisonResult.Overlap : SetComparisonResult.Disjoint;
+            if (results.Size > 0) return SetComparisonResult.Overlap;
+            results = null;
+            return SetComparisonResult.Disjoint;
         }
 
         private static bool Contains(Curve c, XYZ p)
