@@ -23,6 +23,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "UpdateRadiators", "Update Radiators", typeof(UpdateRadiatorsCommand));
+            AddButton(panel, path, "PlanRadiators", "Radiators under Windows", typeof(PlanRadiatorsCommand));
+            AddButton(panel, path, "RecalculateRadiator", "Recalculate Radiator", typeof(RecalculateRadiatorCommand));
+            AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
             return Result.Succeeded;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
@@ -45,6 +46,48 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         public static XYZ GetBoundingBoxMidPoint(BoundingBoxXYZ box)
         {
             return (box.Min + box.Max) / 2;
+        }
+            /// <summary>
+        /// The unit vector from the curve's start to its end (an arc's chord direction).
+        /// </summary>
+        public static XYZ GetVectorOfCurve(Curve curve)
+        {
+            return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+        }
+
+        /// <summary>
+        /// The curve nearest to the point; nearestPoint gets the point of that curve nearest to it.
+        /// An empty list gives null and leaves nearestPoint as it was.
+        /// </summary>
+        public static Curve GetNearestCurve(List<Curve> curves, XYZ point, ref XYZ nearestPoint)
+        {
+            Curve nearest = null;
+            double distance = double.MaxValue;
+            foreach (Curve curve in curves ?? new List<Curve>())
+            {
+                IntersectionResult result = curve.Project(point);
+                if (result != null && result.Distance < distance)
+                {
+                    distance = result.Distance;
+                    nearest = curve;
+                    nearestPoint = result.XYZPoint;
+                }
+            }
+            return nearest;
+        }
+
+        public static XYZ GetPointTransformed(Transform transform, XYZ point)
+        {
+            return transform.OfPoint(point);
+        }
+
+        /// <summary>
+        /// The foot of the perpendicular from the point to the line (unbound lines are taken
+        /// without ends).
+        /// </summary>
+        public static XYZ GetPointProjected(Line line, XYZ point)
+        {
+            return line.Project(point).XYZPoint;
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 {
-    public class DoubleUtilities
+    public static class DoubleUtilities
     {
         public const double Tolerance = 1e-9;
 
@@ -14,7 +14,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         /// <summary>
         /// Drops the fraction (toward zero) after rounding away floating-point noise, so 2.9999999999 gives 3.
         /// </summary>
-        public static double RoundTruncate(double value)
+        public static double RoundTruncate(this double value)
         {
             return Math.Truncate(Math.Round(value, 6));
         }

@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public abstract class Curve : GeometryObject
+    public abstract partial class Curve : GeometryObject
     {
         public abstract XYZ GetEndPoint(int index);
 
@@ -49,7 +49,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Line : Curve
+    public partial class Line : Curve
     {
         private readonly XYZ start;
         private readonly XYZ end;

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class SpatialElement : Element
+    public partial class SpatialElement : Element
     {
         internal List<XYZ> boundary = new List<XYZ>();
 
@@ -73,7 +73,7 @@ namespace Autodesk.Revit.DB.Architecture
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public class Space : SpatialElement
+    public partial class Space : SpatialElement
     {
         protected internal Space() { }
 

@@ -132,12 +132,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
                                 // The out value for temperature_absolute is ignored. Only the room
                                 // temperature is needed to rescale the existing heater's output.
-                                GetData_LoadAndTemperature(roomsAndSpaces, roomElements[0].elementInfo, out temperature_absolute, out temperature);
+                                GetData_LoadAndTemperature(roomsAndSpaces, roomElements[0].elementInfo, ref temperature_absolute, ref temperature);
 
                                 // The type's nominal power is rescaled to room temperature, and
                                 // the resulting power_max is summed as output already present in
                                 // the room.
-                                RadiatorParameters.FindRecalculatedPower(fi.Symbol, out fs, temperature, power, out power_max, out power_recomend);
+                                FindRecalculatedPower(fi.Symbol, ref fs, temperature, power, ref power_max, ref power_recomend);
 
                                 if (power_max != null)
                                     correctPower += (double)power_max;
@@ -184,7 +184,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                             double width = 0;
                             double height = 0;
                             FamilyInstance fi = hEI.element as FamilyInstance;
-                            InsertBeam.Util.GetWidthAndHeight(fi, out width, out height);
+                            InsertBeam.Util.GetWidthAndHeight(fi, ref width, ref height);
                             radiatorsWidthSumm += width;
                             wd.Add(new WidthDtata(n, width));
                         }
@@ -212,7 +212,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                             double? power_max = null;
                             double? power_recomend = null;
                             double? power = null;
-                            GetData_LoadAndTemperature(roomsAndSpaces, hEI.elementInfo, out power, out temperature);
+                            GetData_LoadAndTemperature(roomsAndSpaces, hEI.elementInfo, ref power, ref temperature);
                             if (power != null)
                             {
                                 double t = (double)power;
@@ -258,7 +258,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                 double width = 0;
                                 double height = 0;
                                 FamilyInstance fi = hEI.elementInfo.Element as FamilyInstance;
-                                InsertBeam.Util.GetWidthAndHeight(fi, out width, out height);
+                                InsertBeam.Util.GetWidthAndHeight(fi, ref width, ref height);
                                 // Only types wider than this fraction of the window width qualify.
                                 // The list is reordered by width and then by power, so among equal
                                 // widths the weaker type is tried first.
@@ -285,7 +285,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                     // none does, fs and the out values hold whatever the last
                                     // attempt left in them, so the checks below decide whether a
                                     // record is added.
-                                    if (FindRecalculatedPower(rsI.symbol, out fs, temperature, power_recomend, out power_recomend_new, out power_max_new))
+                                    if (FindRecalculatedPower(rsI.symbol, ref fs, temperature, power_recomend, ref power_recomend_new, ref power_max_new))
                                     {
                                         break;
                                     }
@@ -295,7 +295,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                             {
                                 foreach (var rsI in symbolSortByWidth)
                                 {
-                                    if (FindRecalculatedPower(rsI.symbol, out fs, temperature, power_recomend, out power_recomend_new, out power_max_new))
+                                    if (FindRecalculatedPower(rsI.symbol, ref fs, temperature, power_recomend, ref power_recomend_new, ref power_max_new))
                                     {
                                         break;
                                     }

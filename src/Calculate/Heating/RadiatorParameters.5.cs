@@ -314,10 +314,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                                           };
 
                                         var valuesTypes_Info = from v in valuesTypes
-                                                               select new RadiatorSymbolInfo(v.radiatorSymbolDouble, v.radiatorSymbolDoubleDouble);
+                                                               select new RadiatorSymbolInfo(v.radiatorSymbolDouble, v.radiatorSymbolDoubleDouble, Common.Util.GetFamilyParameterAsDouble(v.radiatorSymbolDouble, ParameterName.FurnitureWidth));
                                         // Types are sorted by width, so the first type that fits
                                         // is the narrowest.
-                                        var valuesTypes_Info_OrderByPower = valuesTypes_Info.OrderBy(r => r.width).ToList();
+                                        var valuesTypes_Info_OrderByPower = valuesTypes_Info.OrderBy(r => r.Width).ToList();
 
 
                                         if (filterByWidth75)
@@ -362,10 +362,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                                 // example, with a 0.9 minimum, a width of 1.8 (ratio
                                                 // 2, gap 0) comes before 1.0 (ratio 1.11, gap 0.89).
                                                 var valuesTypes_Info_Correct = from v in valuesTypes_Info_OrderByPower
-                                                                               let multiple = v.width / minValue
+                                                                               let multiple = v.Width / minValue
                                                                                let multipleChange = Math.Ceiling(multiple) - multiple
                                                                                orderby multipleChange  // ближайший в меньшую и большую сторону от минимального значения
-                                                                               where v.width >= minValue // не меньше минимального значения 
+                                                                               where v.Width >= minValue // не меньше минимального значения 
                                                                                select v;
 
                                                 var resValuesTypes_Info_Correct = valuesTypes_Info_Correct.ToList();
@@ -376,8 +376,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                                 if (filterByWidth100)
                                                 {
                                                     resValuesTypes_Info_Correct = (from v in resValuesTypes_Info_Correct
-                                                                                   where v.width >= minValue // не меньше минимального значения 
-                                                                                   orderby v.width
+                                                                                   where v.Width >= minValue // не меньше минимального значения 
+                                                                                   orderby v.Width
                                                                                    select v).ToList();
                                                 }
                                                 foreach (var radiatorSymbolInfo in resValuesTypes_Info_Correct)

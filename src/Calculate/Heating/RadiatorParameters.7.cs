@@ -10,7 +10,6 @@ using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.ApplicationServices;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.UIForms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using DB = Autodesk.Revit.DB;
 using View = Autodesk.Revit.DB.View;
@@ -38,7 +37,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
             /// the search. SetWindowsInRoom later hands that list back to the caller.
             /// </summary>
             public FoundRadiatorsData(List<ElementInfoCS> windowsInRoom, List<LinkedDocumentInformation> _linkedDocumentInformationData, RadiatorParameters radiatorParameters, bool initNew = false)
-                : this()
             {
                 _initWindowsInRoom = initNew;
                 this._linkedDocumentInformationData = _linkedDocumentInformationData;

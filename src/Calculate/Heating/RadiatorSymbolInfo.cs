@@ -18,6 +18,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
             this.Power = Power;
             this.Length = Length;
         }
+
+        /// <summary>
+        /// Pairs the symbol with its width; the power is the type's rated "Power".
+        /// </summary>
+        public RadiatorSymbolInfo(FamilySymbol symbol, double Width)
+            : this(symbol, Common.ElementInfoCS.GetParameterValueAsDoubleNotNullable(symbol, RadiatorParameters.Power_ParameterName), Width)
+        {
+        }
+
+        /// <summary>
+        /// The type's width along the wall, the same value as Length.
+        /// </summary>
+        public double Width
+        {
+            get { return Length; }
+        }
         
         public override string ToString()
         {

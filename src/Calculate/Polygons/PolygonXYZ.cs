@@ -21,13 +21,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
         /// </summary>
         public double ZCoord = 0;
         /// <summary>
-        /// Read whenever a candidate rectangle becomes the best, so it must be set before
-        /// FindSmallestBoundingRectangle.
+        /// Read whenever a candidate rectangle becomes the best; when it is null no edge points
+        /// are found.
         /// </summary>
         public Curve edge;
         /// <summary>
-        /// Only rectangles built on a caliper edge whose two endpoints each match neededPoint1 or
-        /// neededPoint2 can become the best.
+        /// When set, only rectangles built on a caliper edge whose two endpoints each match
+        /// neededPoint1 or neededPoint2 can become the best.
         /// </summary>
         public XYZ neededPoint1;
         public XYZ neededPoint2;
@@ -435,8 +435,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
                 m_lastGoodXYZ2 = m_CurrentRectangle[1];
             }
 
-            if(Points[i1].IsAlmostEqualTo(neededPoint1) || Points[i1].IsAlmostEqualTo(neededPoint2))
-            if (Points[i0].IsAlmostEqualTo(neededPoint1) || Points[i0].IsAlmostEqualTo(neededPoint2))
+            // Without needed points every caliper edge may give the best rectangle.
+            if(neededPoint1 == null || Points[i1].IsAlmostEqualTo(neededPoint1) || Points[i1].IsAlmostEqualTo(neededPoint2))
+            if (neededPoint1 == null || Points[i0].IsAlmostEqualTo(neededPoint1) || Points[i0].IsAlmostEqualTo(neededPoint2))
             {
                 m_CurrentArea = width * height;
                 if (m_CurrentArea < m_BestArea)
@@ -450,7 +451,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
                     for (int i = 0; i < m_CurrentRectangle.Length; i++)
                     {
                         XYZ p = new XYZ(m_CurrentRectangle[i].X, m_CurrentRectangle[i].Y, ZCoord);
-                        if (edge.Distance(p) < 0.001)
+                        if (edge != null && edge.Distance(p) < 0.001)
                         {
                             if(m_lastGoodXYZ1 == null)
                                 m_lastGoodXYZ1 = p;

@@ -1,0 +1,29 @@
+// Stand-in for Revit's API: the nested (shared) components of a family instance and its hand direction. A nested
+// instance names the instance it belongs to with the model file's attribute "superComponent".
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class FamilyInstance
+    {
+        /// <summary>The instances whose SuperComponent is this one.</summary>
+        public ElementSet SubComponents
+        {
+            get
+            {
+                ElementSet set = new ElementSet();
+                foreach (FamilyInstance fi in Document.elements.Values.OfType<FamilyInstance>().Where(f => f.superComponentId == Id))
+                {
+                    set.Insert(fi);
+                }
+                return set;
+            }
+        }
+
+        /// <summary>The family's +X direction placed by the instance's transform, reversed when the hand is flipped.</summary>
+        public XYZ HandOrientation
+        {
+            get { XYZ x = GetTransform().BasisX; return handFlipped ? x.Negate() : x; }
+        }
+    }
+}
