@@ -1,36 +1,31 @@
 using Autodesk.Revit.DB;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
 {
-    public class Util
+    class Util
     {
         /// <summary>
-        /// Width and height of an opening family instance (window, door, curtain panel), read from
-        /// the instance and else from its type: the built-in window size first, then the family
-        /// size, then the parameters named "Width" and "Height". A size that is not found leaves
-        /// the value as it was.
+        /// Width and height of a door or window (or any family instance): the instance's own
+        /// width and height parameters, else its type's. A value that neither has keeps what the
+        /// caller passed in.
         /// </summary>
-        public static void GetWidthAndHeight(FamilyInstance familyInstance, ref double width, ref double height)
+        public static void GetWidthAndHeight(FamilyInstance element, ref double width, ref double height)
         {
-            if (familyInstance == null)
+            width = GetSize(element, BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.FAMILY_WIDTH_PARAM, width);
+            height = GetSize(element, BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.FAMILY_HEIGHT_PARAM, height);
+        }
+
+        private static double GetSize(FamilyInstance element, BuiltInParameter parameter, BuiltInParameter familyParameter, double value)
+        {
+            foreach (Element e in new Element[] { element, element.Symbol })
             {
-                return;
+                if (e == null)
+                    continue;
+                Parameter p = e.get_Parameter(parameter) ?? e.get_Parameter(familyParameter);
+                if (p != null && p.StorageType == StorageType.Double)
+                    return p.AsDouble();
             }
-            double? w = ElementInfoCS.GetParameterValueAsDoubleNullable(familyInstance, BuiltInParameter.WINDOW_WIDTH)
-                ?? ElementInfoCS.GetParameterValueAsDoubleNullable(familyInstance, BuiltInParameter.FAMILY_WIDTH_PARAM)
-                ?? ElementInfoCS.GetParameterValueAsDoubleNullable(ElementInfoCS.GetParameter(familyInstance, "Width"));
-            double? h = ElementInfoCS.GetParameterValueAsDoubleNullable(familyInstance, BuiltInParameter.WINDOW_HEIGHT)
-                ?? ElementInfoCS.GetParameterValueAsDoubleNullable(familyInstance, BuiltInParameter.FAMILY_HEIGHT_PARAM)
-                ?? ElementInfoCS.GetParameterValueAsDoubleNullable(ElementInfoCS.GetParameter(familyInstance, "Height"));
-            if (w.HasValue)
-            {
-                width = w.Value;
-            }
-            if (h.HasValue)
-            {
-                height = h.Value;
-            }
+            return value;
         }
     }
 }

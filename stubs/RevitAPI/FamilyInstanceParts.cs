@@ -1,5 +1,5 @@
-// Stand-in for Revit's API: the nested (shared) components of a family instance and its hand direction. A nested
-// instance names the instance it belongs to with the model file's attribute "superComponent".
+// Stand-in for Revit's API: the nested (shared) components of a family instance. A nested instance names the
+// instance it belongs to with the model file's attribute "superComponent".
 using System.Linq;
 
 namespace Autodesk.Revit.DB
@@ -18,12 +18,6 @@ namespace Autodesk.Revit.DB
                 }
                 return set;
             }
-        }
-
-        /// <summary>The family's +X direction placed by the instance's transform, reversed when the hand is flipped.</summary>
-        public XYZ HandOrientation
-        {
-            get { XYZ x = GetTransform().BasisX; return handFlipped ? x.Negate() : x; }
         }
     }
 }

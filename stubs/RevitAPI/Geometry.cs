@@ -297,7 +297,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A solid with its volume; the stand-in keeps no faces.</summary>
-    public class Solid : GeometryObject
+    public partial class Solid : GeometryObject
     {
         internal Solid(double volume)
         {
