@@ -130,7 +130,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                  
                                 double temperature = 0;
 
-                                // The out value for temperature_absolute is ignored. Only the room
+                                // The value returned in temperature_absolute is ignored. Only the room
                                 // temperature is needed to rescale the existing heater's output.
                                 GetData_LoadAndTemperature(roomsAndSpaces, roomElements[0].elementInfo, ref temperature_absolute, ref temperature);
 
