@@ -40,6 +40,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "FamilyBrowser", "Family Browser", typeof(FamilyBrowserCommand));
             AddButton(panel, path, "OpeningsLinked", "Openings (Linked)", typeof(OpeningsLinkedCommand));
             AddButton(panel, path, "OpeningsLocal", "Openings (Local)", typeof(OpeningsLocalCommand));
+            AddButton(panel, path, "UpdateRadiators", "Update Radiators", typeof(UpdateRadiatorsCommand));
+            AddButton(panel, path, "PlanRadiators", "Radiators under Windows", typeof(PlanRadiatorsCommand));
+            AddButton(panel, path, "RecalculateRadiator", "Recalculate Radiator", typeof(RecalculateRadiatorCommand));
+            AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
             return Result.Succeeded;
         }
 
