@@ -23,6 +23,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "KValue", "K-Value", typeof(KValueCommand));
             AddButton(panel, path, "ManageSchemas", "Schema Manager", typeof(ManageSchemasCommand));
             AddButton(panel, path, "DuplicateWithDetailing", "Duplicate with Detailing", typeof(DuplicateWithDetailingCommand));
+            AddButton(panel, path, "SortMark", "Sort Mark", typeof(SortMarkCommand));
             return Result.Succeeded;
         }
 

@@ -73,7 +73,7 @@ namespace Autodesk.Revit.DB.Architecture
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public class Space : SpatialElement
+    public partial class Space : SpatialElement
     {
         protected internal Space() { }
 

@@ -1,6 +1,5 @@
 using System;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.HellperClasses;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Utils;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Config
 {

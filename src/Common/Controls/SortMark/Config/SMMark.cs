@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using Ac.Gui;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Properties;
 
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;

@@ -340,7 +340,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Con
                     }
                     
                     if (part.Parameter.DisplayType == cntrls.SMParameter.ParameterStorageType.Integer &
-                        part.Spaces > 0)
+                        !part.Letters & part.Spaces > 0)
                     {
                         int value = DBValueToInteger(row[part.Parameter.ID().Value]);
                         // The stored number starts at 1, so StartNr shifts the first number.

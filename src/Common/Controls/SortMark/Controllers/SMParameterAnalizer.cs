@@ -5,8 +5,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Con
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.Structure;
     using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Config;
-    using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.DataTypes;
-    using PelreLia.Revit.BID.TBidModel.Imports.Land.Data;
     using Autodesk.Revit.DB.Electrical;
 
     /// <summary>

@@ -96,7 +96,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Con
 						int paramValue = 0;
 						// Configurable parameters only map integer values; any other storage type
 						// gives null.
-						switch (param.StorageType) {
+						switch ((SMParameter.ParameterStorageType)param.StorageType) {
 							case SMParameter.ParameterStorageType.Integer:
 								paramValue = p.AsInteger();
 								break;
@@ -129,7 +129,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Con
 							return null;
 						}
 
-						switch (param.StorageType) {
+						switch ((SMParameter.ParameterStorageType)param.StorageType) {
 							case SMParameter.ParameterStorageType.Integer:
 								return p.AsInteger();
 							case SMParameter.ParameterStorageType.Double:
