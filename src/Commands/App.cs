@@ -27,6 +27,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "DrawTable", "Draw Table", typeof(DrawTableCommand));
             AddButton(panel, path, "CostReport", "Cost Report", typeof(CostReportCommand));
             AddButton(panel, path, "ExportToMSProject", "Export to MS Project", typeof(ExportToMSProjectCommand));
+            AddButton(panel, path, "ModifyElementsGrouping", "Modify Elements Grouping", typeof(ModifyElementsGroupingCommand));
             return Result.Succeeded;
         }
 

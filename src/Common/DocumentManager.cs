@@ -8,7 +8,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
     /// <summary>
     /// The host document and the documents linked into it.
     /// </summary>
-    public class DocumentManager
+    public partial class DocumentManager
     {
         public static List<LinkedDocumentInformation> GetLinkedDocumentsInformation(Document document)
         {

@@ -79,9 +79,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             get { return Space == null ? string.Empty : Space.Number; }
         }
 
-        public Category Category
+        /// <summary>
+        /// The name of the element's category.
+        /// </summary>
+        public string Category
         {
-            get { return Element == null ? null : Element.Category; }
+            get { return Element == null || Element.Category == null ? null : Element.Category.Name; }
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
     /// Converts values between Revit's internal units and display units: given ones, or the
     /// project's units for a kind of value.
     /// </summary>
-    public class MyUnit
+    public partial class MyUnit
     {
         public static double CovertFromAPI(DisplayUnitType to, double value)
         {

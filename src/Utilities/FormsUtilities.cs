@@ -37,7 +37,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         /// <summary>
         /// The index of the first separator of the menu, or -1.
         /// </summary>
-        public static int GetFirstMenuSeparatorIndex(ToolStripItemCollection items)
+        public static int GetFirstMenuSeparatorIndex(this ToolStripItemCollection items)
         {
             for (int i = 0; i < items.Count; i++)
             {

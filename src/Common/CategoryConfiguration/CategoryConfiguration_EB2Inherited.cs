@@ -1,11 +1,8 @@
 using System.Windows.Forms;
 using Ac.Mui;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.CallApplications;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.TableController;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.ExResApp;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 

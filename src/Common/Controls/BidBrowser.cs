@@ -1290,7 +1290,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// writable selected cell. Each write raises CellValueChanged, which copies the row back to
         /// its source.
         /// </summary>
-        private void miChangeValue_Click(Object sender, EventArgs e)
+        public void miChangeValue_Click(Object sender, EventArgs e)
         {
             if (dataGridView.SelectedCells.Count > 0)
             {

@@ -18,20 +18,13 @@ using Autodesk.Revit.ApplicationServices;
 
 using Ac.Mui;
 using Ac.Gui.Forms;
-using Ac.Tasks;
 
-using PelreLia.Revit.BID.Views.Views;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.CalculateValue;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.ElementBrowserEventHandlers;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands.CopyPrevElementCommand;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.ForElements;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.ModifyShowHideElementsInRevit;
 using Autodesk.Revit.Exceptions;
 using System.Globalization;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.ProcureSection;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 {

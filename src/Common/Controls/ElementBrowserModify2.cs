@@ -319,7 +319,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
             if (_selectedParametersInfoList != null)
             {
-                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.ParameterName));
+                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.Name));
             }
 
             else
@@ -330,7 +330,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                     // fails the list stays null and selectedParameters keeps its previous value.
                     SaveSelectedParameters(defaultParametersList);
                     _selectedParametersInfoList = defaultParametersList;
-                    selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.ParameterName));
+                    selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.Name));
                 }
                 catch
                 {
@@ -380,7 +380,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
             if (_selectedParametersInfoList != null)
             {
-                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.ParameterName));
+                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.Name));
             }
             else
             {
@@ -388,7 +388,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 // the next load finds a file.
                 _selectedParametersInfoList = DefaultColumnsInitialization(_selectedParametersInfoList);
                 this.SaveSelectedParameters(_selectedParametersInfoList);
-                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.ParameterName));
+                selectedParameters = new List<string>(_selectedParametersInfoList.Select(x => x.Name));
             }
 
             // Special columns are added after selectedParameters is set, since it may be replaced

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ModifyValues;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls

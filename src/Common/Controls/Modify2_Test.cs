@@ -6,17 +6,14 @@ using System.Drawing;
 using System.Resources;
 using System.Text;
 using System.Windows.Forms;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Constants;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.UIObjects;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Interfaces;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Structures;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using F1Help = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.F1Help;
 using System.Reflection;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations;
 using System.Xml.Serialization;
-using static PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.ElementInfoCS;
+using static PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 {

@@ -10,7 +10,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark
     /// <summary>
     /// Asks the user for the instance parameter of a category that a component writes into.
     /// </summary>
-    public class InstaceTextParametersGetter
+    public partial class InstaceTextParametersGetter
     {
         /// <summary>
         /// Lists the writable text instance parameters of the category's elements and returns the

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.EditingTable;
 using System.IO;
 using Autodesk.Revit.DB;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations;

@@ -10,23 +10,12 @@ using Autodesk.Revit;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Classes1;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Analysis.RevitUtilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Chase;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Classes;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms.Operations;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms.Operations.RevitElementProperties;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms.Operations.RevitTypeProperties;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Interfaces;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.DirectoryData;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.RevitClasses8;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Uniclass;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Analysis;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers
 {

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using System.Collections.Generic;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID;
 using System.Data;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ElementBrowserLogic.ElementBrowserLight;
 using System;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers.ModifyModlessFormControls

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Ac.Mui;
 using Autodesk.Revit.DB;
 using System.Data;
-using ApplicationEntryPoint;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers.ModifyModlessFormControls
 {
