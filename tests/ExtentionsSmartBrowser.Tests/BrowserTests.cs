@@ -78,5 +78,22 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("checked", saved.GetElement(new ElementId(31)).get_Parameter("Comments").AsString());
             Assert.Null(saved.GetElement(new ElementId(32)));
         }
+    
+        [Fact]
+        public void FilterBySelectedValueKeepsTheRowsWithThatValue()
+        {
+            string[] categories = null;
+            Press("ModifyElementsGrouping", form =>
+            {
+                DataGridView grid = Grid(form);
+                grid.ClearSelection();
+                Row(grid, 51).Cells["Category"].Selected = true;
+                form.Find<BidBrowser>("bidBrowser").cmGrid.Items["menuItemFilterBySelectedData"].PerformClick();
+                categories = Grid(form).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Category"].Value).ToArray();
+                form.Find<Button>("buttonCancel").PerformClick();
+            }, null, 50, 51, 52);
+
+            Assert.Equal(new[] { "Windows", "Windows" }, categories);
+        }
     }
 }
