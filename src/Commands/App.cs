@@ -44,6 +44,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "PlanRadiators", "Radiators under Windows", typeof(PlanRadiatorsCommand));
             AddButton(panel, path, "RecalculateRadiator", "Recalculate Radiator", typeof(RecalculateRadiatorCommand));
             AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
+            AddButton(panel, path, "SortMark", "Sort Mark", typeof(SortMarkCommand));
+            AddButton(panel, path, "ModifyElementsGrouping", "Modify Elements Grouping", typeof(ModifyElementsGroupingCommand));
             return Result.Succeeded;
         }
 

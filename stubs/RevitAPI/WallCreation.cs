@@ -9,27 +9,6 @@ using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public static class LabelUtils
-    {
-        private static readonly Dictionary<BuiltInParameter, string> Labels = new Dictionary<BuiltInParameter, string>
-        {
-            { BuiltInParameter.WALL_HEIGHT_TYPE, "Top Constraint" },
-            { BuiltInParameter.WALL_BASE_CONSTRAINT, "Base Constraint" },
-            { BuiltInParameter.WALL_BASE_OFFSET, "Base Offset" },
-            { BuiltInParameter.WALL_TOP_OFFSET, "Top Offset" },
-            { BuiltInParameter.WALL_USER_HEIGHT_PARAM, "Unconnected Height" },
-            { BuiltInParameter.WALL_ATTR_WIDTH_PARAM, "Width" },
-            { BuiltInParameter.HOST_ID_PARAM, "Host Id" },
-        };
-
-        /// <summary>The name Revit's user interface gives the parameter (the enum name where the stand-in knows none).</summary>
-        public static string GetLabelFor(BuiltInParameter parameter)
-        {
-            string label;
-            return Labels.TryGetValue(parameter, out label) ? label : parameter.ToString();
-        }
-    }
-
     public class WallTypeSet : APIObject, IEnumerable
     {
         private readonly List<WallType> items;

@@ -103,10 +103,12 @@ namespace ExtentionsSmartBrowser.Tests
         {
             Ui.Answer(f =>
             {
-                if (f.Name == "FormTextParameter")
+                if (f.Name == "FormShowData")
                 {
-                    f.Find<ComboBox>("comboBoxParameter").SelectedItem = "Swing Direction";
-                    f.AcceptButton.PerformClick();
+                    DataGridView grid = f.Find<DataGridView>("dataGrid");
+                    grid.ClearSelection();
+                    grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Parameter"].Value == "Swing Direction").Selected = true;
+                    f.Find<Button>("buttonOK").PerformClick();
                 }
                 else if (f is FormSDConfig)
                 {

@@ -38,12 +38,23 @@ namespace ExtentionsSmartBrowser.Tests
                 }
             };
             Application.Idle += idle;
+            // A form left unanswered fails the test instead of hanging the run.
+            Timer watchdog = new Timer { Interval = 60000 };
+            watchdog.Tick += (s, e) =>
+            {
+                watchdog.Stop();
+                failure = failure ?? new TimeoutException("A form was left open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.Name)));
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close();
+            };
+            watchdog.Start();
             try
             {
                 job();
             }
             finally
             {
+                watchdog.Stop();
+                watchdog.Dispose();
                 Application.Idle -= idle;
             }
             if (failure != null)
