@@ -44,6 +44,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "PlanRadiators", "Radiators under Windows", typeof(PlanRadiatorsCommand));
             AddButton(panel, path, "RecalculateRadiator", "Recalculate Radiator", typeof(RecalculateRadiatorCommand));
             AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
+            AddButton(panel, path, "ResizeWindowsByAssembly", "Resize Windows by Assembly", typeof(ResizeWindowsByAssemblyCommand));
+            AddButton(panel, path, "ResizeAssembliesByWindow", "Resize Assemblies by Window", typeof(ResizeAssembliesByWindowCommand));
+            AddButton(panel, path, "FixWindowAssemblies", "Fix Window Assemblies", typeof(FixWindowAssembliesCommand));
             return Result.Succeeded;
         }
 

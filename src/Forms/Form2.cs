@@ -178,6 +178,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             _commandData = commandData;
             _BIDForm = parentForm;
             _selectedElementsIds = selectedElementsIds;
+            catBrowser.Init(commandData, categoryId, selectedElementsIds, false);
             catBrowser.selectedItemChangedCallBack(itemSelected);
 
             catBrowser.treeAfterSelectCallBack(treeAfterSelect);
@@ -233,7 +234,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 Element elem = _commandData.Application.ActiveUIDocument.Document.get_Element(new ElementId(current));
                 Wall wall = (Wall)elem;
                 // The display strings have their last '.' and what follows removed to build a type
-                // name such as "1200 x 1500". A string with no '.' makes Substring throw.
+                // name such as "1200 x 1500"; a string with no '.' is taken whole.
                 string length = wall.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsValueString();
                 string height = wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsValueString();
                 double Length = (double)ElementInfoCS.GetParameterValue(wall, BuiltInParameter.CURVE_ELEM_LENGTH);
@@ -242,7 +243,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 int lastLength = length.LastIndexOf('.');
                 int lastHeight = height.LastIndexOf('.');
-                string name = length.Substring(0, lastLength) + " x " + height.Substring(0, lastHeight);
+                string name = (lastLength < 0 ? length : length.Substring(0, lastLength)) + " x " + (lastHeight < 0 ? height : height.Substring(0, lastHeight));
                 LocationCurve LocationCurve = wall.Location as LocationCurve;
                 Line wallLine = LocationCurve.Curve as Line;
                 XYZ middle = MyGeometry.GetMiddlePointOfCurve(wallLine);

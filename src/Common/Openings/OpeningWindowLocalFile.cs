@@ -99,7 +99,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                         XYZ windowPoint = MyGeometry.GetLocationPointPoint(windowElement);
 
                         // The window's bounding box limits the candidate walls and existing
-                        // openings to those touching this window.
+                        // openings (other than the window itself) to those touching this window.
                         BoundingBoxIntersectsFilter bbFilter = new BoundingBoxIntersectsFilter(new Outline(boundingBox.Min, boundingBox.Max));
 
                         IList<Element> wallsList = new FilteredElementCollector(currentDocument)
@@ -108,7 +108,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
 
                         IList<Element> openingsList = new FilteredElementCollector(currentDocument)
                                                                 .OfCategory(BuiltInCategory.OST_Windows)
-                                                                .WherePasses(bbFilter).ToList();
+                                                                .WherePasses(bbFilter).Where(o => o.Id != windowElement.Id).ToList();
 
 
                         // Check if exists any empty opening with same type
@@ -194,8 +194,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                                 // internal units.
                                 double doubleWidth = MyUnit.CovertToAPI(floatWidth, currentDocument, UnitType.UT_Length);
                                 double doubleHeight = MyUnit.CovertToAPI(floatHeight, currentDocument, UnitType.UT_Length);
-                                ElementInfoCS.SetParameterValue(selectedFamilySymbolCloned, BuiltInParameter.CASEWORK_WIDTH, doubleHeight);
-                                ElementInfoCS.SetParameterValue(selectedFamilySymbolCloned, BuiltInParameter.CASEWORK_HEIGHT, doubleWidth);
+                                ElementInfoCS.SetParameterValue(selectedFamilySymbolCloned, BuiltInParameter.CASEWORK_WIDTH, doubleWidth);
+                                ElementInfoCS.SetParameterValue(selectedFamilySymbolCloned, BuiltInParameter.CASEWORK_HEIGHT, doubleHeight);
 
 
                             }
@@ -249,8 +249,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                                                 // case the family reads them per instance.
                                                 double instanceWidth = MyUnit.CovertToAPI(floatWidth, currentDocument, UnitType.UT_Length);
                                                 double instanceHeight = MyUnit.CovertToAPI(floatHeight, currentDocument, UnitType.UT_Length);
-                                                ElementInfoCS.SetParameterValue(newDoor, BuiltInParameter.CASEWORK_WIDTH, instanceHeight);
-                                                ElementInfoCS.SetParameterValue(newDoor, BuiltInParameter.CASEWORK_HEIGHT, instanceWidth);
+                                                ElementInfoCS.SetParameterValue(newDoor, BuiltInParameter.CASEWORK_WIDTH, instanceWidth);
+                                                ElementInfoCS.SetParameterValue(newDoor, BuiltInParameter.CASEWORK_HEIGHT, instanceHeight);
                                             }
                                         }
                                     }

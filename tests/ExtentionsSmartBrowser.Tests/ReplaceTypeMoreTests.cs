@@ -1,0 +1,146 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using Xunit;
+
+namespace ExtentionsSmartBrowser.Tests
+{
+    public class ReplaceTypeMoreTests
+    {
+        private const double Mm = 1 / 304.8;
+
+        /// <summary>Chooses the type of that family and name in the browser's list of the dialog.</summary>
+        private static void ChooseType(Form form, string family, string typeName)
+        {
+            ListView list = form.Find<ListView>("familyTypesListView");
+            list.SelectedItems.Clear();
+            list.Items.Cast<ListViewItem>().First(i => i.Text == typeName && i.SubItems[1].Text == family).Selected = true;
+        }
+
+        private static FamilySymbol TypeOf(Document document, Element instance)
+        {
+            return (FamilySymbol)document.GetElement(instance.GetTypeId());
+        }
+
+        private static FamilyInstance[] InstancesOf(Document document, string family)
+        {
+            return document.elements.Values.OfType<FamilyInstance>().Where(i => TypeOf(document, i).Family.Name == family).ToArray();
+        }
+
+        private static int AssemblyOf(Document document, int window)
+        {
+            return document.GetElement(new ElementId(window)).get_Parameter("Window Assembly").AsElementId().IntegerValue;
+        }
+
+        [Fact]
+        public void CurtainWallBecomesAWindowOfItsSizeInTheWallBehind()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Casement Window", "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("ReplaceCurtainWalls", 1951));
+            Document saved = Host.Saved();
+            Assert.Null(saved.GetElement(new ElementId(1951)));
+            FamilyInstance window = InstancesOf(saved, "Casement Window").Single(i => i.Host != null && i.Host.Id.IntegerValue == 1950);
+            Assert.Equal(2000 * Mm, TypeOf(saved, window).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Assert.Equal(2500 * Mm, TypeOf(saved, window).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble(), 3);
+        }
+
+        [Fact]
+        public void WallBecomesAWindowTypeNamedByItsSize()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Casement Window", "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("ReplaceWallsWithWindows", 1952));
+            Document saved = Host.Saved();
+            Assert.Null(saved.GetElement(new ElementId(1952)));
+            FamilyInstance window = InstancesOf(saved, "Casement Window").Single(i => i.Host != null && i.Host.Id.IntegerValue == 1950);
+            Assert.Equal("600 x 1500", TypeOf(saved, window).Name);
+        }
+
+        [Fact]
+        public void ChosenAssemblyIsLinkedInTheWindowsSize()
+        {
+            Ui.Answer(f =>
+            {
+                ListView assemblies = f.Find<ListView>("assemblyListView");
+                assemblies.Items.Cast<ListViewItem>().First(i => i.Text == "Sill 900 x 1200").Selected = true;
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("WindowAssemblies", 1965));
+            Assert.Equal(1956, AssemblyOf(Host.Saved(), 1965));
+        }
+
+        [Fact]
+        public void WindowTakesTheSizeOfItsAssembly()
+        {
+            Host.Press("ResizeWindowsByAssembly", 1965);
+            Document saved = Host.Saved();
+            FamilySymbol type = TypeOf(saved, saved.GetElement(new ElementId(1965)));
+            Assert.Equal(900 * Mm, type.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Assert.Equal(1957, AssemblyOf(saved, 1965));
+        }
+
+        [Fact]
+        public void FixLinksTheAssemblyOfTheWindowsSize()
+        {
+            Host.Press("FixWindowAssemblies", 1965);
+            Assert.Equal(1956, AssemblyOf(Host.Saved(), 1965));
+        }
+
+        [Fact]
+        public void LinkedWindowGetsAnOpeningInTheHostWall()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Opening", "Opening 600 x 600");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("OpeningsLinked"));
+            Document saved = Host.Saved();
+            FamilyInstance opening = InstancesOf(saved, "Opening").Single();
+            Assert.Equal(1950, opening.Host.Id.IntegerValue);
+            Assert.Equal(2.0, ((LocationPoint)opening.Location).Point.X, 6);
+            Assert.Equal(1000 * Mm, TypeOf(saved, opening).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+        }
+
+        [Fact]
+        public void LocalWindowGetsAnOpeningOfItsSize()
+        {
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Window Opening", "Window Opening 600 x 600");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Host.Press("OpeningsLocal"));
+            Document saved = Host.Saved();
+            FamilyInstance opening = InstancesOf(saved, "Window Opening").Single(i => ((LocationPoint)i.Location).Point.X == 20.0);
+            Assert.Equal(1950, opening.Host.Id.IntegerValue);
+            Assert.Equal(1200 * Mm, TypeOf(saved, opening).get_Parameter(BuiltInParameter.CASEWORK_WIDTH).AsDouble(), 3);
+            Assert.Equal(1500 * Mm, TypeOf(saved, opening).get_Parameter(BuiltInParameter.CASEWORK_HEIGHT).AsDouble(), 3);
+        }
+
+        [Fact]
+        public void FamilySearchShowsOnlyTheMatchingFamilies()
+        {
+            try
+            {
+                Ui.AnswerClosingMessages(f =>
+                {
+                    f.Find<TextBox>("textBoxSearch").Text = "casement";
+                    f.Find<Button>("buttonFilter").PerformClick();
+                    ListView list = f.Find<ListView>("familyTypesListView");
+                    Assert.NotEmpty(list.Items);
+                    Assert.All(list.Items.Cast<ListViewItem>(), i => Assert.Equal("Casement Window", i.SubItems[1].Text));
+                    f.Close();
+                }, () => Host.Press("ReplaceType", 52));
+            }
+            finally
+            {
+                File.Delete(PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.ApplicationData.GetFilePath(XMLFamilySearchContolFileName.XmlFileName));
+            }
+        }
+    }
+}
