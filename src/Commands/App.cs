@@ -46,6 +46,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
             AddButton(panel, path, "SortMark", "Sort Mark", typeof(SortMarkCommand));
             AddButton(panel, path, "ModifyElementsGrouping", "Modify Elements Grouping", typeof(ModifyElementsGroupingCommand));
+            AddButton(panel, path, "ResizeWindowsByAssembly", "Resize Windows by Assembly", typeof(ResizeWindowsByAssemblyCommand));
+            AddButton(panel, path, "ResizeAssembliesByWindow", "Resize Assemblies by Window", typeof(ResizeAssembliesByWindowCommand));
+            AddButton(panel, path, "FixWindowAssemblies", "Fix Window Assemblies", typeof(FixWindowAssembliesCommand));
             return Result.Succeeded;
         }
 
