@@ -5,7 +5,7 @@ using Autodesk.Revit.UI.Selection;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
 {
-    public class MyElement
+    public static class MyElement
     {
         public static Element GetElement(Document document, int id)
         {
@@ -17,7 +17,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             return ElementInfoCS.GetObjectTypeAsElement(element);
         }
 
-        public static SpatialElement GetSpatialElement(Element element)
+        public static SpatialElement GetSpatialElement(this Element element)
         {
             return GetSpatialElement(element, true);
         }
@@ -26,7 +26,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         /// The space the element stands in, else its room; with sameProject false the rooms of the
         /// linked documents count too.
         /// </summary>
-        public static SpatialElement GetSpatialElement(Element element, bool sameProject)
+        public static SpatialElement GetSpatialElement(this Element element, bool sameProject)
         {
             List<Document> documents = sameProject ? new List<Document> { element.Document } : DocumentManager.GetAllDocuments(element.Document);
             return (SpatialElement)ElementInfoCS.GetSpace(element, (Definition)null) ?? ElementInfoCS.GetRoom(element, documents);

@@ -7,7 +7,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
     /// <summary>
     /// Geometry helpers on element locations, curves and points.
     /// </summary>
-    public class MyGeometry
+    public static class MyGeometry
     {
         /// <summary>
         /// Draws a model line between the points on a sketch plane through them: horizontal lines on a
@@ -27,7 +27,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             return document.Create.NewModelCurve(document.Application.Create.NewLineBound(start, end), sketchPlane) as ModelLine;
         }
 
-        public static XYZ GetLocationPointPoint(Element element)
+        public static XYZ GetLocationPointPoint(this Element element)
         {
             LocationPoint lp = element.Location as LocationPoint;
             return lp == null ? null : lp.Point;
@@ -94,6 +94,56 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                 }
             }
             return points;
+        }
+
+        /// <summary>
+        /// The points where the curve crosses the faces of the element's solids; the face of each
+        /// point is added to the list at the same position (a null list is made first).
+        /// </summary>
+        public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element, ref List<Face> faces, Autodesk.Revit.ApplicationServices.Application application)
+        {
+            if (faces == null)
+            {
+                faces = new List<Face>();
+            }
+            List<XYZ> points = new List<XYZ>();
+            Options options = application.Create.NewGeometryOptions();
+            options.ComputeReferences = true;
+            GeometryElement geometry = element.get_Geometry(options);
+            if (geometry == null)
+            {
+                return points;
+            }
+            foreach (GeometryObject geometryObject in geometry.Objects)
+            {
+                Solid solid = geometryObject as Solid;
+                if (solid == null)
+                {
+                    continue;
+                }
+                foreach (Face face in solid.Faces)
+                {
+                    IntersectionResultArray results;
+                    if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
+                    {
+                        foreach (IntersectionResult result in results)
+                        {
+                            points.Add(result.XYZPoint);
+                            faces.Add(face);
+                        }
+                    }
+                }
+            }
+            return points;
+        }
+
+        /// <summary>
+        /// The unit vector from the first point to the second; equal points give the zero vector.
+        /// </summary>
+        public static XYZ GetVector(XYZ from, XYZ to)
+        {
+            XYZ vector = to - from;
+            return vector.IsZeroLength() ? XYZ.Zero : vector.Normalize();
         }
 
         public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)

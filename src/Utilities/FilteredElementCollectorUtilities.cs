@@ -9,7 +9,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
     /// Collectors and filters used by the add-in: elements of categories, and elements whose bounding
     /// boxes meet a box, an element's box or a vertical line from a point.
     /// </summary>
-    public class FilteredElementCollectorUtilities
+    public static class FilteredElementCollectorUtilities
     {
         /// <summary>Passes elements of any of the categories (BuiltInCategory values).</summary>
         public static ElementFilter GetCategoriesFilter(ICollection<int> categoryIds)
@@ -33,7 +33,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         }
 
         /// <summary>The smallest outline that holds the box, in model coordinates.</summary>
-        public static Outline GetOutline(BoundingBoxXYZ boundingBox)
+        public static Outline GetOutline(this BoundingBoxXYZ boundingBox)
         {
             Transform t = boundingBox.Transform ?? Transform.Identity;
             List<XYZ> corners = new List<XYZ>();

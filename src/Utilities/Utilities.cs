@@ -45,7 +45,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
     }
 
 
-    public class Serializer
+    public static class Serializer
     {
         #region Public Methods (4) 
 
@@ -87,7 +87,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         /// The argument order is reversed from the file overload (content first, then type), so the
         /// two overloads stay distinct. Invalid XML throws to the caller.
         /// </summary>
-        public static object DeserializeXml(string s, System.Type oSerializationClass)
+        public static object DeserializeXml(this string s, System.Type oSerializationClass)
         {
             System.Xml.Serialization.XmlSerializer oXmlSerializer =
                new System.Xml.Serialization.XmlSerializer(oSerializationClass);

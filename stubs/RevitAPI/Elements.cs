@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Level : Element
+    public partial class Level : Element
     {
         private double elevation;
 
@@ -305,6 +305,7 @@ namespace Autodesk.Revit.DB
             superComponentId = ReadId(x, "superComponent");
             handFlipped = (bool?)x.Attribute("handFlipped") ?? false;
             facingFlipped = (bool?)x.Attribute("facingFlipped") ?? false;
+            workPlaneFlipped = (bool?)x.Attribute("workPlaneFlipped") ?? false;
         }
 
         internal override XElement WriteXml()
@@ -314,6 +315,7 @@ namespace Autodesk.Revit.DB
             if (superComponentId != ElementId.InvalidElementId) x.Add(new XAttribute("superComponent", superComponentId.IntegerValue));
             if (handFlipped) x.Add(new XAttribute("handFlipped", true));
             if (facingFlipped) x.Add(new XAttribute("facingFlipped", true));
+            if (workPlaneFlipped) x.Add(new XAttribute("workPlaneFlipped", true));
             return x;
         }
     }

@@ -92,7 +92,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public static class ElementTransformUtils
+    public static partial class ElementTransformUtils
     {
         public static void MoveElement(Document document, ElementId elementId, XYZ translation)
         {

@@ -5,7 +5,6 @@ using Autodesk.Revit.Exceptions;
 
 using System.Windows.Forms;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.CallApplications;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Diffusers

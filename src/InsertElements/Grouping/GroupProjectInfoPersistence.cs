@@ -28,7 +28,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
 
 		private static string _groupIds_FieldName = "GroupIds";
 
-        public static GroupProjectInfoPersistence Init(Document document, bool initNewOnFailure)
+        public static GroupProjectInfoPersistence Init(Document document, bool initNewOnFailure = true)
         {
             try
             {

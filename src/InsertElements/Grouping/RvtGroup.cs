@@ -12,7 +12,7 @@ using Autodesk.Revit.UI.Selection;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
 {
-    public class RvtGroup
+    public static class RvtGroup
     {
         public const string invalidGroup = "-INVALID_GROUP-";
 
@@ -22,7 +22,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// when the schema, the room or its bounding box is missing. Non-FamilyInstance matches are
         /// added as null.
         /// </summary>
-        public static List<FamilyInstance> GetGroupElementsVG(SpatialElement spatialElement, string groupID)
+        public static List<FamilyInstance> GetGroupElementsVG(this SpatialElement spatialElement, string groupID)
         {
             var lsGApls = new List<FamilyInstance>();
             Schema sch = VGridSchema.GetSchema();
@@ -61,7 +61,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
             return lsGApls;
         }
 
-        public static void MakeGroupSubcomponents(List<InsertedElement> insertedElements, string groupName, VirtualGridInfo gridInfo, SpatialElement spatialElement, GroupToGroupBinding binding, LockedGroupExtendInfo extendInfo)
+        public static void MakeGroupSubcomponents(this List<InsertedElement> insertedElements, string groupName, VirtualGridInfo gridInfo, SpatialElement spatialElement, GroupToGroupBinding binding, LockedGroupExtendInfo extendInfo)
         {
             foreach (var insertedElement in insertedElements)
                 VGridSchema.SetSchemaFieldsSubComponents(insertedElement.Fi, groupName, insertedElement.XIndex, insertedElement.YIndex, Serializer.SerializeXml(gridInfo), spatialElement, binding, extendInfo);
@@ -346,7 +346,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
 
             // The hosting behavior of the reference type decides which insert routine is used.
             // Wall-hosted families are never added here.
-            var pp = fi.Symbol.GetFamilyHostingBehavior();
+            var pp = ElementInfoCS.GetFamilyHostingBehavior(fi.Symbol);
 
             var added = 0;
 
@@ -520,7 +520,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// <summary>
         ///     Get all elements in specified group that have XY indices
         /// </summary>
-        public static List<InsertedElement> GetGroupElementsXY(List<FamilyInstance> groupElements)
+        public static List<InsertedElement> GetGroupElementsXY(this List<FamilyInstance> groupElements)
         {
             var ls = new List<InsertedElement>();
 
@@ -622,7 +622,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// Same bounding-box search as GetGroupElementsVG, but it matches the GroupName field of
         /// the grouping schema.
         /// </summary>
-        public static List<FamilyInstance> GetGroupElements(SpatialElement spatialElement, string groupID)
+        public static List<FamilyInstance> GetGroupElements(this SpatialElement spatialElement, string groupID)
         {
             var lsGApls = new List<FamilyInstance>();
             Schema sch = GroupingSchema.GetSchema();

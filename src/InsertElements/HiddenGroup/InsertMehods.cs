@@ -262,7 +262,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
 		public static Result SelectHddenGroupElementsInSpatialElements( ExternalCommandData commandData )
 		{
 			Document doc = commandData.Application.ActiveUIDocument.Document;
-			ISelectionFilter filter = new FamilyInstanceFilter();
+			ISelectionFilter filter = new Common.SelectionFilter.FamilyInstanceFilter();
 			
 			List< FamilyInstance > items = HiddenGroupUtilities.GetHiddenGroupElementFromSelectionOrPromptMulti( doc, filter );
 			if( items.Count > 0 )

@@ -9,7 +9,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
     /// whose slot is out of range or null get the remaining free points in row-major order. When
     /// free points run out, the leftover elements stay where they are.
     /// </summary>
-    public static void MoveXYElementsToPoints(System.Collections.Generic.List<InsertedElement> groupElements, Autodesk.Revit.DB.XYZ[,] coords)
+    public static void MoveXYElementsToPoints(this System.Collections.Generic.List<InsertedElement> groupElements, Autodesk.Revit.DB.XYZ[,] coords)
     {
       var single = new System.Collections.Generic.List<InsertedElement>();
       // The clone tracks which points are still free; the original array is never changed.
@@ -73,7 +73,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
     /// nearest origin and takes every point whose vector to the seed is almost equal to orientation
     /// or its negation. The row is sorted by distance from origin and removed from the pool.
     /// </summary>
-    public static System.Collections.Generic.List<System.Collections.Generic.List<Autodesk.Revit.DB.XYZ>> GroupByCoords(System.Collections.Generic.List<Autodesk.Revit.DB.FamilyInstance> subComponents, Autodesk.Revit.DB.XYZ origin, Autodesk.Revit.DB.XYZ orientation)
+    public static System.Collections.Generic.List<System.Collections.Generic.List<Autodesk.Revit.DB.XYZ>> GroupByCoords(this System.Collections.Generic.List<Autodesk.Revit.DB.FamilyInstance> subComponents, Autodesk.Revit.DB.XYZ origin, Autodesk.Revit.DB.XYZ orientation)
     {
       var result = new System.Collections.Generic.List<System.Collections.Generic.List<Autodesk.Revit.DB.XYZ>>();
       var allPoints = GetLocationPointsFromSubcomponents(subComponents);
@@ -204,7 +204,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
     /// <summary>
     /// Counts the non-null slots in the grid; unfilled slots hold null.
     /// </summary>
-    public static int GetValidCoordinatesCount(Autodesk.Revit.DB.XYZ[,] coords)
+    public static int GetValidCoordinatesCount(this Autodesk.Revit.DB.XYZ[,] coords)
     {
       var count = 0;
       for (var x = 0; x < coords.GetLength(0); x++)

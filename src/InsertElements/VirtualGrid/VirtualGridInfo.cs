@@ -10,7 +10,6 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.SelectionFilter;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;
 using Autodesk.Revit.UI.Events;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.RAC;
 using System.Xml.Serialization;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.RuleParameters;
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
