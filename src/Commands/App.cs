@@ -44,6 +44,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "PlanRadiators", "Radiators under Windows", typeof(PlanRadiatorsCommand));
             AddButton(panel, path, "RecalculateRadiator", "Recalculate Radiator", typeof(RecalculateRadiatorCommand));
             AddButton(panel, path, "SpaceRectangle", "Space Rectangle", typeof(SpaceRectangleCommand));
+            AddButton(panel, path, "InsertHiddenGroup", "Insert Hidden Group", typeof(InsertHiddenGroupCommand));
+            AddButton(panel, path, "ManageHiddenGroup", "Manage Hidden Group", typeof(ManageHiddenGroupCommand));
+            AddButton(panel, path, "SelectHiddenGroupSameGroup", "Select Same Hidden Group in Space", typeof(SelectHiddenGroupSameGroupCommand));
+            AddButton(panel, path, "SelectHiddenGroupsInSpaces", "Select Hidden Groups in Spaces", typeof(SelectHiddenGroupsInSpacesCommand));
+            AddButton(panel, path, "SelectSameHiddenGroup", "Select Same Hidden Group", typeof(SelectSameHiddenGroupCommand));
+            AddButton(panel, path, "InsertAirTerminalsOnGrid", "Air Terminals on Grid", typeof(InsertAirTerminalsOnGridCommand));
+            AddButton(panel, path, "InsertSprinklersOnGrid", "Sprinklers on Grid", typeof(InsertSprinklersOnGridCommand));
+            AddButton(panel, path, "InsertOnGrid", "Elements on Grid", typeof(InsertOnGridCommand));
+            AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
             return Result.Succeeded;
         }
 

@@ -217,7 +217,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                 return lp.Point;
             }
             LocationCurve lc = element.Location as LocationCurve;
-            return lc == null ? null : lc.Curve.Evaluate(0.5, true);
+            if (lc != null)
+            {
+                return lc.Curve.Evaluate(0.5, true);
+            }
+            // Elements without a location (ceilings, floors) stand where the middle of their box is.
+            BoundingBoxXYZ box = element.get_BoundingBox(null);
+            return box == null ? null : (box.Min + box.Max) / 2;
         }
 
         /// <summary>

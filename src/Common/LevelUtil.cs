@@ -16,20 +16,19 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         }
 
         /// <summary>
-        /// The level at that elevation; when none is there, the nearest level below (or, with
-        /// searchBelow false, above); with exact only a level at that elevation counts.
+        /// The level at that elevation; when none is there and lookForNearest is set, the nearest level
+        /// (with onlyBelow, the nearest one below). Without lookForNearest only a level at that
+        /// elevation counts.
         /// </summary>
-        public static Level GetLevelByElevation(double elevation, bool searchBelow, Document document, bool exact)
+        public static Level GetLevelByElevation(double elevation, bool lookForNearest, Document document, bool onlyBelow)
         {
             var levels = new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>().ToList();
             Level atElevation = levels.FirstOrDefault(l => Math.Abs(l.Elevation - elevation) < 1e-6);
-            if (atElevation != null || exact)
+            if (atElevation != null || !lookForNearest)
             {
                 return atElevation;
             }
-            return searchBelow
-                ? levels.Where(l => l.Elevation < elevation).OrderByDescending(l => l.Elevation).FirstOrDefault()
-                : levels.Where(l => l.Elevation > elevation).OrderBy(l => l.Elevation).FirstOrDefault();
+            return levels.Where(l => !onlyBelow || l.Elevation < elevation).OrderBy(l => Math.Abs(l.Elevation - elevation)).FirstOrDefault();
         }
     }
 }

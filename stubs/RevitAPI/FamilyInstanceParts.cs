@@ -6,7 +6,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class FamilyInstance
     {
-        /// <summary>The instances whose SuperComponent is this one.</summary>
+        /// <summary>The instances whose SuperComponent is this one; null when there are none (as the old API gives).</summary>
         public ElementSet SubComponents
         {
             get
@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
                 {
                     set.Insert(fi);
                 }
-                return set;
+                return set.Size == 0 ? null : set;
             }
         }
     }

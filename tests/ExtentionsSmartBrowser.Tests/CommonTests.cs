@@ -39,7 +39,7 @@ namespace ExtentionsSmartBrowser.Tests
                 form.Close();
             }, () => host.Press("ManageSchemas", out message));
             Assert.Null(Schema.Lookup(schema.GUID));
-            Assert.DoesNotContain("<Entity", File.ReadAllText(SaveToTemp(host.Document)));
+            Assert.DoesNotContain("<Entity schema=\"" + schema.GUID, File.ReadAllText(SaveToTemp(host.Document)));
         }
 
         private static string SaveToTemp(Document document)

@@ -53,8 +53,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
 					commandData.Application.ActiveUIDocument.Selection.Elements.Clear();
 					
 					List<int> cats = new List<int>(){ (int)BuiltInCategory.OST_Sprinklers, (int)BuiltInCategory.OST_DuctTerminal };			                 
-					HashSet<ElementId> catHash = new HashSet<ElementId>();
-					CategoryBrowserForm.FillCategories( commandData.Application.ActiveUIDocument.Document, ref catHash, null, cats );
+					HashSet<ElementId> catHash = new HashSet<ElementId>( cats.Select( c => new ElementId( c ) ) );
 					HashSet<ElementId> familyHash = FormatFamilyHashFromCategoryHash( catHash, doc );
 					
 					
@@ -143,7 +142,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
 		
 		
 		/// <summary>
-		/// Collects the type ids of every FamilySymbol in the given categories, leaving out
+		/// Collects the family ids of every FamilySymbol in the given categories, leaving out
 		/// wall-hosted families, which this tool refuses to place. An empty category set gives an
 		/// empty result.
 		/// </summary>
@@ -161,7 +160,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
 						FamilySymbol fi = ( FamilySymbol ) el;
 						if( ElementInfoCS.GetFamilyHostingBehavior( fi ) != FamilyHostingBehavior.Wall)
 						{
-							familyHash.Add( fi.Id );
+							familyHash.Add( fi.Family.Id );
 						}
 					}
 				}
