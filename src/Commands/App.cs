@@ -49,6 +49,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "ResizeWindowsByAssembly", "Resize Windows by Assembly", typeof(ResizeWindowsByAssemblyCommand));
             AddButton(panel, path, "ResizeAssembliesByWindow", "Resize Assemblies by Window", typeof(ResizeAssembliesByWindowCommand));
             AddButton(panel, path, "FixWindowAssemblies", "Fix Window Assemblies", typeof(FixWindowAssembliesCommand));
+            AddButton(panel, path, "InsertHiddenGroup", "Insert Hidden Group", typeof(InsertHiddenGroupCommand));
+            AddButton(panel, path, "ManageHiddenGroup", "Manage Hidden Group", typeof(ManageHiddenGroupCommand));
+            AddButton(panel, path, "SelectHiddenGroupSameGroup", "Select Same Hidden Group in Space", typeof(SelectHiddenGroupSameGroupCommand));
+            AddButton(panel, path, "SelectHiddenGroupsInSpaces", "Select Hidden Groups in Spaces", typeof(SelectHiddenGroupsInSpacesCommand));
+            AddButton(panel, path, "SelectSameHiddenGroup", "Select Same Hidden Group", typeof(SelectSameHiddenGroupCommand));
+            AddButton(panel, path, "InsertAirTerminalsOnGrid", "Air Terminals on Grid", typeof(InsertAirTerminalsOnGridCommand));
+            AddButton(panel, path, "InsertSprinklersOnGrid", "Sprinklers on Grid", typeof(InsertSprinklersOnGridCommand));
+            AddButton(panel, path, "InsertOnGrid", "Elements on Grid", typeof(InsertOnGridCommand));
+            AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
             return Result.Succeeded;
         }
 
