@@ -7,7 +7,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
     /// <summary>
     /// Geometry helpers on element locations, curves and points.
     /// </summary>
-    public static class MyGeometry
+    public static partial class MyGeometry
     {
         /// <summary>
         /// Draws a model line between the points on a sketch plane through them: horizontal lines on a

@@ -7,7 +7,8 @@
 //   instance's transform places them), direction a FlowDirectionType (default Bidirectional), pressureDrop
 //   in internal units (default 0).
 // - Rule for connections: two connectors of different elements are connected when their origins coincide
-//   (within 1e-6 ft). AllRefs gives the connectors joined to a connector by that rule.
+//   (within 1e-6 ft), except that a pipe placeholder connects only to the elements it was joined with
+//   (MepPlaceholders.cs). AllRefs gives the connectors joined to a connector by that rule.
 // - A MEP curve or family instance belongs to the MEP system its model node names with system="id".
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +55,7 @@ namespace Autodesk.Revit.DB
                 if (Owner.Document == null) return set;
                 foreach (Element e in Owner.Document.elements.Values)
                 {
-                    if (e == Owner) continue;
+                    if (e == Owner || !MEPCurve.Joinable(Owner, e)) continue;
                     foreach (Connector c in e.GetConnectors())
                     {
                         if (c.Origin.IsAlmostEqualTo(Origin, Tolerance)) set.Insert(c);
@@ -141,7 +142,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class MEPCurve : HostObject
+    public partial class MEPCurve : HostObject
     {
         internal FlowDirectionType startDirection = FlowDirectionType.In;
 
@@ -169,12 +170,14 @@ namespace Autodesk.Revit.DB
             base.ReadXml(x);
             string flow = (string)x.Attribute("flow") ?? "Forward";
             startDirection = flow == "Bidirectional" ? FlowDirectionType.Bidirectional : flow == "Backward" ? FlowDirectionType.Out : FlowDirectionType.In;
+            ReadPlaceholder(x);
         }
 
         internal override XElement WriteXml()
         {
             XElement x = base.WriteXml();
             if (startDirection != FlowDirectionType.In) x.Add(new XAttribute("flow", startDirection == FlowDirectionType.Out ? "Backward" : "Bidirectional"));
+            WritePlaceholder(x);
             return x;
         }
     }
@@ -210,7 +213,7 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Plumbing
 {
-    public class Pipe : MEPCurve
+    public partial class Pipe : MEPCurve
     {
         protected internal Pipe() { }
 

@@ -4,7 +4,6 @@ using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Balancing;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.RuleParameters;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker;
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SearchElements;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
 {

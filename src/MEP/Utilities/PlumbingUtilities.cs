@@ -57,7 +57,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Utilities
 					.Select(a => new { MEPCurveItem = a, p10 = a.Line.get_EndPoint(0) })
 					.Select(a => new { MEPCurveItem = a, p11 = a.MEPCurveItem.Line.get_EndPoint(1) })
 					.Select(a => new { MEPCurveItem = a, dist0 = p10.DistanceTo(a.MEPCurveItem.p10) })
-					.Select(a => new { MEPCurveItem = a, dist1 = p10.DistanceTo(a.MEPCurveItem.MEPCurveItem.p11) })
+					.Select(a => new { MEPCurveItem = a, dist1 = p10.DistanceTo(a.MEPCurveItem.p11) })
 					.Select(a => new
 					{
 						MEPCurveItem = a,
@@ -84,7 +84,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Utilities
 					.Select(a => new { MEPCurveItem = a, p0 = a.Line.get_EndPoint(0) })
 					.Select(a => new { MEPCurveItem = a, p1 = a.MEPCurveItem.Line.get_EndPoint(1) })
 					.Select(a => new { MEPCurveItem = a, dist0 = p10.DistanceTo(a.MEPCurveItem.p0) })
-					.Select(a => new { MEPCurveItem = a, dist1 = p10.DistanceTo(a.MEPCurveItem.MEPCurveItem.p1) })
+					.Select(a => new { MEPCurveItem = a, dist1 = p10.DistanceTo(a.MEPCurveItem.p1) })
 					.Select(a => new { MEPCurveItem = a, dist = a.MEPCurveItem.dist0 > a.dist1 ? a.dist1 : a.MEPCurveItem.dist0 })
 					.Where(a => a.dist < 0.001)
 					.Select(a => a.MEPCurveItem.MEPCurveItem.MEPCurveItem.MEPCurveItem.MEPCurveItem.MEPCurveItem);

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Electrical;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
-using BIDTools;
 using Autodesk.Revit.DB.Analysis;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Utilities

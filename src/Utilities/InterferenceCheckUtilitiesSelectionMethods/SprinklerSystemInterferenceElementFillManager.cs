@@ -5,7 +5,6 @@ using System.Linq;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BIDTools;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Utilities;
