@@ -58,12 +58,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "InsertSprinklersOnGrid", "Sprinklers on Grid", typeof(InsertSprinklersOnGridCommand));
             AddButton(panel, path, "InsertOnGrid", "Elements on Grid", typeof(InsertOnGridCommand));
             AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
+            AddButton(panel, path, "ModifyElements", "Modify Elements", typeof(ModifyElementsCommand));
+            AddButton(panel, path, "ModifyElementsModeless", "Modify Elements (Modeless)", typeof(ModifyElementsModelessCommand));
+            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 
         public Result OnShutdown(UIControlledApplication application)
         {
             Common.Controls.SortGrids.GridUpdater.UnregisterUpdater(application.ActiveAddInId);
+            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.UnregisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 

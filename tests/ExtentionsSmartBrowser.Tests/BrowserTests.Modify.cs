@@ -48,8 +48,9 @@ namespace ExtentionsSmartBrowser.Tests
             {
                 ElementBrowserModify2 browser = form.elementBrowser;
                 rows = browser.bidBrowser.dataGridView.Rows.Count;
-                walls = new FilteredElementCollector(browser.commandData.Application.ActiveUIDocument.Document)
-                    .OfCategory(BuiltInCategory.OST_Walls).WhereElementIsNotElementType().Count();
+                // The browser lists the walls of all open documents (the model and its linked model).
+                walls = DocumentManager.GetAllDocuments(browser.commandData.Application.ActiveUIDocument.Document)
+                    .Sum(d => new FilteredElementCollector(d).OfCategory(BuiltInCategory.OST_Walls).WhereElementIsNotElementType().Count());
                 Row(browser, 31).Cells["Mark"].Value = "X31";
                 DataGridView grid = browser.bidBrowser.dataGridView;
                 grid.ClearSelection();

@@ -13,7 +13,6 @@ using Autodesk.Revit.UI.Selection;
 
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;
-using GlobalConstants;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Normatives
 {

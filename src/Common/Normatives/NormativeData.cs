@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Ac.Mui;
 
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;

@@ -28,7 +28,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
         /// </summary>
         private void InitializeComponent()
         {
-            this.dataReader = new PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader.DataReaderControl();
+            this.dataReader = new PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReaderControl();
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();

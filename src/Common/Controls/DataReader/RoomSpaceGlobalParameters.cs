@@ -46,6 +46,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
         /// Revit room parameter field names
         /// </summary>
         public static string parameterName_HVACId = "HVAC ID";
+        /// <summary>
+        /// The key column of room and space tables; it is never written into elements.
+        /// </summary>
+        public static string primaryKeyColumnName = parameterName_HVACId;
         public static string SpecifiedSupplyAirflowSelectedParametersFile = "SpecifiedSupplyAirflowSelectedParameters.xml";
         public static string SpecifiedExaustAirflowSelectedParametersFile = "SpecifiedExaustAirflowSelectedParameters.xml";
 
