@@ -61,6 +61,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "ModifyElements", "Modify Elements", typeof(ModifyElementsCommand));
             AddButton(panel, path, "ModifyElementsModeless", "Modify Elements (Modeless)", typeof(ModifyElementsModelessCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
+            AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
+            AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));
+            AddButton(panel, path, "ShowSystem", "System Elements", typeof(ShowSystemCommand));
+            AddButton(panel, path, "ConnectPlaceholdersTee", "Connect Placeholders at Tee", typeof(ConnectPlaceholdersTeeCommand));
+            AddButton(panel, path, "ConnectPlaceholdersCross", "Connect Placeholders at Cross", typeof(ConnectPlaceholdersCrossCommand));
+            AddButton(panel, path, "CreatePlaceholder", "Create Placeholder", typeof(CreatePlaceholderCommand));
+            AddButton(panel, path, "SprinklerInterference", "Sprinkler Interference", typeof(SprinklerInterferenceCommand));
+            AddButton(panel, path, "FamilyInstanceInterference", "Family Instance Interference", typeof(FamilyInstanceInterferenceCommand));
+            Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 
@@ -68,6 +77,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
         {
             Common.Controls.SortGrids.GridUpdater.UnregisterUpdater(application.ActiveAddInId);
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.UnregisterUpdater(application.ActiveAddInId);
+            Utilities.TrigerUpdater.InterferenceCheckUpdater.UnregisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 

@@ -95,7 +95,7 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetDeletedElementIds() { return deleted; }
     }
 
-    public static class UpdaterRegistry
+    public static partial class UpdaterRegistry
     {
         private class Trigger
         {
