@@ -58,6 +58,17 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "InsertSprinklersOnGrid", "Sprinklers on Grid", typeof(InsertSprinklersOnGridCommand));
             AddButton(panel, path, "InsertOnGrid", "Elements on Grid", typeof(InsertOnGridCommand));
             AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
+            AddButton(panel, path, "DisallowWallJoins", "Disallow Wall Joins", typeof(DisallowWallJoinsCommand));
+            AddButton(panel, path, "DisallowWallJoinsByType", "Disallow Wall Joins by Type", typeof(DisallowWallJoinsByTypeCommand));
+            AddButton(panel, path, "RestoreWallJoins", "Restore Wall Joins", typeof(RestoreWallJoinsCommand));
+            AddButton(panel, path, "AllowWallJoinsOnlyIntersections", "Allow Wall Joins", typeof(AllowWallJoinsOnlyIntersectionsCommand));
+            AddButton(panel, path, "ChangeWallJoinsGap", "Change Wall Gap", typeof(ChangeWallJoinsGapCommand));
+            AddButton(panel, path, "ChangeWallJoinsGapByType", "Change Wall Gap by Type", typeof(ChangeWallJoinsGapByTypeCommand));
+            AddButton(panel, path, "WallJoinsClickShorten", "Shorten Wall Ends", typeof(WallJoinsClickShortenCommand));
+            AddButton(panel, path, "WallJoinsClickLengthen", "Lengthen Wall Ends", typeof(WallJoinsClickLengthenCommand));
+            AddButton(panel, path, "WallJoinsClickReverse", "Reverse Wall Ends", typeof(WallJoinsClickReverseCommand));
+            AddButton(panel, path, "WallJoinsClickChangeGap", "Change Gap at Wall Ends", typeof(WallJoinsClickChangeGapCommand));
+            AddButton(panel, path, "WallJoinsConfiguration", "Wall Joins Configuration", typeof(WallJoinsConfigurationCommand));
             return Result.Succeeded;
         }
 

@@ -216,9 +216,44 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         /// The foot of the perpendicular from the point to the line (unbound lines are taken
         /// without ends).
         /// </summary>
-        public static XYZ GetPointProjected(Line line, XYZ point)
+        public static XYZ GetPointProjected(Curve line, XYZ point)
         {
             return line.Project(point).XYZPoint;
+        }
+
+        /// <summary>
+        /// The point where the line through p0 and p1 meets the plane given by its normal and a
+        /// point on it; null when the line runs parallel to the plane.
+        /// </summary>
+        public static XYZ LinePlaneIntersection(XYZ planeNormal, XYZ planePoint, XYZ p0, XYZ p1)
+        {
+            XYZ direction = p1 - p0;
+            double denominator = planeNormal.DotProduct(direction);
+            if (System.Math.Abs(denominator) < 1e-12)
+            {
+                return null;
+            }
+            double t = planeNormal.DotProduct(planePoint - p0) / denominator;
+            return p0 + direction * t;
+        }
+
+        /// <summary>
+        /// The point where the two lines, taken without ends, cross in plan (at the first line's
+        /// height there); null for parallel lines.
+        /// </summary>
+        public static XYZ GetLinesIntersectionPoint(Line line0, Line line1)
+        {
+            XYZ a = line0.GetEndPoint(0);
+            XYZ d0 = line0.GetEndPoint(1) - a;
+            XYZ b = line1.GetEndPoint(0);
+            XYZ d1 = line1.GetEndPoint(1) - b;
+            double cross = d0.X * d1.Y - d0.Y * d1.X;
+            if (System.Math.Abs(cross) < 1e-12)
+            {
+                return null;
+            }
+            double t = ((b.X - a.X) * d1.Y - (b.Y - a.Y) * d1.X) / cross;
+            return a + d0 * t;
         }
     }
 }

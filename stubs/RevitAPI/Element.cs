@@ -334,7 +334,9 @@ namespace Autodesk.Revit.DB
 
         public override bool Move(XYZ translation)
         {
+            System.Action followJoined = JoinedEndsFollowing(translation);
             Curve = curve.CreateTransformed(Transform.CreateTranslation(translation));
+            followJoined();
             return true;
         }
     }

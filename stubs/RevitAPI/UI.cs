@@ -283,7 +283,16 @@ namespace Autodesk.Revit.UI.Selection
         {
             while (true)
             {
-                ElementId id = NextPick() as ElementId;
+                object pick = NextPick();
+                XYZ point = pick as XYZ;
+                if (point != null)
+                {
+                    // A click at a point picks the element there, and the reference keeps the point.
+                    Element at = PickAtPoint.ElementAt(document, point, filter);
+                    if (at != null) return new Reference(at, point);
+                    continue;
+                }
+                ElementId id = pick as ElementId;
                 Element e = id == null ? null : document.GetElement(id);
                 if (e != null && (filter == null || filter.AllowElement(e)))
                 {
@@ -332,6 +341,11 @@ namespace Autodesk.Revit.DB
             LocationPoint lp = element.Location as LocationPoint;
             LocationCurve lc = element.Location as LocationCurve;
             GlobalPoint = lp != null ? lp.Point : lc != null ? lc.Curve.Evaluate(0.5, true) : XYZ.Zero;
+        }
+
+        internal Reference(Element element, XYZ point) : this(element)
+        {
+            GlobalPoint = point;
         }
 
         public ElementId ElementId { get; private set; }

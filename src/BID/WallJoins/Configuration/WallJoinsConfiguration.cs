@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.NestedObjects;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Ac.Mui;
 using Autodesk.Revit.DB;
