@@ -69,6 +69,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "WallJoinsClickReverse", "Reverse Wall Ends", typeof(WallJoinsClickReverseCommand));
             AddButton(panel, path, "WallJoinsClickChangeGap", "Change Gap at Wall Ends", typeof(WallJoinsClickChangeGapCommand));
             AddButton(panel, path, "WallJoinsConfiguration", "Wall Joins Configuration", typeof(WallJoinsConfigurationCommand));
+            AddButton(panel, path, "CalculateAreas", "Calculate Opening Areas", typeof(CalculateAreasCommand));
+            AddButton(panel, path, "ChooseCategories", "Choose Categories", typeof(ChooseCategoriesCommand));
             return Result.Succeeded;
         }
 

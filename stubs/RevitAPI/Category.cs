@@ -19,7 +19,30 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; private set; }
         public string Name { get; private set; }
         public bool AllowsBoundParameters { get { return true; } }
-        public bool CanAddSubcategory { get { return true; } }
+
+        /// <summary>Model (and line) categories take subcategories; datums, views, rooms, spaces, zones, materials, project information, links and text notes do not.</summary>
+        public bool CanAddSubcategory
+        {
+            get
+            {
+                switch (BuiltInCategory)
+                {
+                    case BuiltInCategory.OST_Levels:
+                    case BuiltInCategory.OST_Grids:
+                    case BuiltInCategory.OST_Views:
+                    case BuiltInCategory.OST_Rooms:
+                    case BuiltInCategory.OST_MEPSpaces:
+                    case BuiltInCategory.OST_HVAC_Zones:
+                    case BuiltInCategory.OST_Materials:
+                    case BuiltInCategory.OST_ProjectInformation:
+                    case BuiltInCategory.OST_RvtLinks:
+                    case BuiltInCategory.OST_TextNotes:
+                        return false;
+                    default:
+                        return true;
+                }
+            }
+        }
         public CategoryNameMap SubCategories { get; private set; }
     }
 
