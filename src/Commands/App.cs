@@ -58,6 +58,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "InsertSprinklersOnGrid", "Sprinklers on Grid", typeof(InsertSprinklersOnGridCommand));
             AddButton(panel, path, "InsertOnGrid", "Elements on Grid", typeof(InsertOnGridCommand));
             AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
+            AddButton(panel, path, "ModifyElements", "Modify Elements", typeof(ModifyElementsCommand));
+            AddButton(panel, path, "ModifyElementsModeless", "Modify Elements (Modeless)", typeof(ModifyElementsModelessCommand));
             AddButton(panel, path, "DisallowWallJoins", "Disallow Wall Joins", typeof(DisallowWallJoinsCommand));
             AddButton(panel, path, "DisallowWallJoinsByType", "Disallow Wall Joins by Type", typeof(DisallowWallJoinsByTypeCommand));
             AddButton(panel, path, "RestoreWallJoins", "Restore Wall Joins", typeof(RestoreWallJoinsCommand));
@@ -71,12 +73,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "WallJoinsConfiguration", "Wall Joins Configuration", typeof(WallJoinsConfigurationCommand));
             AddButton(panel, path, "CalculateAreas", "Calculate Opening Areas", typeof(CalculateAreasCommand));
             AddButton(panel, path, "ChooseCategories", "Choose Categories", typeof(ChooseCategoriesCommand));
+            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 
         public Result OnShutdown(UIControlledApplication application)
         {
             Common.Controls.SortGrids.GridUpdater.UnregisterUpdater(application.ActiveAddInId);
+            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.UnregisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
 
