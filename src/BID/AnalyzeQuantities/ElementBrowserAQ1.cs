@@ -43,7 +43,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 		{
 		}
 
-		public override bool Init(ExternalCommandData commandData, List<Document> allDocuments, List<ElementInfoCS> elements, System.Collections.Generic.HashSet<ElementInfoCS> selectedElements)
+		public override bool Init(System.Windows.Forms.Form ownerForm, ExternalCommandData commandData, List<Document> allDocuments, List<ElementInfoCS> elements, System.Collections.Generic.HashSet<ElementInfoCS> selectedElements)
 		{
 			this.bidBrowser.AfterConfigureParameter += new EventHandler(this.bidBrowser_AfterConfigureParameter);
 			return this.InitNew(commandData, allDocuments, elements, selectedElements);
@@ -208,7 +208,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 			return false;
 		}
 
-		public override bool Init(ExternalCommandData commandData, List<Document> allDocuments, List<ElementInfoCS> elements, System.Collections.Generic.HashSet<ElementInfoCS> selectedElements, SelectCategoryModify2 form)
+		public override bool Init(System.Windows.Forms.Form ownerForm, ExternalCommandData commandData, List<Document> allDocuments, List<ElementInfoCS> elements, System.Collections.Generic.HashSet<ElementInfoCS> selectedElements, SelectCategoryModify2 form)
 		{
 			this.commandData = commandData;
 			this.selectedElements = selectedElements;

@@ -127,7 +127,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
                }
                // If Init fails, the form is never shown. Note that the progress window opened
                // above is not hidden on this path.
-               if(!elementBrowser.Init(_commandData, allDocuments, elements, selectedElements))
+               if(!elementBrowser.Init(this, _commandData, allDocuments, elements, selectedElements))
                {
                     return DialogResult.Cancel;
                }
