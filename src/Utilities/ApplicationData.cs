@@ -32,11 +32,18 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         }
 
         /// <summary>
-        /// The full path of a settings file; a rooted path is kept as it is.
+        /// The full path of a settings file; a rooted path is kept as it is. The folder of a file
+        /// in a sub-folder ("MC/Walls/sp_A.xml") is created when missing.
         /// </summary>
         public static string GetFilePath(string fileName)
         {
-            return Path.IsPathRooted(fileName) ? fileName : Path.Combine(GetFolder(), Serializer.PrepareFileName(fileName));
+            if (Path.IsPathRooted(fileName))
+            {
+                return fileName;
+            }
+            string path = Path.Combine(GetFolder(), Serializer.PrepareFileName(fileName));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            return path;
         }
 
         /// <summary>
