@@ -60,6 +60,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SpecialGrid", "Special Grid", typeof(SpecialGridCommand));
             AddButton(panel, path, "ModifyElements", "Modify Elements", typeof(ModifyElementsCommand));
             AddButton(panel, path, "ModifyElementsModeless", "Modify Elements (Modeless)", typeof(ModifyElementsModelessCommand));
+            AddButton(panel, path, "DataReader", "Data Tables", typeof(DataReaderCommand));
+            AddButton(panel, path, "RoomsData", "Room Data", typeof(RoomsDataCommand));
+            AddButton(panel, path, "SpaceData", "Space Data", typeof(SpaceDataCommand));
+            AddButton(panel, path, "CreateParametersFromTable", "Parameters from Table", typeof(CreateParametersFromTableCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }

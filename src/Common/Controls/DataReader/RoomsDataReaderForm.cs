@@ -318,8 +318,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
                                                                                                        true, 
                                                                                                        false);
           
-          List<string> createdParameters = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.SharedParameters.CreatedParameters;
-          List<string> existedParameters = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.SharedParameters.ExistingParameters;
+          string createdParameters = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.SharedParameters.CreatedParameters;
+          string existedParameters = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.SharedParameters.ExistingParameters;
         }
         else
         {

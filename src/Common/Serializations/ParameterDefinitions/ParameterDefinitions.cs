@@ -7,7 +7,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.Parame
     using System.IO;
     using System.Linq;
     using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader;
-    using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReaderData;
+    using static PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReaderData;
     using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Normatives;
     using PelreLia.Revit.BID.ExtentionsSmartBrowser.Export;
     using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
