@@ -65,6 +65,18 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void SpaceDataCreatesTheMissingSpaceParameters()
+        {
+            Result result = Press("SpaceData", Table("Spaces.SN_0.PN_2.PG_DATA.OST_MEPSpaces.txt"), (form, dataReader) =>
+            {
+                form.Find<Button>("buttonCreateProjectParameters").PerformClick();
+                form.Find<Button>("buttonOk").PerformClick();
+            });
+            Assert.Equal(Result.Succeeded, result);
+            Assert.NotNull(Host.Saved().GetElement(new ElementId(1001)).LookupParameter("Supply Rate"));
+        }
+
+        [Fact]
         public void ParametersFromTableWritesTheRowIntoProjectInformation()
         {
             Result result = Press("CreateParametersFromTable", Table("Project.SN_0.PN_2.PG_DATA.OST_ProjectInformation.txt"), (form, dataReader) =>
