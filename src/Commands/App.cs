@@ -73,6 +73,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "WallJoinsConfiguration", "Wall Joins Configuration", typeof(WallJoinsConfigurationCommand));
             AddButton(panel, path, "CalculateAreas", "Calculate Opening Areas", typeof(CalculateAreasCommand));
             AddButton(panel, path, "ChooseCategories", "Choose Categories", typeof(ChooseCategoriesCommand));
+            AddButton(panel, path, "DataReader", "Data Tables", typeof(DataReaderCommand));
+            AddButton(panel, path, "RoomsData", "Room Data", typeof(RoomsDataCommand));
+            AddButton(panel, path, "SpaceData", "Space Data", typeof(SpaceDataCommand));
+            AddButton(panel, path, "CreateParametersFromTable", "Parameters from Table", typeof(CreateParametersFromTableCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
             AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));
