@@ -3,7 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.MyComboBox;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands

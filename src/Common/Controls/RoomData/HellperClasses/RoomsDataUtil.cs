@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.CalculatingHeights;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.HellperClasses
 {
