@@ -4,13 +4,9 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.ExResApp;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Boq2;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.TableController;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2;
 
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.CallApplications;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.CategoryConfiguration.ConfigurationControllers
 {
