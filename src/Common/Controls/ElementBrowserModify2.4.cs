@@ -200,6 +200,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             menu.Items.Add(new ToolStripSeparator());
             miCopy = AddMenuItem(menu, "miCopy", miCopy_Click);
             miPaste = AddMenuItem(menu, "miPaste", miPaste_Click);
+            menuItemCopyValue = AddMenuItem(menu, "menuItemCopyValue", menuItemCopyValue_Click);
             miCalculateValue = AddMenuItem(menu, "miCalculateValue", miCalculateValue_Click_NEW);
             miCreateBluePrint = AddMenuItem(menu, "miCreateBluePrint", miCreateBluePrint_Click);
             menuItemShowGeneralParameterCreationForm = AddMenuItem(menu, "menuItemShowGeneralParameterCreationForm", menuItemShowGeneralParameterCreationForm_Click);

@@ -395,6 +395,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                 GridContextMenu.Items.Insert(index++, this.menuItemReplaceCurtainWallWithWindow);
             }
 
+            // The wall-join items (declared above) are created here, so that the Opening handler finds them.
+            this.menuItemWallJoins = new ToolStripMenuItem(Localization.GetString("menuItemWallJoins")) { Name = "menuItemWallJoins" };
+            this.menuItemAllowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEnd"), null, this.menuItemAllowWallJoinsAtEnd_Click, "menuItemAllowWallJoinsAtEnd");
+            this.menuItemDisallowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEnd"), null, this.menuItemDisallowWallJoinsAtEnd_Click, "menuItemDisallowWallJoinsAtEnd");
+            this.menuItemAllowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemAllowWallJoinsAtEndOnlyIntersections" };
+            this.menuItemDisallowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemDisallowWallJoinsAtEndOnlyIntersections" };
+            this.menuItemWallJoins.DropDownItems.AddRange(new ToolStripItem[] { this.menuItemAllowWallJoinsAtEnd, this.menuItemDisallowWallJoinsAtEnd, this.menuItemAllowWallJoinsAtEndOnlyIntersections, this.menuItemDisallowWallJoinsAtEndOnlyIntersections });
+            GridContextMenu.Items.Insert(index++, this.menuItemWallJoins);
                System.Windows.Forms.ToolStripSeparator menuItemSeparator = new System.Windows.Forms.ToolStripSeparator();
             menuItemSeparator.Size = new System.Drawing.Size(203, 6);
             menuItemSeparator.Name = "menuItemSeparator";
