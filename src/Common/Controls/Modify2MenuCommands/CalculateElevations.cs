@@ -43,12 +43,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
 
                 Parameter parameter = element.get_Parameter(parameterName);
 
-                // Elements without the parameter, with a read-only one or with a non-Number type
-                // are skipped silently and still use a progress step.
+                // Elements without the parameter, with a read-only one or with a type other than
+                // Number or Length are skipped silently and still use a progress step.
                 if (
                     parameter != null
                     && !parameter.IsReadOnly
-                    && parameter.Definition.ParameterType == ParameterType.Number
+                    && (parameter.Definition.ParameterType == ParameterType.Number || parameter.Definition.ParameterType == ParameterType.Length)
                     )
                 {
                       // Stays 0 when the code matches no case, and that 0 is still written.

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using Xunit;
+
+namespace ExtentionsSmartBrowser.Tests
+{
+    /// <summary>
+    /// The Modify browser's grid commands, reached as a user does: the ModifyElements button with a
+    /// selection, rows selected in the grid and an item of the grid's context menu.
+    /// </summary>
+    public class GridCommandsTests
+    {
+        /// <summary>
+        /// Presses ModifyElements with the selection. Each browser form that opens goes to the next
+        /// of the browser handlers (a refresh opens a new one); other forms go to the dialog handler.
+        /// </summary>
+        private static Result Modify(Action<Form> dialogs, int[] selection, params Action<MODIFY2_TEST>[] browsers)
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*.xml", SearchOption.AllDirectories)
+                .Where(f => Path.GetFileName(f).StartsWith("sp_") || Path.GetFileName(f).StartsWith("grouping_")))
+            {
+                File.Delete(file);
+            }
+            Result result = Result.Failed;
+            int next = 0;
+            Ui.Answer(f =>
+            {
+                MODIFY2_TEST form = f as MODIFY2_TEST;
+                if (form != null)
+                    browsers[next++](form);
+                else if (f.GetType().Name.Contains("MessageBox"))
+                    f.Close();
+                else
+                    dialogs(f);
+            }, () => result = Host.Press("ModifyElements", selection));
+            return result;
+        }
+
+        /// <summary>Selects the rows of the elements (all rows without ids) and clicks the menu item (found at any depth).</summary>
+        private static void Click(MODIFY2_TEST form, string item, params int[] ids)
+        {
+            DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+            grid.ClearSelection();
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                if (ids.Length == 0 || ids.Contains(((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element.Id.IntegerValue))
+                    row.Selected = true;
+            }
+            ContextMenuStrip menu = Ui.OpenContextMenu(grid);
+            ToolStripItem found = Find(menu.Items, item) ?? throw new InvalidOperationException("No menu item " + item);
+            menu.Close();
+            found.PerformClick();
+        }
+
+        private static ToolStripItem Find(ToolStripItemCollection items, string name)
+        {
+            foreach (ToolStripItem i in items)
+            {
+                if (i.Name == name) return i;
+                ToolStripMenuItem parent = i as ToolStripMenuItem;
+                ToolStripItem child = parent == null ? null : Find(parent.DropDownItems, name);
+                if (child != null) return child;
+            }
+            return null;
+        }
+
+        /// <summary>Picks the row of the list dialog whose cells hold the text, then OK.</summary>
+        private static void Pick(Form dialog, string text)
+        {
+            DataGridView grid = dialog.Find<DataGridView>("dataGrid");
+            grid.ClearSelection();
+            grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells.Cast<DataGridViewCell>().Any(c => text.Equals(c.Value as string))).Selected = true;
+            dialog.Find<Button>("buttonOK").PerformClick();
+        }
+
+        private static string Text(Document document, int id, string parameter)
+        {
+            return document.GetElement(new ElementId(id)).LookupParameter(parameter).AsString();
+        }
+
+        /// <summary>Answers the list dialogs with the picks in order; a connections dialog is answered with good cooperation.</summary>
+        private static Action<Form> Answers(params string[] picks)
+        {
+            Queue<string> queue = new Queue<string>(picks);
+            return d =>
+            {
+                if (d.Name == "DefineConnectionsForm")
+                {
+                    d.Find<CheckBox>("checkBoxGoodCooperation").Checked = true;
+                    d.Find<Button>("buttonOK").PerformClick();
+                }
+                else
+                {
+                    Pick(d, queue.Dequeue());
+                }
+            };
+        }
+
+        [Fact]
+        public void FramingGetsGridMarksCoordinatesElevationsAndConnections()
+        {
+            Result result = Modify(Answers("Start Location Mark", "End Location Mark", "Coordinates", "Top Elevation"), new[] { 2302, 2303 },
+                form =>
+                {
+                    Click(form, "menuItemSetFramingLocationMarkStart");
+                    Click(form, "menuItemSetFramingLocationMarkEnd");
+                    Click(form, "menuItemProjectByStartPoint");
+                    Click(form, "menuItemCalculateElevationsProjectTop");
+                    Click(form, "menuItemDefineConnections");
+                },
+                form => form.buttonOK.PerformClick());
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            // Beam 2302 runs from grid 5 to grid 1 over column 2306 and carries beam 2303, whose end is free.
+            Assert.Equal("5", Text(saved, 2302, "Start Location Mark"));
+            Assert.Equal("1", Text(saved, 2302, "End Location Mark"));
+            Assert.Equal(" ", Text(saved, 2303, "End Location Mark"));
+            Assert.Equal("3048.000; 7620.000; 3000.000", Text(saved, 2302, "Coordinates"));
+            Assert.Equal(9.84252, saved.Value(2303, "Top Elevation"), 4);
+            Func<int, string, int> connection = (id, p) => saved.GetElement(new ElementId(id)).LookupParameter(p).AsInteger();
+            Assert.Equal(new[] { 1, 1, 1, 2 }, new[] { connection(2302, "Moment Connection Start"), connection(2302, "Moment Connection End"),
+                connection(2303, "Moment Connection Start"), connection(2303, "Moment Connection End") });
+        }
+    }
+}
