@@ -129,5 +129,28 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(new[] { 1, 1, 1, 2 }, new[] { connection(2302, "Moment Connection Start"), connection(2302, "Moment Connection End"),
                 connection(2303, "Moment Connection Start"), connection(2303, "Moment Connection End") });
         }
+
+        [Fact]
+        public void HostedDoorsGetHostMarkOrientationAndArea()
+        {
+            Result result = Modify(Answers("Host Mark", "Orientation", "Opening Area"), new[] { 2321, 2322 },
+                form =>
+                {
+                    Click(form, "menuItemCopyHostElementMark");
+                    Click(form, "menuItemCalculateOrientation");
+                    Click(form, "menuItemCalculateAreas");
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            // Both doors stand in wall W2320, drawn along +X (its exterior faces south); a door is 0.9 m x 2.1 m.
+            foreach (int id in new[] { 2321, 2322 })
+            {
+                Assert.Equal("W2320", Text(saved, id, "Host Mark"));
+                Assert.Equal("S", Text(saved, id, "Orientation"));
+                Assert.Equal(0.9 * 2.1 / (0.3048 * 0.3048), saved.Value(id, "Opening Area"), 3);
+            }
+        }
     }
 }
