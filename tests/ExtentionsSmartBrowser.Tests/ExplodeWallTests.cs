@@ -59,7 +59,7 @@ namespace ExtentionsSmartBrowser.Tests
 
         private static List<FamilyInstance> Beams(Document document)
         {
-            return All<FamilyInstance>(document).Where(f => f.Category.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming).ToList();
+            return All<FamilyInstance>(document).Where(f => f.Category.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming && f.Symbol.Family.Name == "Lintel").ToList();
         }
 
         [Fact]

@@ -85,7 +85,7 @@ namespace ExtentionsSmartBrowser.Tests
             return document.GetElement(new ElementId(id)).LookupParameter(parameter).AsString();
         }
 
-        /// <summary>Answers the list dialogs with the picks in order; a connections dialog is answered with good cooperation.</summary>
+        /// <summary>Answers the list dialogs with the picks in order; a connections dialog is answered with good cooperation, the swing settings with OK.</summary>
         private static Action<Form> Answers(params string[] picks)
         {
             Queue<string> queue = new Queue<string>(picks);
@@ -96,8 +96,13 @@ namespace ExtentionsSmartBrowser.Tests
                     d.Find<CheckBox>("checkBoxGoodCooperation").Checked = true;
                     d.Find<Button>("buttonOK").PerformClick();
                 }
+                else if (d.Name == "FormSDConfig")
+                {
+                    d.Find<Button>("buttonOK").PerformClick();
+                }
                 else
                 {
+                    if (queue.Count == 0) throw new InvalidOperationException("Unexpected dialog " + d.Name + ": " + d.Text + " " + string.Join(",", d.Controls.Cast<Control>().Select(c => c.Name + "=" + c.Text)));
                     Pick(d, queue.Dequeue());
                 }
             };
@@ -151,6 +156,56 @@ namespace ExtentionsSmartBrowser.Tests
                 Assert.Equal("S", Text(saved, id, "Orientation"));
                 Assert.Equal(0.9 * 2.1 / (0.3048 * 0.3048), saved.Value(id, "Opening Area"), 3);
             }
+        }
+
+        [Fact]
+        public void RoomShowsItsWallsAndSpacesJoinAZone()
+        {
+            List<string> walls = new List<string>();
+            Result rooms = Modify(d =>
+                {
+                    DataGridView grid = d.Find<DataGridView>("dataGrid");
+                    walls.AddRange(grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["WallId"].Value + ":" + ((double)r.Cells["Length"].Value).ToString("F2")
+                        + ":" + ((double)r.Cells["AreaNettoS"].Value).ToString("F2")));
+                    d.Close();
+                }, new[] { 1000 },
+                form =>
+                {
+                    Click(form, "menuItemShowRoomDataLessWall", 1000);
+                    form.buttonOK.PerformClick();
+                });
+            Result spaces = Modify(Answers("Zone 1"), new[] { 1001 },
+                form =>
+                {
+                    Click(form, "menuItemSetZone", 1001);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, rooms);
+            // Room 1000 (5 m x 6 m, 3 m high) has walls 30, 34, 32 and 33; net areas less door 50, door 1602 and window 52, window 1920.
+            Assert.Equal(new[] { "30:16.40:141.11", "34:19.69:193.75", "32:16.40:121.74", "33:19.69:174.38" }, walls);
+            Assert.Equal(Result.Succeeded, spaces);
+            Autodesk.Revit.DB.Mechanical.Space space = (Autodesk.Revit.DB.Mechanical.Space)Host.Saved().GetElement(new ElementId(1001));
+            Assert.Equal(2330, space.Zone.Id.IntegerValue);
+        }
+
+        [Fact]
+        public void DoorChangesFamilyTypeAndWritesItsSwing()
+        {
+            Result result = Modify(Answers("900 x 2100 Left", "Swing"), new[] { 2321 },
+                form =>
+                {
+                    Click(form, "menuItemChangeType", 2321);
+                    Click(form, "menuItemSetSwingDirection", 2321);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            FamilyInstance door = (FamilyInstance)saved.GetElement(new ElementId(2321));
+            Assert.Equal(1741, door.Symbol.Id.IntegerValue);
+            // The swing comes from SwingDirection.Write for the new type's IFC operation (the labels are the localization keys).
+            Assert.Equal("SwingDirection_MarkRight", Text(saved, 2321, "Swing"));
         }
     }
 }

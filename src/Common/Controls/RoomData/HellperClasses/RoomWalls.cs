@@ -184,19 +184,25 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.Hel
             {
                 FamilyInstance insert = document.GetElement(id) as FamilyInstance;
                 LocationPoint point = insert == null ? null : insert.Location as LocationPoint;
-                if (point == null || segment.Project(point.Point).Distance > wall.Width / 2 + Tolerance)
+                if (point == null || segment.Project(new XYZ(point.Point.X, point.Point.Y, segment.get_EndPoint(0).Z)).Distance > wall.Width / 2 + Tolerance || insert.Category == null
+                    || (insert.Category.Id.IntegerValue != (int)BuiltInCategory.OST_Doors && insert.Category.Id.IntegerValue != (int)BuiltInCategory.OST_Windows))
                     continue;
-                area += GetSize(document, insert, BuiltInParameter.FAMILY_WIDTH_PARAM) * GetSize(document, insert, BuiltInParameter.FAMILY_HEIGHT_PARAM);
+                area += GetSize(document, insert, BuiltInParameter.FAMILY_WIDTH_PARAM, BuiltInParameter.WINDOW_WIDTH)
+                    * GetSize(document, insert, BuiltInParameter.FAMILY_HEIGHT_PARAM, BuiltInParameter.WINDOW_HEIGHT);
             }
             return area;
         }
 
-        private static double GetSize(Document document, FamilyInstance instance, BuiltInParameter parameter)
+        /// <summary>The door's or the window's size, from the instance or else its type.</summary>
+        private static double GetSize(Document document, FamilyInstance instance, BuiltInParameter doorParameter, BuiltInParameter windowParameter)
         {
-            double value = GetParameterDouble(instance, parameter);
-            if (value <= 0 && instance.Symbol != null)
-                value = GetParameterDouble(instance.Symbol, parameter);
-            return value;
+            foreach (Element element in new Element[] { instance, instance.Symbol })
+            {
+                double value = element == null ? 0 : Math.Max(GetParameterDouble(element, doorParameter), GetParameterDouble(element, windowParameter));
+                if (value > 0)
+                    return value;
+            }
+            return 0;
         }
 
         private static double GetParameterDouble(Element element, BuiltInParameter builtInParameter)
