@@ -1,4 +1,4 @@
-// Stand-in for Revit's API: walls made on faces of masses, and the disposal every element offers.
+// Stand-in for Revit's API: walls made on faces of masses, and the volume of rooms and spaces.
 namespace Autodesk.Revit.DB
 {
     public class FaceWall : HostObject
@@ -6,13 +6,6 @@ namespace Autodesk.Revit.DB
         protected internal FaceWall() { }
 
         internal override BuiltInCategory DefaultCategory { get { return BuiltInCategory.OST_Walls; } }
-    }
-
-    public partial class Element : System.IDisposable
-    {
-        public void Dispose()
-        {
-        }
     }
 
     public partial class SpatialElement

@@ -43,14 +43,16 @@ namespace ExtentionsSmartBrowser.Tests
             return result;
         }
 
-        /// <summary>Selects the rows of the elements (all rows without ids) and clicks the menu item (found at any depth).</summary>
+        /// <summary>Selects the rows of the active document's elements (all rows without ids) and clicks the menu item (found at any depth).</summary>
         private static void Click(MODIFY2_TEST form, string item, params int[] ids)
         {
             DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
             grid.ClearSelection();
+            Document active = form.elementBrowser.commandData.Application.ActiveUIDocument.Document;
             foreach (DataGridViewRow row in grid.Rows)
             {
-                if (ids.Length == 0 || ids.Contains(((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element.Id.IntegerValue))
+                Element element = ((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element;
+                if (ids.Length == 0 || (element.Document == active && ids.Contains(element.Id.IntegerValue)))
                     row.Selected = true;
             }
             ContextMenuStrip menu = Ui.OpenContextMenu(grid);
@@ -206,6 +208,23 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(1741, door.Symbol.Id.IntegerValue);
             // The swing comes from SwingDirection.Write for the new type's IFC operation (the labels are the localization keys).
             Assert.Equal("SwingDirection_MarkRight", Text(saved, 2321, "Swing"));
+        }
+
+        [Fact]
+        public void WallJoinsAreDisallowedAndAllowedAtBothEnds()
+        {
+            Result result = Modify(Answers(), new[] { 30, 2320 },
+                form =>
+                {
+                    Click(form, "menuItemDisallowWallJoinsAtEnd", 30, 2320);
+                    Click(form, "menuItemAllowWallJoinsAtEnd", 30);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            Func<int, int, bool> allowed = (id, end) => WallUtils.IsWallJoinAllowedAtEnd((Wall)saved.GetElement(new ElementId(id)), end);
+            Assert.Equal(new[] { true, true, false, false }, new[] { allowed(30, 0), allowed(30, 1), allowed(2320, 0), allowed(2320, 1) });
         }
     }
 }
