@@ -108,6 +108,13 @@ namespace Autodesk.Revit.DB
         private static readonly List<IUpdater> updaters = new List<IUpdater>();
         private static readonly List<Trigger> triggers = new List<Trigger>();
 
+        /// <summary>Revit forgets every updater when it closes; the host calls this after the add-ins' OnShutdown.</summary>
+        internal static void Reset()
+        {
+            updaters.Clear();
+            triggers.Clear();
+        }
+
         public static void RegisterUpdater(IUpdater updater)
         {
             if (IsUpdaterRegistered(updater.GetUpdaterId())) throw new Autodesk.Revit.Exceptions.ArgumentException("The updater is already registered.");

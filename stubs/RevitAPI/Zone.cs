@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public class Zone : Element
+    public partial class Zone : Element
     {
         internal List<ElementId> spaces = new List<ElementId>();
 

@@ -108,6 +108,7 @@ namespace RevitHost
         {
             foreach (IExternalApplication app in started) app.OnShutdown(controlled);
             started.Clear();
+            UpdaterRegistry.Reset();
         }
     }
 }

@@ -42,7 +42,10 @@ namespace ExtentionsSmartBrowser.Tests
         /// <summary>The started add-in with a fresh copy of the example model open.</summary>
         public static HostSession Open()
         {
-            if (session == null) session = new HostSession(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExtentionsSmartBrowser.addin"));
+            // Each test starts the add-in anew, as Revit does at each start: no form or updater of an earlier test is left.
+            if (session != null) session.Shutdown();
+            foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList()) form.Close();
+            session = new HostSession(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExtentionsSmartBrowser.addin"));
             session.Open(RepositoryFile(Path.Combine("examples", "model.xml")));
             return session;
         }

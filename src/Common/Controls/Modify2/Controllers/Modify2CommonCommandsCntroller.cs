@@ -4,29 +4,20 @@ using System.Data;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ModifyElementsMenuItems.CalculateAreasService;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands.CalculateAreas;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.AutoNumber;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.CalculateArea;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands.WallLocationLines;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.HellperClasses;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SwingDirection;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Traffic;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.WallBearing;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Interfaces;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms;
-using PelreLia.Revit.BID.ExtentionsSmartBrowser.Services.DocumentElements;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Ac.Gui.Forms;
 using Ac.Mui;
-using Ac.Revit.BID.Tools4Revit.Services;
 using DataRow = System.Data.DataRow;
 using DataTable = System.Data.DataTable;
 
@@ -404,6 +395,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                 GridContextMenu.Items.Insert(index++, this.menuItemReplaceCurtainWallWithWindow);
             }
 
+            // The wall-join items (declared above) are created here, so that the Opening handler finds them.
+            this.menuItemWallJoins = new ToolStripMenuItem(Localization.GetString("menuItemWallJoins")) { Name = "menuItemWallJoins" };
+            this.menuItemAllowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEnd"), null, this.menuItemAllowWallJoinsAtEnd_Click, "menuItemAllowWallJoinsAtEnd");
+            this.menuItemDisallowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEnd"), null, this.menuItemDisallowWallJoinsAtEnd_Click, "menuItemDisallowWallJoinsAtEnd");
+            this.menuItemAllowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemAllowWallJoinsAtEndOnlyIntersections" };
+            this.menuItemDisallowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemDisallowWallJoinsAtEndOnlyIntersections" };
+            this.menuItemWallJoins.DropDownItems.AddRange(new ToolStripItem[] { this.menuItemAllowWallJoinsAtEnd, this.menuItemDisallowWallJoinsAtEnd, this.menuItemAllowWallJoinsAtEndOnlyIntersections, this.menuItemDisallowWallJoinsAtEndOnlyIntersections });
+            GridContextMenu.Items.Insert(index++, this.menuItemWallJoins);
                System.Windows.Forms.ToolStripSeparator menuItemSeparator = new System.Windows.Forms.ToolStripSeparator();
             menuItemSeparator.Size = new System.Drawing.Size(203, 6);
             menuItemSeparator.Name = "menuItemSeparator";
