@@ -82,6 +82,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "CreatePlaceholder", "Create Placeholder", typeof(CreatePlaceholderCommand));
             AddButton(panel, path, "SprinklerInterference", "Sprinkler Interference", typeof(SprinklerInterferenceCommand));
             AddButton(panel, path, "FamilyInstanceInterference", "Family Instance Interference", typeof(FamilyInstanceInterferenceCommand));
+            AddButton(panel, path, "AnalyseQuantities", "Analyse Quantities", typeof(AnalyseQuantitiesCommand));
             Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }

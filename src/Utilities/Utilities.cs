@@ -208,6 +208,77 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         }
 
         /// <summary>
+        /// Sorts the browser's shown rows (e.Main) by e.Fields into e.Temporary: values that read
+        /// as numbers compare as numbers (2 before 10), the others as text. Each new row is mapped
+        /// to its source row in e.NewOldRows.
+        /// </summary>
+        public static void SortDataNumeric(Common.Controls.ElementBrowserModify2 browser, Common.EventHandlers.BidBrowserSortDataEventArgs e)
+        {
+            System.Collections.Generic.List<System.Data.DataRow> rows = new System.Collections.Generic.List<System.Data.DataRow>();
+            foreach (System.Data.DataRow row in e.Main.Rows)
+            {
+                rows.Add(row);
+            }
+            System.Collections.Generic.List<string> fields = new System.Collections.Generic.List<string>();
+            foreach (string field in e.Fields)
+            {
+                if (e.Main.Columns.Contains(field))
+                {
+                    fields.Add(field);
+                }
+            }
+            // A stable sort: rows equal in every field keep their order.
+            System.Collections.Generic.List<System.Data.DataRow> sorted = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(rows, r => r,
+                System.Collections.Generic.Comparer<System.Data.DataRow>.Create((a, b) =>
+                {
+                    foreach (string field in fields)
+                    {
+                        int result = CompareNumeric(a[field], b[field]);
+                        if (result != 0)
+                        {
+                            return result;
+                        }
+                    }
+                    return 0;
+                })));
+            foreach (System.Data.DataRow row in sorted)
+            {
+                System.Data.DataRow newRow = e.Temporary.NewRow();
+                foreach (System.Data.DataColumn column in e.Main.Columns)
+                {
+                    if (e.Temporary.Columns.Contains(column.ColumnName))
+                    {
+                        newRow[column.ColumnName] = row[column.ColumnName];
+                    }
+                }
+                e.Temporary.Rows.Add(newRow);
+                e.NewOldRows[newRow] = row;
+            }
+            browser.bidBrowser.Sort = e.Fields;
+        }
+
+        private static int CompareNumeric(object a, object b)
+        {
+            string textA = a == null || a is DBNull ? "" : a.ToString();
+            string textB = b == null || b is DBNull ? "" : b.ToString();
+            double numberA, numberB;
+            if (double.TryParse(textA, out numberA) && double.TryParse(textB, out numberB))
+            {
+                return numberA.CompareTo(numberB);
+            }
+            return string.Compare(textA, textB, StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        /// <summary>
+        /// Filters the browser's rows to the tree path of the node (the root shows all); with
+        /// clearSelect the sort is dropped as well.
+        /// </summary>
+        public static void SetRowFilter(Common.Controls.ElementBrowserModify2 browser, System.Windows.Forms.TreeNode node, bool clearSelect)
+        {
+            new Common.Controls.Modify2.Controllers.SortFilterController2("").SetRowFilter(browser.bidBrowser, node, clearSelect);
+        }
+
+        /// <summary>
         /// Makes the elements the document's selection.
         /// </summary>
         public static void SelectElements<T>(UIDocument uiDocument, System.Collections.Generic.IEnumerable<T> elements) where T : Element

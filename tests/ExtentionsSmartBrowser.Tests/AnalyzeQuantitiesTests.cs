@@ -3,6 +3,11 @@ using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations;
+using ElementFilter = PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations.ElementFilter;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Xunit;
 
 namespace ExtentionsSmartBrowser.Tests
@@ -51,6 +56,46 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Contains("Doors", listed);
             Assert.DoesNotContain("Levels", listed);
             Assert.Equal(new[] { "Walls", "Windows" }, message.Split(new[] { ", " }, System.StringSplitOptions.None).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void AnalyseQuantitiesGroupsTheCategoryOfModelAndLinksCountsTotalsAndShowsVaries()
+        {
+            // The user's saved choices: columns Quantity, Length (marked Total) and Mark for walls,
+            // grouped by Type (in the test run's settings folder, which Host sets up).
+            Assert.NotNull(Host.AppData);
+            List<ParameterInfo> columns = new List<ParameterInfo>
+            {
+                new ParameterInfo("res_Quantity", StorageType.Integer, "globalCaptionQuantity"),
+                new ParameterInfo("Length", StorageType.Double, "Length") { KeyValueList = new List<KeyValue> { new KeyValue("Total", "True") } },
+                new ParameterInfo("Mark", StorageType.String, "globalCaptionMark"),
+            };
+            ApplicationData.SerializeXml(columns, "spap_Walls.xml");
+            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
+                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
+            Dictionary<string, object[]> byType = null;
+            try
+            {
+                Ui.Answer(f =>
+                {
+                    byType = f.Find<DataGridView>("dataGridView").Rows.Cast<DataGridViewRow>().ToDictionary(r => "" + r.Cells["Type"].Value,
+                        r => new[] { r.Cells["res_Quantity"].Value, r.Cells["Length"].Value, r.Cells["Mark"].Value });
+                    f.Find<Button>("buttonCancel").PerformClick();
+                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
+            }
+            finally
+            {
+                ApplicationData.DeleteFile("spap_Walls.xml");
+                ApplicationData.DeleteFile("grouping_Default.xml");
+            }
+            // Interior - 150: walls 34 (6 m, "W34") and 1600 (10 m, no mark).
+            Assert.Equal(2, byType["Interior - 150"][0]);
+            Assert.Equal("16000", "" + byType["Interior - 150"][1]);
+            Assert.Equal("globalCaptionVaries", byType["Interior - 150"][2]);
+            // The linked model's wall has its own type.
+            Assert.Equal(1, byType["Generic - 200"][0]);
+            // Every wall of the model (27) and of the link (1) is counted once.
+            Assert.Equal(28, byType.Values.Sum(v => (int)v[0]));
         }
     }
 }

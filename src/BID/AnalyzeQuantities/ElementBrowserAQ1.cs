@@ -126,7 +126,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 			var formShowData = new FormShowData(dt.DefaultView, captionSelectCategories, DataGridViewSelectionMode.FullRowSelect, new[] { false, true }, new[] { 10, 300 }, new[] { "CategoryElement", captionCategory });
 			formShowData.Width = 300;
 			formShowData.EnableDoubleClick();
-			formShowData.dataGrid.MultiSelect = MultiSelect;
+			formShowData.dataGrid.MultiSelect = true;
 			formShowData.ShowDataAfterShown += new EventHandler(this.FormShowData_FormAfterShown);
 			formShowData.ShowDialog();
 			if (formShowData.DialogResult == DialogResult.OK)

@@ -35,6 +35,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
                Undefined = 0,
                RefreshData = 1,
                AdjustView = 2,
+               Refresh = RefreshData,
+               PickOneElement = 3,
           }
 
           public FormAnalyseQuantities1()

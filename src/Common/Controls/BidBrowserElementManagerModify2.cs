@@ -48,6 +48,19 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             _bidBrowser.DataGridView.SelectionChanged += DataGridView_SelectionChanged;
         }
 
+        /// <summary>
+        /// Adds "Select in model" to the grid's menu: the elements of the selected rows become the
+        /// model's selection and the view is redrawn.
+        /// </summary>
+        public void GenerateMenuDl()
+        {
+            ToolStripMenuItem menuItem = new ToolStripMenuItem();
+            menuItem.Name = "menuItemSelectInModel";
+            menuItem.Text = Ac.Mui.Localization.GetString("menuItemSelectInModel");
+            menuItem.Click += (sender, e) => SelectElementsInProject(true);
+            _bidBrowser.GridContextMenu.Items.Add(menuItem);
+        }
+
         public bool SelectInModel
         {
             get { return _checkBoxSelectInModel != null && _checkBoxSelectInModel.Checked; }

@@ -62,4 +62,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations
             return Key + "=" + Value;
         }
     }
+
+    /// <summary>
+    /// KeyValue's list helpers as extension methods (a class with instances cannot hold them).
+    /// </summary>
+    public static class KeyValueListExtensions
+    {
+        public static bool GetItemValueAsBoolean(this List<KeyValue> list, string key)
+        {
+            return KeyValue.GetItemValueAsBoolean(list, key);
+        }
+    }
 }
