@@ -1,8 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations;
+using ElementFilter = PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializations.ElementFilter;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Xunit;
 
 namespace ExtentionsSmartBrowser.Tests
@@ -51,6 +57,48 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Contains("Doors", listed);
             Assert.DoesNotContain("Levels", listed);
             Assert.Equal(new[] { "Walls", "Windows" }, message.Split(new[] { ", " }, System.StringSplitOptions.None).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void AnalyseQuantitiesGroupsTheCategoryOfModelAndLinksCountsTotalsAndShowsVaries()
+        {
+            // The user's saved choices: columns Quantity, Length (marked Total) and Mark for walls,
+            // grouped by Type (in the test run's settings folder, which Host sets up).
+            Assert.NotNull(Host.AppData);
+            List<ParameterInfo> columns = new List<ParameterInfo>
+            {
+                new ParameterInfo("res_Quantity", StorageType.Integer, "globalCaptionQuantity"),
+                new ParameterInfo("Length", StorageType.Double, "Length") { KeyValueList = new List<KeyValue> { new KeyValue("Total", "True") } },
+                new ParameterInfo("Mark", StorageType.String, "globalCaptionMark"),
+            };
+            ApplicationData.SerializeXml(columns, "spap_Walls.xml");
+            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
+                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
+            Dictionary<string, object[]> byType = null;
+            try
+            {
+                Ui.Answer(f =>
+                {
+                    byType = f.Find<DataGridView>("dataGridView").Rows.Cast<DataGridViewRow>().ToDictionary(r => "" + r.Cells["Type"].Value,
+                        r => new[] { r.Cells["res_Quantity"].Value, r.Cells["Length"].Value, r.Cells["Mark"].Value });
+                    f.Find<Button>("buttonCancel").PerformClick();
+                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
+            }
+            finally
+            {
+                ApplicationData.DeleteFile("spap_Walls.xml");
+                ApplicationData.DeleteFile("grouping_Default.xml");
+            }
+            // Interior - 150: every wall of that type, its lengths totalled in millimetres, marks differing.
+            Document model = Host.Saved();
+            List<Wall> interior = new FilteredElementCollector(model).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Interior - 150").ToList();
+            Assert.Equal(interior.Count, byType["Interior - 150"][0]);
+            Assert.Equal("" + Math.Round(interior.Sum(w => ((LocationCurve)w.Location).Curve.Length) * 304.8), "" + byType["Interior - 150"][1]);
+            Assert.Equal("globalCaptionVaries", byType["Interior - 150"][2]);
+            // The linked model's wall has its own type.
+            Assert.Equal(1, byType["Generic - 200"][0]);
+            // Every wall of the model and of the link is counted once.
+            Assert.Equal(new FilteredElementCollector(model).OfClass(typeof(Wall)).GetElementCount() + 1, byType.Values.Sum(v => (int)v[0]));
         }
     }
 }
