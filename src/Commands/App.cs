@@ -77,6 +77,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "RoomsData", "Room Data", typeof(RoomsDataCommand));
             AddButton(panel, path, "SpaceData", "Space Data", typeof(SpaceDataCommand));
             AddButton(panel, path, "CreateParametersFromTable", "Parameters from Table", typeof(CreateParametersFromTableCommand));
+            AddButton(panel, path, "Normatives", "Normatives", typeof(NormativesCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
             AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));
