@@ -78,6 +78,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SpaceData", "Space Data", typeof(SpaceDataCommand));
             AddButton(panel, path, "CreateParametersFromTable", "Parameters from Table", typeof(CreateParametersFromTableCommand));
             AddButton(panel, path, "Normatives", "Normatives", typeof(NormativesCommand));
+            AddButton(panel, path, "ProjectParameters", "Project Parameters", typeof(ProjectParametersCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
             AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));

@@ -32,5 +32,19 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("EN", info.LookupParameter("Calculation Standard").AsString());
             Assert.Equal(-24, info.LookupParameter("Outdoor Design Temperature").AsDouble(), 6);
         }
+
+        [Fact]
+        public void ProjectParametersCreatesTheDefinitionsAndTheNormativeRow()
+        {
+            Result result = Result.Failed;
+            Ui.AnswerClosingMessages(f => f.Close(), () => result = Host.Press("ProjectParameters"));
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            Element room = saved.GetElement(new ElementId(60));
+            Assert.NotNull(room.LookupParameter("Zone Code"));
+            Assert.NotNull(room.LookupParameter("Heat Gain per Area"));
+            Assert.Equal("V2", room.LookupParameter("Ventilation Class").AsString());
+            Assert.NotNull(saved.GetElement(new ElementId(1001)).LookupParameter("Heat Gain per Area"));
+        }
     }
 }
