@@ -79,6 +79,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "CreateParametersFromTable", "Parameters from Table", typeof(CreateParametersFromTableCommand));
             AddButton(panel, path, "Normatives", "Normatives", typeof(NormativesCommand));
             AddButton(panel, path, "ProjectParameters", "Project Parameters", typeof(ProjectParametersCommand));
+            AddButton(panel, path, "InsertSpaces", "Insert Spaces", typeof(InsertSpacesCommand));
+            AddButton(panel, path, "PlaceSpace", "Place Space", typeof(PlaceSpaceCommand));
+            AddButton(panel, path, "SpacesForSelectedRooms", "Spaces for Selected Rooms", typeof(SpacesForSelectedRoomsCommand));
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
             AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Category : APIObject
+    public partial class Category : APIObject
     {
         internal Category(BuiltInCategory builtIn, string name)
         {

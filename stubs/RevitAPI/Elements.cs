@@ -118,6 +118,7 @@ namespace Autodesk.Revit.DB
             scale = (int?)x.Attribute("scale") ?? 100;
             string h = (string)x.Attribute("hidden");
             hidden = new System.Collections.Generic.HashSet<int>(string.IsNullOrEmpty(h) ? new int[0] : h.Split(',').Select(int.Parse));
+            ReadCategoryVisibility(x);
         }
 
         internal override XElement WriteXml()
@@ -125,6 +126,7 @@ namespace Autodesk.Revit.DB
             XElement x = base.WriteXml();
             x.Add(new XAttribute("viewType", viewType.ToString()), new XAttribute("scale", scale));
             if (hidden.Count > 0) x.Add(new XAttribute("hidden", string.Join(",", hidden.OrderBy(i => i))));
+            WriteCategoryVisibility(x);
             return x;
         }
     }
