@@ -33,6 +33,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "DrawTable", "Draw Table", typeof(DrawTableCommand));
             AddButton(panel, path, "CostReport", "Cost Report", typeof(CostReportCommand));
             AddButton(panel, path, "ExportToMSProject", "Export to MS Project", typeof(ExportToMSProjectCommand));
+            AddButton(panel, path, "ApplyKeyNote", "Apply Keynote", typeof(ApplyKeyNoteCommand));
+            AddButton(panel, path, "ChartFormula", "Chart Formula", typeof(ChartFormulaCommand));
+            AddButton(panel, path, "TestConnectorInfo", "Test Connector Info", typeof(TestConnectorInfoCommand));
+            AddButton(panel, path, "AnalyticalOpenings", "Analytical Openings", typeof(AnalyticalOpeningsCommand));
+            AddButton(panel, path, "StoreDataInWall", "Store Data In Wall", typeof(StoreDataInWallCommand));
             return Result.Succeeded;
         }
 

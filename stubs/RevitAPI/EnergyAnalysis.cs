@@ -81,7 +81,7 @@ namespace Autodesk.Revit.DB.Analysis
         }
     }
 
-    public class EnergyAnalysisDetailModel : Element
+    public partial class EnergyAnalysisDetailModel : Element
     {
         private readonly List<EnergyAnalysisOpening> openings = new List<EnergyAnalysisOpening>();
 

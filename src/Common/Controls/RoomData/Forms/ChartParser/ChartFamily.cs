@@ -275,7 +275,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.For
             MyPoint linear = Regression.LinearRegression(myPoints);
 
             // The formula sent to Revit keeps full precision. Dividing by the Length Help
-            // parameter, set to 1, turns the length into a unitless number that log can take.
+            // parameter, set to 1 mm, turns the length into a number of mm that log can take.
             string bFormula = linear.X + " " + linear.Y + " * log(" + GlobalParameters.ductWidthParameterName + "/ Length Help)";
 
             // Rounded to 4 places for display only; the stored formula is the full-precision one
@@ -388,9 +388,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.For
                     try
                     {
                         familyMng.AddParameter(GlobalParameters.LengthHelpParameterName, BuiltInParameterGroup.INVALID, ParameterType.Length, false);
-                        // Length Help must equal 1 so that dividing by it leaves the width's
-                        // number unchanged in the log term.
-                        this.WriteParameterToAllTypes(doc, GlobalParameters.LengthHelpParameterName, 1);
+                        // Length Help is 1 mm, so that dividing by it gives the width in mm in
+                        // the log term, as the B regression takes it.
+                        this.WriteParameterToAllTypes(doc, GlobalParameters.LengthHelpParameterName, MyUnit.CovertToAPI(1, DisplayUnitType.DUT_MILLIMETERS));
                     }
                     catch (System.Exception ex)
                     {
