@@ -29,7 +29,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "AutoSortGrids", "Auto Sort Grids", typeof(AutoSortGridsCommand));
             AddButton(panel, path, "SwingDirection", "Swing Direction", typeof(SwingDirectionCommand));
             AddButton(panel, path, "HandFlip", "Hand Flip", typeof(HandFlipCommand));
-            Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
             AddButton(panel, path, "DrawTable", "Draw Table", typeof(DrawTableCommand));
             AddButton(panel, path, "CostReport", "Cost Report", typeof(CostReportCommand));
             AddButton(panel, path, "ExportToMSProject", "Export to MS Project", typeof(ExportToMSProjectCommand));
@@ -82,7 +81,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "InsertSpaces", "Insert Spaces", typeof(InsertSpacesCommand));
             AddButton(panel, path, "PlaceSpace", "Place Space", typeof(PlaceSpaceCommand));
             AddButton(panel, path, "SpacesForSelectedRooms", "Spaces for Selected Rooms", typeof(SpacesForSelectedRoomsCommand));
-            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             AddButton(panel, path, "SelectSystem", "Select System", typeof(SelectSystemCommand));
             AddButton(panel, path, "SelectSystemWithoutEnds", "Select System without Ends", typeof(SelectSystemWithoutEndsCommand));
             AddButton(panel, path, "ShowSystem", "System Elements", typeof(ShowSystemCommand));
@@ -92,6 +90,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SprinklerInterference", "Sprinkler Interference", typeof(SprinklerInterferenceCommand));
             AddButton(panel, path, "FamilyInstanceInterference", "Family Instance Interference", typeof(FamilyInstanceInterferenceCommand));
             AddButton(panel, path, "AnalyseQuantities", "Analyse Quantities", typeof(AnalyseQuantitiesCommand));
+            AddButton(panel, path, "ApplyKeyNote", "Apply Keynote", typeof(ApplyKeyNoteCommand));
+            AddButton(panel, path, "ChartFormula", "Chart Formula", typeof(ChartFormulaCommand));
+            AddButton(panel, path, "TestConnectorInfo", "Test Connector Info", typeof(TestConnectorInfoCommand));
+            AddButton(panel, path, "AnalyticalOpenings", "Analytical Openings", typeof(AnalyticalOpeningsCommand));
+            AddButton(panel, path, "StoreDataInWall", "Store Data In Wall", typeof(StoreDataInWallCommand));
+            Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
+            Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }
