@@ -35,5 +35,19 @@ namespace ExtentionsSmartBrowser.Tests
             Curve curve = ((LocationCurve)Host.Saved().GetElement(new ElementId(2102)).Location).Curve;
             Assert.True(curve.GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
         }
+
+        [Fact]
+        public void CreatePlaceholderMakesAPlaceholderLikeTheSelectedPipeBetweenThePickedPoints()
+        {
+            HostSession host = Host.Open();
+            host.QueuePick(new XYZ(0, 0, 0));
+            host.QueuePick(new XYZ(5, 0, 0));
+            Assert.Equal(Result.Succeeded, Press(host, "CreatePlaceholder", 2220));
+            Autodesk.Revit.DB.Plumbing.Pipe created = new FilteredElementCollector(Host.Saved()).OfClass(typeof(Autodesk.Revit.DB.Plumbing.Pipe))
+                .Cast<Autodesk.Revit.DB.Plumbing.Pipe>().Single(p => ((LocationCurve)p.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(5, 0, 0)));
+            Assert.True(created.IsPlaceholder);
+            Assert.Equal(2200, created.GetTypeId().IntegerValue);
+            Assert.Equal(0.164, created.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble(), 6);
+        }
     }
 }
