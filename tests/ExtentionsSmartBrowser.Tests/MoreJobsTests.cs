@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Configuration;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using RevitHost;
@@ -48,6 +50,21 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.True(created.IsPlaceholder);
             Assert.Equal(2200, created.GetTypeId().IntegerValue);
             Assert.Equal(0.164, created.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble(), 6);
+        }
+
+        [Fact]
+        public void FamilyInstanceInterferenceListsTheSelectedInstanceAndWhatClashesWithIt()
+        {
+            List<int> rows = new List<int>();
+            Ui.Answer(form =>
+            {
+                MODIFY2_TEST browser = form as MODIFY2_TEST;
+                if (browser == null) return;
+                rows.AddRange(browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue));
+                form.Close();
+            }, () => Assert.Equal(Result.Succeeded, Host.Press("FamilyInstanceInterference", 2225)));
+            Assert.Contains(2226, rows);
+            Assert.DoesNotContain(2223, rows);
         }
     }
 }
