@@ -213,9 +213,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable
             TableTextTypes tableTextTypes = new TableTextTypes(_textNoteTypes[comboBoxTextType.SelectedIndex],
                 _textNoteTypes[comboBoxHeaderType.SelectedIndex], _textNoteTypes[comboBoxFooterType.SelectedIndex]);
 
-            using (Transaction transaction = new Transaction(_document, this.Text))
+            // Opened from a form whose command keeps a transaction open (the Modify browser, the system
+            // form), the table is drawn in a sub-transaction of it.
+            SubTransaction subTransaction = _document.IsModifiable ? new SubTransaction(_document) : null;
+            using (Transaction transaction = subTransaction != null ? null : new Transaction(_document, this.Text))
             {
-                transaction.Start();
+                if (subTransaction != null) subTransaction.Start(); else transaction.Start();
                 try
                 {
                     View view;
@@ -242,12 +245,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable
 
                     InitializeTable.DrawDataTable(_commandData, update, view, textBoxDraftingName.Text.Trim(), tableDimensions.data, alignmentSet, alignmentTextSet,
                         tableTextTypes, checkBoxWrap.Checked, rowHeightFactor, numberOfRowsPerTable, tableDimensions, visibleContent);
-                    transaction.Commit();
+                    if (subTransaction != null) subTransaction.Commit(); else transaction.Commit();
                 }
                 catch (Exception ex)
                 {
                     FormProgressThread.Finish();
-                    if (transaction.HasStarted())
+                    if (subTransaction != null)
+                    {
+                        subTransaction.RollBack();
+                    }
+                    else if (transaction.HasStarted())
                     {
                         transaction.RollBack();
                     }

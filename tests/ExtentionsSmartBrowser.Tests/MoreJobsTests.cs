@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Configuration;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using RevitHost;
@@ -65,6 +68,61 @@ namespace ExtentionsSmartBrowser.Tests
             }, () => Assert.Equal(Result.Succeeded, Host.Press("FamilyInstanceInterference", 2225)));
             Assert.Contains(2226, rows);
             Assert.DoesNotContain(2223, rows);
+        }
+
+        [Fact]
+        public void SystemFormEditsFiltersExportsAndDrawsTheShownRows()
+        {
+            HostSession host = Host.Open();
+            host.QueuePick(2220);
+            int rowsAfterFilter = -1;
+            string workbook = null;
+            Ui.AnswerClosingMessages(form =>
+            {
+                if (form is PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable.TableDataFormatForm)
+                {
+                    form.Find<Button>("buttonOK").PerformClick();
+                    return;
+                }
+                if (!(form is SystemElementsForm)) return;
+                TreeView tree = form.Find<TreeView>("treeViewIn");
+                tree.SelectedNode = tree.Nodes[0];
+                DataGridView grid = form.Find<DataGridView>("dataGridView");
+                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 2220);
+                row.Cells["Mark"].Value = "P1";
+                grid.ClearSelection();
+                row.Cells["Mark"].Selected = true;
+                ContextMenuStrip menu = Ui.OpenContextMenu(grid);
+                menu.Items["menuItemfilterBySelectedData"].PerformClick();
+                menu.Close();
+                rowsAfterFilter = grid.Rows.Count;
+                System.DateTime before = System.DateTime.Now.AddSeconds(-1);
+                form.Find<Button>("buttonExcel").PerformClick();
+                workbook = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "BID_*.xlsx").FirstOrDefault(f => System.IO.File.GetLastWriteTime(f) >= before);
+                form.Find<Button>("buttonDrawTable").PerformClick();
+                form.Find<Button>("buttonOK").PerformClick();
+            }, () => { string message; Assert.Equal(Result.Succeeded, host.Press("ShowSystem", out message)); });
+            Assert.Equal(1, rowsAfterFilter);
+            using (var book = new ClosedXML.Excel.XLWorkbook(workbook))
+            {
+                Assert.Equal(2, book.Worksheet(1).LastRowUsed().RowNumber());
+            }
+            Document saved = Host.Saved();
+            Assert.Equal("P1", saved.GetElement(new ElementId(2220)).get_Parameter("Mark").AsString());
+            Assert.Contains(new FilteredElementCollector(saved).OfClass(typeof(TextNote)).Cast<TextNote>(), n => n.Text == "P1");
+        }
+
+        [Fact]
+        public void AnalyseQuantitiesAdjustViewClosesTheSessionWithoutReopeningTheForm()
+        {
+            int shown = 0;
+            Ui.Answer(form =>
+            {
+                if (!(form is PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities.FormAnalyseQuantities1)) return;
+                shown++;
+                form.Find<Button>("buttonAdjustView").PerformClick();
+            }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
+            Assert.Equal(1, shown);
         }
     }
 }
