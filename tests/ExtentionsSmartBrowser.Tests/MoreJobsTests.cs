@@ -76,7 +76,7 @@ namespace ExtentionsSmartBrowser.Tests
             HostSession host = Host.Open();
             host.QueuePick(2220);
             int rowsAfterFilter = -1;
-            string workbook = null;
+            List<string> workbooks = null;
             Ui.AnswerClosingMessages(form =>
             {
                 if (form is PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable.TableDataFormatForm)
@@ -96,17 +96,22 @@ namespace ExtentionsSmartBrowser.Tests
                 menu.Items["menuItemfilterBySelectedData"].PerformClick();
                 menu.Close();
                 rowsAfterFilter = grid.Rows.Count;
-                System.DateTime before = System.DateTime.Now.AddSeconds(-1);
+                // Other test runs may write workbooks to the same folder meanwhile: the new one that holds the edit is ours.
+                string[] before = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "BID_*.xlsx");
                 form.Find<Button>("buttonExcel").PerformClick();
-                workbook = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "BID_*.xlsx").FirstOrDefault(f => System.IO.File.GetLastWriteTime(f) >= before);
+                workbooks = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "BID_*.xlsx").Except(before).ToList();
                 form.Find<Button>("buttonDrawTable").PerformClick();
                 form.Find<Button>("buttonOK").PerformClick();
             }, () => { string message; Assert.Equal(Result.Succeeded, host.Press("ShowSystem", out message)); });
             Assert.Equal(1, rowsAfterFilter);
-            using (var book = new ClosedXML.Excel.XLWorkbook(workbook))
+            Assert.Contains(workbooks, path =>
             {
-                Assert.Equal(2, book.Worksheet(1).LastRowUsed().RowNumber());
-            }
+                using (var book = new ClosedXML.Excel.XLWorkbook(path))
+                {
+                    var sheet = book.Worksheet(1);
+                    return sheet.LastRowUsed().RowNumber() == 2 && sheet.CellsUsed().Any(c => c.GetString() == "P1");
+                }
+            });
             Document saved = Host.Saved();
             Assert.Equal("P1", saved.GetElement(new ElementId(2220)).get_Parameter("Mark").AsString());
             Assert.Contains(new FilteredElementCollector(saved).OfClass(typeof(TextNote)).Cast<TextNote>(), n => n.Text == "P1");
