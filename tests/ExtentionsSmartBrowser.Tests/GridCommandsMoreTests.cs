@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using Xunit;
+
+namespace ExtentionsSmartBrowser.Tests
+{
+    /// <summary>
+    /// More of the Modify browser's grid commands, reached from the ModifyElements button, cells
+    /// selected in the grid and an item of the grid's context menu.
+    /// </summary>
+    public class GridCommandsMoreTests
+    {
+        private static Result Modify(Action<Form> dialogs, int[] selection, params Action<MODIFY2_TEST>[] browsers)
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*.xml", SearchOption.AllDirectories)
+                .Where(f => Path.GetFileName(f).StartsWith("sp_") || Path.GetFileName(f).StartsWith("grouping_")))
+            {
+                File.Delete(file);
+            }
+            Result result = Result.Failed;
+            int next = 0;
+            Ui.Answer(f =>
+            {
+                MODIFY2_TEST form = f as MODIFY2_TEST;
+                if (form != null)
+                    browsers[next++](form);
+                else if (f.GetType().Name.Contains("MessageBox"))
+                    f.Close();
+                else
+                    dialogs(f);
+            }, () => result = Host.Press("ModifyElements", selection));
+            return result;
+        }
+
+        /// <summary>Selects the cells of the column (whole rows when null) in the rows of the elements and clicks the menu item.</summary>
+        private static void Click(MODIFY2_TEST form, string item, string column, params int[] ids)
+        {
+            DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+            grid.ClearSelection();
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                if (!ids.Contains(((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element.Id.IntegerValue))
+                    continue;
+                if (column == null)
+                    row.Selected = true;
+                else
+                    row.Cells[column].Selected = true;
+            }
+            ContextMenuStrip menu = Ui.OpenContextMenu(grid);
+            ToolStripItem found = Find(menu.Items, item) ?? throw new InvalidOperationException("No menu item " + item);
+            menu.Close();
+            Assert.True(found.Available && found.Enabled, item + " is not offered");
+            found.PerformClick();
+        }
+
+        private static ToolStripItem Find(ToolStripItemCollection items, string name)
+        {
+            foreach (ToolStripItem i in items)
+            {
+                if (i.Name == name) return i;
+                ToolStripMenuItem parent = i as ToolStripMenuItem;
+                ToolStripItem child = parent == null ? null : Find(parent.DropDownItems, name);
+                if (child != null) return child;
+            }
+            return null;
+        }
+
+        /// <summary>Answers a value dialog with the text, a list dialog with the row holding the text.</summary>
+        private static Action<Form> Answers(params string[] answers)
+        {
+            Queue<string> queue = new Queue<string>(answers);
+            return d =>
+            {
+                if (queue.Count == 0) throw new InvalidOperationException("Unexpected dialog " + d.Name + ": " + d.Text);
+                string text = queue.Dequeue();
+                if (d.Name == "CategoryBrowserForm")
+                {
+                    // The type browser: the type of that name, taking its own size.
+                    CheckBox keep = d.Find<CheckBox>("checkBoxKeepOldDimensions");
+                    if (keep.Visible)
+                        keep.Checked = false;
+                    ListView list = d.Find<ListView>("familyTypesListView");
+                    list.SelectedItems.Clear();
+                    list.Items.Cast<ListViewItem>().First(i => i.Text == text).Selected = true;
+                    d.Find<Button>("buttonOK").PerformClick();
+                    return;
+                }
+                if (d.Name == "FormGetValue")
+                {
+                    d.Find<TextBox>("tbValue").Text = text;
+                    d.Find<Button>("buttonOK").PerformClick();
+                    return;
+                }
+                DataGridView grid = d.Find<DataGridView>("dataGrid");
+                grid.ClearSelection();
+                grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells.Cast<DataGridViewCell>().Any(c => text.Equals(c.Value as string))).Selected = true;
+                d.Find<Button>("buttonOK").PerformClick();
+            };
+        }
+
+        private static string Text(Document document, int id, string parameter)
+        {
+            return document.GetElement(new ElementId(id)).LookupParameter(parameter).AsString();
+        }
+
+        [Fact]
+        public void FramingGetsMiddleMarkSharedCoordinatesAndElevation()
+        {
+            Result result = Modify(Answers("Location Mark", "Coordinates", "Top Elevation"), new[] { 2303 },
+                form =>
+                {
+                    Click(form, "menuItemSetFramingLocationMarkLocation", null, 2303);
+                    Click(form, "menuItemSharedByMiddlePoint", null, 2303);
+                    Click(form, "menuItemCalculateElevationsSharedBottom", null, 2303);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            // Beam 2303 runs from grid 1 to x = 25 ft at y = 25 ft, 3 m up; the project lies 100 ft E, 200 ft N, 10 ft up in shared coordinates.
+            Assert.Equal("1", Text(saved, 2303, "Location Mark"));
+            Assert.Equal("37338.000; 68580.000; 6048.000", Text(saved, 2303, "Coordinates"));
+            Assert.Equal(19.84252, saved.Value(2303, "Top Elevation"), 4);
+        }
+
+        [Fact]
+        public void DoorsGetAValueCopyItAndAreReplaced()
+        {
+            Result result = Modify(Answers("D-X", "Host Mark", "1800 x 2100"), new[] { 2321, 2322 },
+                form =>
+                {
+                    Click(form, "menuItemChangeValue", "Mark", 2321, 2322);
+                    Click(form, "menuItemCopyValue", "Mark", 2321, 2322);
+                    Click(form, "menuItemReplaceDoor", null, 2321, 2322);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            foreach (int id in new[] { 2321, 2322 })
+            {
+                Assert.Equal("D-X", Text(saved, id, "Mark"));
+                Assert.Equal("D-X", Text(saved, id, "Host Mark"));
+                Assert.Equal(1906, saved.GetElement(new ElementId(id)).GetTypeId().IntegerValue);
+            }
+        }
+
+        [Fact]
+        public void DeskIsReplacedByATypeOfItsCategoryKeepingItsMark()
+        {
+            Result result = Modify(Answers("F-9", "1200 x 600"), new[] { 54 },
+                form =>
+                {
+                    Click(form, "menuItemChangeValue", "Mark", 54);
+                    Click(form, "menuItemReplaceType", "Mark", 54);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            Assert.Equal(1910, saved.GetElement(new ElementId(54)).GetTypeId().IntegerValue);
+            Assert.Equal("F-9", Text(saved, 54, "Mark"));
+        }
+    }
+}
