@@ -168,5 +168,35 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(1910, saved.GetElement(new ElementId(54)).GetTypeId().IntegerValue);
             Assert.Equal("F-9", Text(saved, 54, "Mark"));
         }
+
+        [Fact]
+        public void RoomShowsItsWallsUpToTheCeiling()
+        {
+            List<string> walls = new List<string>();
+            Result result = Modify(d =>
+                {
+                    DataGridView grid = d.Find<DataGridView>("dataGrid");
+                    walls.AddRange(grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["WallId"].Value + ":" + ((double)r.Cells["CalculatingHeigth"].Value).ToString("F2")
+                        + ":" + ((double)r.Cells["AreaNettoS"].Value).ToString("F2")));
+                    d.Close();
+                }, new[] { 1000 },
+                form =>
+                {
+                    // Both room-data items carry the name menuItemShowRoomDataLessWall; the second is "by ceiling height".
+                    DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                    grid.ClearSelection();
+                    grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 1000).Selected = true;
+                    ContextMenuStrip menu = Ui.OpenContextMenu(grid);
+                    ToolStripMenuItem data = (ToolStripMenuItem)Find(menu.Items, "menuItemShowRoomsData");
+                    Assert.True(data.Available);
+                    menu.Close();
+                    data.DropDownItems[1].PerformClick();
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            // Ceiling 2401 hangs 2.5 m over room 1000; the net areas are less the same doors and windows as by wall height.
+            Assert.Equal(new[] { "30:8.20:114.21", "34:8.20:161.46", "32:8.20:94.83", "33:8.20:142.08" }, walls);
+        }
     }
 }
