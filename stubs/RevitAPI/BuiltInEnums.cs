@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
         OST_Furniture = -2000025,
         OST_FurnitureSystems = -2000026,
         OST_GenericModel = -2000027,
-        OST_Grids = -2000028,
+        OST_Grids = -2000220, // Revit's own value: the add-in names grids by this number
         OST_Levels = -2000029,
         OST_LightingDevices = -2000030,
         OST_LightingFixtures = -2000031,

@@ -198,5 +198,82 @@ namespace ExtentionsSmartBrowser.Tests
             // Ceiling 2401 hangs 2.5 m over room 1000; the net areas are less the same doors and windows as by wall height.
             Assert.Equal(new[] { "30:8.20:114.21", "34:8.20:161.46", "32:8.20:94.83", "33:8.20:142.08" }, walls);
         }
+
+        [Fact]
+        public void WindowAndCurtainWallAreReplacedFromTheMenu()
+        {
+            Result window = Modify(Answers("900 x 1200"), new[] { 52 },
+                form =>
+                {
+                    Click(form, "menuItemReplaceWindow", null, 52);
+                    form.buttonOK.PerformClick();
+                });
+            Document saved = Host.Saved();
+            Result curtain = Modify(Answers("900 x 1200"), new[] { 1951 },
+                form =>
+                {
+                    Click(form, "menuItemReplaceCurtainWallWithWindow", null, 1951);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, window);
+            Assert.Equal(1901, saved.GetElement(new ElementId(52)).GetTypeId().IntegerValue);
+            Assert.Equal(Result.Succeeded, curtain);
+            saved = Host.Saved();
+            // Curtain wall 1951 stands in wall 1950; a window of the chosen type takes its place there.
+            Assert.Null(saved.GetElement(new ElementId(1951)));
+            Assert.Contains(saved.elements.Values.OfType<FamilyInstance>(), i => i.Host != null && i.Host.Id.IntegerValue == 1950 && i.Symbol.Family.Name == "Casement Window");
+        }
+
+        [Fact]
+        public void GridsAndDoorMarksAreSortedFromTheMenu()
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*SMConfig*", SearchOption.AllDirectories))
+                File.Delete(file);
+            Action<Form> sortGrids = d =>
+            {
+                    d.Find<ComboBox>("comboBoxSettings").SelectedItem = "V";
+                d.Find<TextBox>("textBoxStartMark").Text = "1";
+                d.Find<Button>("buttonOK").PerformClick();
+            };
+            Result grids = Modify(sortGrids, new[] { 1701, 1702, 1703 },
+                form =>
+                {
+                    Click(form, "menuItemSortMark", null, 1701, 1702, 1703);
+                    form.buttonOK.PerformClick();
+                });
+            Document saved = Host.Saved();
+            Result marks = Modify(d => d.Find<Button>("ButtonOK").PerformClick(), new[] { 2321, 2322 },
+                form =>
+                {
+                    Click(form, "menuItemSortMark", "Mark", 2321, 2322);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, grids);
+            // Sort Mark on grid rows sorts the grids: the vertical ones from left to right.
+            Assert.Equal(new[] { "1", "2", "3" }, new[] { 1702, 1703, 1701 }.Select(id => saved.GetElement(new ElementId(id)).Name));
+            Assert.Equal(Result.Succeeded, marks);
+            saved = Host.Saved();
+            // Sort Mark's default settings number the two doors of the Mark column from 1.
+            Assert.Equal(new[] { "1", "2" }, new[] { Text(saved, 2321, "Mark"), Text(saved, 2322, "Mark") });
+        }
+
+        [Fact]
+        public void WallIsExplodedFromTheMenu()
+        {
+            Result result = Modify(d => { throw new InvalidOperationException("Unexpected dialog " + d.Name); }, new[] { 1320 },
+                form =>
+                {
+                    Click(form, "menuItemExplodeWall", null, 1320);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            // Wall 1320 has three layers: brick, mineral wool and concrete.
+            Assert.Null(saved.GetElement(new ElementId(1320)));
+            Assert.Equal(3, saved.elements.Values.OfType<Wall>().Count(w => w.WallType.Name.EndsWith(" mm")));
+        }
     }
 }
