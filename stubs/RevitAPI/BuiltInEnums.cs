@@ -40,7 +40,7 @@ namespace Autodesk.Revit.DB
         OST_LightingFixtures = -2000031,
         OST_MEPSpaces = -2000032,
         OST_Mass = -2000033,
-        OST_Materials = -2000034,
+        OST_Materials = -2000700, // Revit's own value: the add-in names materials by this number
         OST_MechanicalEquipment = -2000035,
         OST_NurseCallDevices = -2000036,
         OST_Parking = -2000037,
@@ -59,7 +59,7 @@ namespace Autodesk.Revit.DB
         OST_StructConnections = -2000050,
         OST_StructuralColumns = -2000051,
         OST_StructuralFoundation = -2000052,
-        OST_StructuralFraming = -2000053,
+        OST_StructuralFraming = -2001320, // Revit's own value: the add-in names framing by this number
         OST_StructuralStiffener = -2000054,
         OST_TelephoneDevices = -2000055,
         OST_Views = -2000056,

@@ -113,12 +113,17 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void FramingGetsMiddleMarkSharedCoordinatesAndElevation()
         {
+            bool connections = false;
             Result result = Modify(Answers("Location Mark", "Coordinates", "Top Elevation"), new[] { 2303 },
                 form =>
                 {
                     Click(form, "menuItemSetFramingLocationMarkLocation", null, 2303);
                     Click(form, "menuItemSharedByMiddlePoint", null, 2303);
                     Click(form, "menuItemCalculateElevationsSharedBottom", null, 2303);
+                    // Beam connections are offered for structural framing (category -2001320).
+                    ContextMenuStrip menu = Ui.OpenContextMenu(form.elementBrowser.bidBrowser.dataGridView);
+                    connections = Find(menu.Items, "menuItemDefineConnections").Available;
+                    menu.Close();
                     form.buttonOK.PerformClick();
                 });
 
@@ -128,6 +133,7 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("1", Text(saved, 2303, "Location Mark"));
             Assert.Equal("37338.000; 68580.000; 6048.000", Text(saved, 2303, "Coordinates"));
             Assert.Equal(19.84252, saved.Value(2303, "Top Elevation"), 4);
+            Assert.True(connections);
         }
 
         [Fact]
@@ -255,8 +261,8 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(new[] { "1", "2", "3" }, new[] { 1702, 1703, 1701 }.Select(id => saved.GetElement(new ElementId(id)).Name));
             Assert.Equal(Result.Succeeded, marks);
             saved = Host.Saved();
-            // Sort Mark's default settings number the two doors of the Mark column from 1.
-            Assert.Equal(new[] { "1", "2" }, new[] { Text(saved, 2321, "Mark"), Text(saved, 2322, "Mark") });
+            // Sort Mark's default settings (no sort key) number the two doors of the Mark column from 1, in no set order.
+            Assert.Equal(new[] { "1", "2" }, new[] { Text(saved, 2321, "Mark"), Text(saved, 2322, "Mark") }.OrderBy(m => m));
         }
 
         [Fact]
