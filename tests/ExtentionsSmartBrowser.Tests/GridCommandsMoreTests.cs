@@ -281,5 +281,35 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Null(saved.GetElement(new ElementId(1320)));
             Assert.Equal(3, saved.elements.Values.OfType<Wall>().Count(w => w.WallType.Name.EndsWith(" mm")));
         }
+
+        [Fact]
+        public void DoorTypeGetsAValueInAChosenColumn()
+        {
+            Queue<string> answers = new Queue<string>(new[] { "Width", "1000" });
+            Result result = Modify(d =>
+                {
+                    string text = answers.Dequeue();
+                    if (d.Name == "SelectElementsForm")
+                    {
+                        // The column chooser: the type parameter Width becomes a column.
+                        DataGridView available = d.Find<DataGridView>("dgAvailable");
+                        available.ClearSelection();
+                        available.Rows.Cast<DataGridViewRow>().First(r => text.Equals(r.Cells["Name"].Value)).Selected = true;
+                        d.Find<Button>("btAdd").PerformClick();
+                        d.Find<Button>("btOK").PerformClick();
+                        return;
+                    }
+                    Answers(text)(d);
+                }, new[] { 2321 },
+                form =>
+                {
+                    form.elementBrowser.bidBrowser.GenericButton.PerformClick();
+                    Click(form, "menuItemChangeTypeParameterValue", "Width", 2321);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Equal(1000 / 304.8, Host.Saved().GetElement(new ElementId(41)).get_Parameter(BuiltInParameter.FAMILY_WIDTH_PARAM).AsDouble(), 6);
+        }
     }
 }
