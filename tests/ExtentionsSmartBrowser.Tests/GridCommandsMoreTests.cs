@@ -105,6 +105,24 @@ namespace ExtentionsSmartBrowser.Tests
             };
         }
 
+        /// <summary>Answers the column chooser by adding the parameter as a column; other dialogs go to the answers.</summary>
+        private static Action<Form> ChooseColumnThen(string parameter, Action<Form> answers)
+        {
+            return d =>
+            {
+                if (d.Name != "SelectElementsForm")
+                {
+                    answers(d);
+                    return;
+                }
+                DataGridView available = d.Find<DataGridView>("dgAvailable");
+                available.ClearSelection();
+                available.Rows.Cast<DataGridViewRow>().First(r => parameter.Equals(r.Cells["Name"].Value)).Selected = true;
+                d.Find<Button>("btAdd").PerformClick();
+                d.Find<Button>("btOK").PerformClick();
+            };
+        }
+
         private static string Text(Document document, int id, string parameter)
         {
             return document.GetElement(new ElementId(id)).LookupParameter(parameter).AsString();
@@ -159,11 +177,13 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
-        public void DeskIsReplacedByATypeOfItsCategoryKeepingItsMark()
+        public void DeskGetsAMaterialAndIsReplacedByATypeOfItsCategoryKeepingItsMark()
         {
-            Result result = Modify(Answers("F-9", "1200 x 600"), new[] { 54 },
+            Result result = Modify(ChooseColumnThen("Finish Material", Answers("Brick", "F-9", "1200 x 600")), new[] { 54 },
                 form =>
                 {
+                    form.elementBrowser.bidBrowser.GenericButton.PerformClick();
+                    Click(form, "menuItemChangeValue", "Finish Material", 54);
                     Click(form, "menuItemChangeValue", "Mark", 54);
                     Click(form, "menuItemReplaceType", "Mark", 54);
                     form.buttonOK.PerformClick();
@@ -173,6 +193,8 @@ namespace ExtentionsSmartBrowser.Tests
             Document saved = Host.Saved();
             Assert.Equal(1910, saved.GetElement(new ElementId(54)).GetTypeId().IntegerValue);
             Assert.Equal("F-9", Text(saved, 54, "Mark"));
+            // The material column opens the material picker: Brick is material 11.
+            Assert.Equal(11, saved.GetElement(new ElementId(54)).LookupParameter("Finish Material").AsElementId().IntegerValue);
         }
 
         [Fact]
@@ -285,22 +307,8 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void DoorTypeGetsAValueInAChosenColumn()
         {
-            Queue<string> answers = new Queue<string>(new[] { "Width", "1000" });
-            Result result = Modify(d =>
-                {
-                    string text = answers.Dequeue();
-                    if (d.Name == "SelectElementsForm")
-                    {
-                        // The column chooser: the type parameter Width becomes a column.
-                        DataGridView available = d.Find<DataGridView>("dgAvailable");
-                        available.ClearSelection();
-                        available.Rows.Cast<DataGridViewRow>().First(r => text.Equals(r.Cells["Name"].Value)).Selected = true;
-                        d.Find<Button>("btAdd").PerformClick();
-                        d.Find<Button>("btOK").PerformClick();
-                        return;
-                    }
-                    Answers(text)(d);
-                }, new[] { 2321 },
+            // The type parameter Width is made a column with the column chooser.
+            Result result = Modify(ChooseColumnThen("Width", Answers("1000")), new[] { 2321 },
                 form =>
                 {
                     form.elementBrowser.bidBrowser.GenericButton.PerformClick();
