@@ -22,6 +22,7 @@ namespace Autodesk.Revit.Creation
         private T NewSpatial<T>(T element) where T : SpatialElement
         {
             document.CheckModifiable();
+            element.categoryId = element.DefaultCategory;
             element.AddParameter("Number", BuiltInParameter.ROOM_NUMBER, ParameterType.Text, StorageType.String, false);
             element.AddParameter("Name", BuiltInParameter.ROOM_NAME, ParameterType.Text, StorageType.String, false);
             return document.AddElement(element);
