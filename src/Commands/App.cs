@@ -92,6 +92,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "SprinklerInterference", "Sprinkler Interference", typeof(SprinklerInterferenceCommand));
             AddButton(panel, path, "FamilyInstanceInterference", "Family Instance Interference", typeof(FamilyInstanceInterferenceCommand));
             AddButton(panel, path, "AnalyseQuantities", "Analyse Quantities", typeof(AnalyseQuantitiesCommand));
+            AddButton(panel, path, "SpecifiedSupplyAirflow", "Specified Supply Airflow", typeof(CalculateSpecifiedSupplyAirflowCommand));
             Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);
             return Result.Succeeded;
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using Xunit;
 
@@ -38,6 +39,34 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.NotNull(space);
             Assert.Equal(2.5, space.LookupParameter("Supply Rate").AsDouble(), 6);
             Assert.Equal("201", space.get_Parameter(BuiltInParameter.ROOM_NUMBER).AsString());
+        }
+    
+        [Fact]
+        public void SpecifiedSupplyAirflowByAreaWritesAreaTimesAirPerArea()
+        {
+            // The user's saved column choice (the browser's first run shows only Name and Mark).
+            string columns = Path.Combine(Host.AppData, "PelreLia", "ExtentionsSmartBrowser", "SpecifiedSupplyAirflowSelectedParameters.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(columns));
+            File.WriteAllText(columns, "<ArrayOfParameterInfo>" + string.Concat(new[] { "Name", "Area", "Supply Air per Area", "Specified Supply Airflow" }
+                .Select(n => "<ParameterInfo><Instance>true</Instance><Name>" + n + "</Name></ParameterInfo>")) + "</ArrayOfParameterInfo>");
+            Result result = Result.Failed;
+            Ui.AnswerClosingMessages(f =>
+            {
+                ElementBrowserModify2 browser = f.Controls.Find("elementBrowser", true).OfType<ElementBrowserModify2>().First();
+                DataGridView grid = browser.bidBrowser.dataGridView;
+                grid.ClearSelection();
+                grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 852)
+                    .Cells["Supply Air per Area"].Selected = true;
+                browser.bidBrowser.cmGrid.Items["menuItemCalculateSpecifiedSupplyAirflowByArea"].PerformClick();
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => result = Host.Press("SpecifiedSupplyAirflow", 852));
+            Assert.Equal(Result.Succeeded, result);
+            Element space = Host.Saved().GetElement(new ElementId(852));
+            double area = UnitUtils.ConvertFromInternalUnits(space.get_Parameter(BuiltInParameter.ROOM_AREA).AsDouble(), DisplayUnitType.DUT_SQUARE_METERS);
+            double perArea = UnitUtils.ConvertFromInternalUnits(space.LookupParameter("Supply Air per Area").AsDouble(), DisplayUnitType.DUT_CUBIC_METERS_PER_HOUR_SQUARE_METER);
+            double airflow = UnitUtils.ConvertFromInternalUnits(space.get_Parameter(BuiltInParameter.ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM).AsDouble(), DisplayUnitType.DUT_CUBIC_METERS_PER_HOUR);
+            Assert.Equal(area * perArea, airflow, 6);
+            Assert.NotEqual(0, airflow);
         }
     }
 }

@@ -55,6 +55,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// The category ids the browser may show; null allows every category.
         /// </summary>
         public HashSet<int> assCategories;
+
+        /// <summary>
+        /// The browser's grid, for the forms that add commands to its menu.
+        /// </summary>
+        public BidBrowserModify2 BidBrowser
+        {
+            get { return bidBrowser; }
+        }
         protected bool _isModeless;
 
         public Dictionary<Element, List<Element>> InterferenceElements;

@@ -320,8 +320,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
         {
             // Only the given category is placed in the browser's category list before the usual
             // data collection runs.
-            elementBrowser.assCategories = new List<Category>();
-            elementBrowser.assCategories.Add(cat);
+            elementBrowser.assCategories = new HashSet<int>();
+            elementBrowser.assCategories.Add(cat.Id.IntegerValue);
             collectAssemblyCategories = true;
             return ShowDialog(commandData);
         }
