@@ -68,5 +68,45 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(area * perArea, airflow, 6);
             Assert.NotEqual(0, airflow);
         }
+    
+        [Fact]
+        public void PlaceSpacePlacesTheChosenRowAtThePickedPoint()
+        {
+            Result result = Result.Failed;
+            var host = Host.Open();
+            host.QueuePick(new XYZ(508, 10, 0));
+            string message;
+            Ui.AnswerClosingMessages(f =>
+            {
+                DataReaderControl dataReader = f.Controls.Find("dataReader", true).OfType<DataReaderControl>().FirstOrDefault();
+                if (dataReader == null)
+                {
+                    f.AcceptButton.PerformClick();
+                    return;
+                }
+                dataReader.OpenFileFromString(Table("Spaces.SN_0.PN_2.PG_DATA.OST_MEPSpaces.txt"));
+                DataGridView grid = dataReader.Find<BidBrowser>("bidBrowser").dataGridView;
+                grid.ClearSelection();
+                grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Type"].Value == "Meeting").Selected = true;
+                f.Find<Button>("buttonCreateProjectParameters").PerformClick();
+            }, () => result = host.Press("PlaceSpace", out message));
+            Assert.Equal(Result.Succeeded, result);
+            Element space = SpaceAt(Host.Saved(), 508, 10);
+            Assert.NotNull(space);
+            Assert.Equal(4, space.LookupParameter("Supply Rate").AsDouble(), 6);
+        }
+    
+        [Fact]
+        public void SpacesForSelectedRoomsPlacesOnlyTheSelectedRoomsWithKnownHvacId()
+        {
+            Result result = Result.Failed;
+            // The messages are answered with OK: the job succeeds only when its summary is confirmed.
+            Ui.Answer(f => f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick(),
+                () => result = Host.Press("SpacesForSelectedRooms", 850));
+            Assert.Equal(Result.Succeeded, result);
+            Document saved = Host.Saved();
+            Assert.Equal(2.5, SpaceAt(saved, 508, 10).LookupParameter("Supply Rate").AsDouble(), 6);
+            Assert.Null(SpaceAt(saved, 528, 10));
+        }
     }
 }
