@@ -108,5 +108,24 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(2.5, SpaceAt(saved, 508, 10).LookupParameter("Supply Rate").AsDouble(), 6);
             Assert.Null(SpaceAt(saved, 528, 10));
         }
+    
+        [Fact]
+        public void DuplicateWithoutHvacIdCopiesTheRowUnderItWithHvacIdDash()
+        {
+            string[] rows = null;
+            Ui.AnswerClosingMessages(f =>
+            {
+                DataReaderControl dataReader = f.Controls.Find("dataReader", true).OfType<DataReaderControl>().First();
+                dataReader.OpenFileFromString(Table("Spaces.SN_0.PN_2.PG_DATA.OST_MEPSpaces.txt"));
+                BidBrowser browser = dataReader.Find<BidBrowser>("bidBrowser");
+                DataGridView grid = browser.dataGridView;
+                grid.ClearSelection();
+                grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Type"].Value == "Office").Selected = true;
+                browser.GridContextMenu.Items["menuItemDuplicateWithoutHvacId"].PerformClick();
+                rows = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Type"].Value + "," + r.Cells["HVAC ID"].Value + "," + r.Cells["Supply Rate"].Value).ToArray();
+                f.Find<Button>("buttonCancel").PerformClick();
+            }, () => Host.Press("InsertSpaces"));
+            Assert.Equal(new[] { "Office,O-1,2.5", "Office,-,2.5", "Meeting,M-1,4" }, rows);
+        }
     }
 }
