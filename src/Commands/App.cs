@@ -95,6 +95,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "TestConnectorInfo", "Test Connector Info", typeof(TestConnectorInfoCommand));
             AddButton(panel, path, "AnalyticalOpenings", "Analytical Openings", typeof(AnalyticalOpeningsCommand));
             AddButton(panel, path, "StoreDataInWall", "Store Data In Wall", typeof(StoreDataInWallCommand));
+            AddButton(panel, path, "SpecifiedSupplyAirflow", "Specified Supply Airflow", typeof(CalculateSpecifiedSupplyAirflowCommand));
             Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);
