@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using Xunit;
+
+namespace ExtentionsSmartBrowser.Tests
+{
+    public class BrowserMoreTests
+    {
+        /// <summary>Presses ModifyElements; the browser goes to the handler, other forms to answer.</summary>
+        private static Result Modify(Action<MODIFY2_TEST> browser, Action<Form> answer, params int[] selection)
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*.xml", SearchOption.AllDirectories)
+                .Where(f => Path.GetFileName(f).StartsWith("sp_") || Path.GetFileName(f).StartsWith("grouping_")))
+            {
+                File.Delete(file);
+            }
+            Result result = Result.Failed;
+            Ui.Answer(f =>
+            {
+                if (f is MODIFY2_TEST)
+                {
+                    browser((MODIFY2_TEST)f);
+                }
+                else if (answer != null && !f.GetType().FullName.StartsWith("Ac."))
+                {
+                    answer(f);
+                }
+            }, () => result = Host.Press("ModifyElements", selection));
+            return result;
+        }
+
+        private static DataGridViewRow Row(DataGridView grid, int id)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().First(r => Id(r) == id);
+        }
+
+        private static int Id(DataGridViewRow row)
+        {
+            return ((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element.Id.IntegerValue;
+        }
+
+        private static void Click(DataGridView grid, string item)
+        {
+            Ui.OpenContextMenu(grid).Items[item].PerformClick();
+        }
+
+        private static void Select(DataGridView grid, params DataGridViewCell[] cells)
+        {
+            grid.ClearSelection();
+            foreach (DataGridViewCell cell in cells)
+            {
+                cell.Selected = true;
+            }
+        }
+
+        [Fact]
+        public void ChangeCopyPasteDistinctAndSortEditTheGrid()
+        {
+            string[] distinct = null, sorted = null;
+            Result result = Modify(form =>
+            {
+                DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                Select(grid, Row(grid, 31).Cells["Mark"], Row(grid, 32).Cells["Mark"]);
+                Click(grid, "menuItemChangeValue");
+                Select(grid, Row(grid, 31).Cells["Mark"]);
+                Click(grid, "miCopy");
+                Select(grid, Row(grid, 33).Cells["Mark"]);
+                Click(grid, "miPaste");
+
+                Select(grid, Row(grid, 30).Cells["Mark"]);
+                Click(grid, "menuItemDistinctValues");
+                grid = form.elementBrowser.bidBrowser.dataGridView;
+                distinct = grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => r.Cells["Mark"].Value.ToString()).ToArray();
+                Click(grid, "menuItemRemoveFilter");
+
+                Select(grid, Row(grid, 30).Cells["Mark"]);
+                Click(grid, "menuItemSort");
+                grid = form.elementBrowser.bidBrowser.dataGridView;
+                sorted = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Mark"].Value.ToString()).ToArray();
+                form.buttonOK.PerformClick();
+            }, f =>
+            {
+                if (f is FormGetValue)
+                {
+                    f.Find<TextBox>("tbValue").Text = "M1";
+                    f.Find<Button>("buttonOK").PerformClick();
+                }
+                else if (f is DistinctValuesForm)
+                {
+                    DataGridView values = f.Find<DataGridView>("dataGridView");
+                    Select(values, values.Rows.Cast<DataGridViewRow>().First(r => "M1".Equals(r.Cells[0].Value)).Cells[0]);
+                    f.Find<Button>("btOK").PerformClick();
+                }
+                else if (f is PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms.FormConfgirueFilter)
+                {
+                    ListView fields = f.Find<ListView>("listViewFields");
+                    fields.Items.Cast<ListViewItem>().First(i => i.Text.EndsWith("Mark")).Checked = true;
+                    f.Find<Button>("btOK").PerformClick();
+                }
+            }, 30);
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Equal(new[] { "M1", "M1", "M1" }, distinct);
+            Assert.Equal(sorted.OrderBy(x => x, StringComparer.Ordinal), sorted);
+            Document saved = Host.Saved();
+            Assert.Equal(new[] { "W30", "M1", "M1", "M1", "W34" }, new[] { 30, 31, 32, 33, 34 }.Select(id => saved.GetElement(new ElementId(id)).get_Parameter("Mark").AsString()));
+        }
+    }
+}
+
