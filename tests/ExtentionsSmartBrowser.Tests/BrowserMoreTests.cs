@@ -111,6 +111,30 @@ namespace ExtentionsSmartBrowser.Tests
             Document saved = Host.Saved();
             Assert.Equal(new[] { "W30", "M1", "M1", "M1", "W34" }, new[] { 30, 31, 32, 33, 34 }.Select(id => saved.GetElement(new ElementId(id)).get_Parameter("Mark").AsString()));
         }
+
+        [Fact]
+        public void GridRowsAreSelectedInTheModelAndTheModelSelectionShownInTheGrid()
+        {
+            int[] selected = null, shown = null;
+            Modify(form =>
+            {
+                ElementBrowserModify2 browser = form.elementBrowser;
+                DataGridView grid = browser.bidBrowser.dataGridView;
+                Select(grid, Row(grid, 31).Cells["Mark"]);
+                Click(grid, "menuItemFilterBySelectedData");
+                Click(grid, "miSelectInRevit");
+                Autodesk.Revit.UI.Selection.Selection selection = browser.commandData.Application.ActiveUIDocument.Selection;
+                selected = selection.GetElementIds().Select(id => id.IntegerValue).ToArray();
+                Click(grid, "menuItemRemoveFilter");
+                selection.SetElementIds(new[] { new ElementId(32), new ElementId(34) });
+                Click(grid, "miShowRevitSelection");
+                shown = grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(Id).OrderBy(x => x).ToArray();
+                form.buttonCancel.PerformClick();
+            }, null, 30);
+
+            Assert.Equal(new[] { 31 }, selected);
+            Assert.Equal(new[] { 32, 34 }, shown);
+        }
     }
 }
 
