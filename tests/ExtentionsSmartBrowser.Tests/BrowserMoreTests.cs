@@ -135,6 +135,33 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(new[] { 31 }, selected);
             Assert.Equal(new[] { 32, 34 }, shown);
         }
+
+        [Fact]
+        public void CalculatedValueIsWrittenToTheSelectedElements()
+        {
+            string[] parameters = null;
+            Result result = Modify(form =>
+            {
+                DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                Select(grid, Row(grid, 31).Cells["Mark"], Row(grid, 32).Cells["Mark"]);
+                Click(grid, "miCalculateValue");
+                form.buttonOK.PerformClick();
+            }, f =>
+            {
+                if (f is PelreLia.Revit.BID.ExtentionsSmartBrowser.CalculateValue.CalculateValue)
+                {
+                    ListBox list = f.Find<ListBox>("listBoxParameters");
+                    parameters = list.Items.Cast<string>().ToArray();
+                    f.Find<TextBox>("textBoxFormula").Text = "[Mark]-c";
+                    f.Find<Button>("btOK").PerformClick();
+                }
+            }, 30);
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Contains("Mark", parameters);
+            Document saved = Host.Saved();
+            Assert.Equal(new[] { "W30", "W31-c", "W32-c" }, new[] { 30, 31, 32 }.Select(id => saved.GetElement(new ElementId(id)).get_Parameter("Mark").AsString()));
+        }
     }
 }
 
