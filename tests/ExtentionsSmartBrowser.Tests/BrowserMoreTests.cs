@@ -162,6 +162,32 @@ namespace ExtentionsSmartBrowser.Tests
             Document saved = Host.Saved();
             Assert.Equal(new[] { "W30", "W31-c", "W32-c" }, new[] { 30, 31, 32 }.Select(id => saved.GetElement(new ElementId(id)).get_Parameter("Mark").AsString()));
         }
+
+        [Fact]
+        public void BlueprintSectionViewsAreCreatedForTheSelectedElement()
+        {
+            Result result = Modify(form =>
+            {
+                DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                grid.ClearSelection();
+                Row(grid, 31).Selected = true;
+                Click(grid, "miCreateBluePrint");
+                form.buttonOK.PerformClick();
+            }, f =>
+            {
+                if (f is PelreLia.Revit.BID.ExtentionsSmartBrowser.Extensions.CreateBuePrintForm)
+                {
+                    f.Find<CheckBox>("checkBoxFront").Checked = true;
+                    f.Find<CheckBox>("checkBoxSide").Checked = false;
+                    f.Find<CheckBox>("checkBoxTop").Checked = true;
+                    f.Find<Button>("btOK").PerformClick();
+                }
+            }, 30);
+
+            Assert.Equal(Result.Succeeded, result);
+            string[] views = new FilteredElementCollector(Host.Saved()).OfClass(typeof(ViewSection)).Select(v => v.Name).Where(n => n.StartsWith("Wall 31")).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "Wall 31 Front", "Wall 31 Top" }, views);
+        }
     }
 }
 
