@@ -188,6 +188,40 @@ namespace ExtentionsSmartBrowser.Tests
             string[] views = new FilteredElementCollector(Host.Saved()).OfClass(typeof(ViewSection)).Select(v => v.Name).Where(n => n.StartsWith("Wall 31")).OrderBy(n => n).ToArray();
             Assert.Equal(new[] { "Wall 31 Front", "Wall 31 Top" }, views);
         }
+
+        [Fact]
+        public void ConfiguredGroupingRegroupsTheTreeAndAGroupShowsItsRows()
+        {
+            string before = null, after = null;
+            string[] levels = null;
+            Modify(form =>
+            {
+                BidBrowser browser = form.elementBrowser.bidBrowser;
+                before = Tree(browser.TreeView.Nodes);
+                browser.Find<Button>("buttonConfigureGrouping").PerformClick();
+                after = Tree(browser.TreeView.Nodes);
+                browser.TreeView.SelectedNode = browser.TreeView.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Level 2");
+                levels = browser.dataGridView.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => r.Cells["Level"].Value.ToString()).Distinct().ToArray();
+                form.buttonCancel.PerformClick();
+            }, f =>
+            {
+                if (f is PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms.FormConfgirueFilter)
+                {
+                    ListView fields = f.Find<ListView>("listViewFields");
+                    fields.Items.Cast<ListViewItem>().First(i => i.Text.EndsWith(" Type")).Checked = true;
+                    Assert.IsType<ElementFilterControlModify2>(f.Controls[0]);
+                    f.Find<Button>("buttonOK").PerformClick();
+                }
+            }, 30);
+            Assert.Equal("Project Information(Level 1,Level 2)", before);
+            Assert.Equal("Project Information(Level 1(Exterior - 335,Interior - 150,Exterior - 350 Brick,Curtain Wall,Generic - 1ft,Generic - 200),Level 2(Interior - 150))", after);
+            Assert.Equal(new[] { "Level 2" }, levels);
+        }
+
+        private static string Tree(TreeNodeCollection nodes)
+        {
+            return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text + (n.Nodes.Count > 0 ? "(" + Tree(n.Nodes) + ")" : "")));
+        }
     }
 }
 
