@@ -222,6 +222,57 @@ namespace ExtentionsSmartBrowser.Tests
         {
             return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text + (n.Nodes.Count > 0 ? "(" + Tree(n.Nodes) + ")" : "")));
         }
+
+        private static string[] Configurations(Form form)
+        {
+            return form.Find<ComboBox>("comboBoxSavedConfiguration").Items.Cast<System.Data.DataRowView>()
+                .Select(r => r["Files"].ToString()).ToArray();
+        }
+
+        [Fact]
+        public void SavedConfigurationIsRenamedAndDeleted()
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "sp_Cfg *.xml", SearchOption.AllDirectories))
+            {
+                File.Delete(file);
+            }
+            int browsers = 0;
+            string[] renamed = null, deleted = null;
+            string[] names = { "Cfg B", "Cfg C" };
+            // Each of save as, rename and delete closes the browser, which opens again with the new list.
+            Modify(form =>
+            {
+                switch (browsers++)
+                {
+                    case 0:
+                        form.Find<Button>("_buttonSaveAs").PerformClick();
+                        break;
+                    case 1:
+                        form.Find<Button>("_buttonRename").PerformClick();
+                        break;
+                    case 2:
+                        renamed = Configurations(form);
+                        form.Find<Button>("_buttonDelete").PerformClick();
+                        break;
+                    default:
+                        deleted = Configurations(form);
+                        form.buttonCancel.PerformClick();
+                        break;
+                }
+            }, f =>
+            {
+                if (f is FormGetValue)
+                {
+                    f.Find<TextBox>("tbValue").Text = names[browsers - 1];
+                    f.Find<Button>("buttonOK").PerformClick();
+                }
+            }, 30);
+
+            Assert.Equal(4, browsers);
+            Assert.Contains("Cfg C", renamed);
+            Assert.DoesNotContain("Cfg B", renamed);
+            Assert.DoesNotContain("Cfg C", deleted);
+        }
     }
 }
 
