@@ -273,6 +273,32 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.DoesNotContain("Cfg B", renamed);
             Assert.DoesNotContain("Cfg C", deleted);
         }
+
+        [Fact]
+        public void ModelessBrowserDropsTheRowOfAnElementDeletedInTheModel()
+        {
+            Assert.Equal(Result.Succeeded, Host.Press("ModifyElementsModeless", 30));
+            // The command leaves the form open; the host's message loop keeps it going.
+            Application.DoEvents();
+            MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            Func<bool> listed = () => form.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>().Any(r => Id(r) == 34);
+            bool before = listed();
+            Document document = form.elementBrowser.commandData.Application.ActiveUIDocument.Document;
+            using (Transaction t = new Transaction(document, "Delete"))
+            {
+                t.Start();
+                document.Delete(new ElementId(34));
+                t.Commit();
+            }
+            Application.DoEvents();
+            bool after = listed();
+            form.buttonCancel.PerformClick();
+            Application.DoEvents();
+
+            Assert.True(before);
+            Assert.False(after);
+            Assert.Empty(Application.OpenForms.OfType<MODIFY2_TEST>());
+        }
     }
 }
 
