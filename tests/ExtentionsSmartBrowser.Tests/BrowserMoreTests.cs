@@ -275,8 +275,12 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
-        public void ModelessBrowserDropsTheRowOfAnElementDeletedInTheModel()
+        public void ModelessBrowserFollowsTheModelAndSavesAConfiguration()
         {
+            foreach (string file in Directory.GetFiles(Host.AppData, "sp_Cfg M.xml", SearchOption.AllDirectories))
+            {
+                File.Delete(file);
+            }
             Assert.Equal(Result.Succeeded, Host.Press("ModifyElementsModeless", 30));
             // The command leaves the form open; the host's message loop keeps it going.
             Application.DoEvents();
@@ -292,11 +296,22 @@ namespace ExtentionsSmartBrowser.Tests
             }
             Application.DoEvents();
             bool after = listed();
+            // A configuration saved in the modeless browser is listed at once, the form staying open.
+            Ui.Answer(f =>
+            {
+                if (f is FormGetValue)
+                {
+                    f.Find<TextBox>("tbValue").Text = "Cfg M";
+                    f.Find<Button>("buttonOK").PerformClick();
+                }
+            }, () => form.Find<Button>("_buttonSaveAs").PerformClick());
+            string[] configurations = Configurations(form);
             form.buttonCancel.PerformClick();
             Application.DoEvents();
 
             Assert.True(before);
             Assert.False(after);
+            Assert.Contains("Cfg M", configurations);
             Assert.Empty(Application.OpenForms.OfType<MODIFY2_TEST>());
         }
     }
