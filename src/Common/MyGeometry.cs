@@ -148,34 +148,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
 
         public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)
         {
-            List<Face> faces = new List<Face>();
-            Options options = new Options();
-            List<XYZ> points = new List<XYZ>();
-            GeometryElement geometry = element.get_Geometry(options);
-            if (geometry == null)
-            {
-                return points;
-            }
-            foreach (GeometryObject geometryObject in geometry.Objects)
-            {
-                Solid solid = geometryObject as Solid;
-                if (solid == null)
-                {
-                    continue;
-                }
-                foreach (Face face in solid.Faces)
-                {
-                    IntersectionResultArray results;
-                    if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
-                    {
-                        foreach (IntersectionResult result in results)
-                        {
-                            points.Add(result.XYZPoint);
-                        }
-                    }
-                }
-            }
-            return points;
+            List<Face> faces = null;
+            return FindIntersectionsMethod(curve, element, ref faces, element.Document.Application);
         }
 
         /// <summary>

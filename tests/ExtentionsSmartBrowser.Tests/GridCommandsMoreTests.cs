@@ -19,24 +19,7 @@ namespace ExtentionsSmartBrowser.Tests
     {
         private static Result Modify(Action<Form> dialogs, int[] selection, params Action<MODIFY2_TEST>[] browsers)
         {
-            foreach (string file in Directory.GetFiles(Host.AppData, "*.xml", SearchOption.AllDirectories)
-                .Where(f => Path.GetFileName(f).StartsWith("sp_") || Path.GetFileName(f).StartsWith("grouping_")))
-            {
-                File.Delete(file);
-            }
-            Result result = Result.Failed;
-            int next = 0;
-            Ui.Answer(f =>
-            {
-                MODIFY2_TEST form = f as MODIFY2_TEST;
-                if (form != null)
-                    browsers[next++](form);
-                else if (f.GetType().Name.Contains("MessageBox"))
-                    f.Close();
-                else
-                    dialogs(f);
-            }, () => result = Host.Press("ModifyElements", selection));
-            return result;
+            return GridCommandsTests.Modify(dialogs, selection, browsers);
         }
 
         /// <summary>Selects the cells of the column (whole rows when null) in the rows of the elements and clicks the menu item.</summary>
@@ -62,14 +45,7 @@ namespace ExtentionsSmartBrowser.Tests
 
         private static ToolStripItem Find(ToolStripItemCollection items, string name)
         {
-            foreach (ToolStripItem i in items)
-            {
-                if (i.Name == name) return i;
-                ToolStripMenuItem parent = i as ToolStripMenuItem;
-                ToolStripItem child = parent == null ? null : Find(parent.DropDownItems, name);
-                if (child != null) return child;
-            }
-            return null;
+            return GridCommandsTests.Find(items, name);
         }
 
         /// <summary>Answers a value dialog with the text, a list dialog with the row holding the text.</summary>

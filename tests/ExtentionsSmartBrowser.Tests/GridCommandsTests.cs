@@ -21,7 +21,7 @@ namespace ExtentionsSmartBrowser.Tests
         /// Presses ModifyElements with the selection. Each browser form that opens goes to the next
         /// of the browser handlers (a refresh opens a new one); other forms go to the dialog handler.
         /// </summary>
-        private static Result Modify(Action<Form> dialogs, int[] selection, params Action<MODIFY2_TEST>[] browsers)
+        internal static Result Modify(Action<Form> dialogs, int[] selection, params Action<MODIFY2_TEST>[] browsers)
         {
             foreach (string file in Directory.GetFiles(Host.AppData, "*.xml", SearchOption.AllDirectories)
                 .Where(f => Path.GetFileName(f).StartsWith("sp_") || Path.GetFileName(f).StartsWith("grouping_")))
@@ -61,7 +61,7 @@ namespace ExtentionsSmartBrowser.Tests
             found.PerformClick();
         }
 
-        private static ToolStripItem Find(ToolStripItemCollection items, string name)
+        internal static ToolStripItem Find(ToolStripItemCollection items, string name)
         {
             foreach (ToolStripItem i in items)
             {
