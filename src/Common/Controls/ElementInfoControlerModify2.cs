@@ -483,7 +483,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
         public virtual void SetDefaultSelectedParameters(Group groupingSelectedParameters, ref ElementFilter elementFilter)
         {
-            // A configured DefaultConfiguration replaces the built-in column defaults entirely.
+            // A configured DefaultConfiguration replaces the built-in column defaults for a
+            // category with a library file.
             if (DefaultConfiguration != null)
             {
                 DefaultConfiguration.SetDefaultSelectedParameters(groupingSelectedParameters, ref elementFilter);
@@ -517,13 +518,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
         public virtual void SetDefaultFilterSelected(ElementFilter filter, ref ElementFilterSelected filterSelected)
         {
-            // Without a DefaultConfiguration the selection defaults to the Level field in the
-            // Common group and is saved at once.
+            // Without a DefaultConfiguration, or without a library grouping file for the
+            // category, the selection defaults to the Level field in the Common group and is
+            // saved at once.
             if (DefaultConfiguration != null)
             {
                 DefaultConfiguration.SetDefaultFilterSelected(filter, ref filterSelected);
             }
-            else
+            if (filterSelected == null)
             {
                 filterSelected = new ElementFilterSelected();
                 filterSelected.Fields = new List<string>();

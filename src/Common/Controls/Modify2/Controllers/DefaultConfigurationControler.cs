@@ -64,8 +64,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
             string defaultSelectedParametersFile = System.IO.Path.Combine(libraryFolder, categoryIdString + ".xml");
             string userSelectedParametersFile = ApplicationData.GetFilePath(this._elementInfoControler.selectedParametersFileName);
             // The default file overwrites the user's selected-parameters file, which is then read
-            // back by its file name rather than by the copied path.
-            InputOutputUtilities.CopyFile(defaultSelectedParametersFile, userSelectedParametersFile);
+            // back by its file name rather than by the copied path. A category without a library
+            // file gets the built-in columns.
+            if (!InputOutputUtilities.CopyFile(defaultSelectedParametersFile, userSelectedParametersFile))
+            {
+                this._elementInfoControler.DefaultColumnsInitialization();
+                return;
+            }
             // The 400 ms pause comes between the copy and the read, and it delays the calling
             // thread.
             System.Threading.Thread.Sleep(400);
@@ -120,9 +125,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
         public void AddDefaultConfigurations(ref DataTable dt)
         {
             // Takes the text after the first underscore, for example "OST_Walls" gives "Walls"; a
-            // name without an underscore throws here.
-            string categoryName = this.GetCategoryIdString().Split('_')[1];
+            // name without an underscore (no single category) or a missing folder adds nothing.
+            string[] categoryNameParts = this.GetCategoryIdString().Split('_');
             string libraryFolder = System.IO.Path.Combine(this._elementInfoControler.LibraryLocation, this._folder);
+            if (categoryNameParts.Length < 2 || !Directory.Exists(libraryFolder)) return;
+            string categoryName = categoryNameParts[1];
             string[] filePaths = Directory.GetFiles(libraryFolder);
 
             // The category is the second token of a two-part name or the third token of a longer
