@@ -97,6 +97,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Commands
             AddButton(panel, path, "StoreDataInWall", "Store Data In Wall", typeof(StoreDataInWallCommand));
             AddButton(panel, path, "SpecifiedSupplyAirflow", "Specified Supply Airflow", typeof(CalculateSpecifiedSupplyAirflowCommand));
             AddButton(panel, path, "ModifyElementsGroupingCompact", "Modify Elements Grouping (Compact)", typeof(ModifyElementsGroupingCompactCommand));
+            AddButton(panel, path, "ModifyElementsConfigurations", "Modify Elements (Configurations)", typeof(ModifyElementsConfigurationsCommand));
             Common.Controls.SortGrids.AutoSortGrids.EnableDisableAutoSortGridsTrigger(application.ActiveAddInId);
             Common.Controls.Modify2.Controllers.ModifyModlessFormControls.ModifyModlessTriger.RegisterUpdater(application.ActiveAddInId);
             Utilities.TrigerUpdater.InterferenceCheckUpdater.RegisterUpdater(application.ActiveAddInId);

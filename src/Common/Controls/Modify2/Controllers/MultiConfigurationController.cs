@@ -17,7 +17,7 @@ using System.Drawing;
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Controllers
 {
   /*Variant Manager*/
-  public class MultiConfigurationController
+  public class MultiConfigurationController : ElementInfoControlerModify2, IFormModifyElementsGroupingByParametersController
   {
     /// <summary>
     /// Relative folder under the application data location; configurations are stored per category
