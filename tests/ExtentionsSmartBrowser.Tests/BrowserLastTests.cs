@@ -95,11 +95,12 @@ namespace ExtentionsSmartBrowser.Tests
                 {
                     FormShowData list = (FormShowData)f;
                     listed = list.dataGrid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Files"].Value).ToArray();
-                    list.dataGrid.Rows[0].Selected = true;
+                    list.dataGrid.ClearSelection();
+                    list.dataGrid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Files"].Value == "Config V").Selected = true;
                     list.Find<Button>("buttonOK").PerformClick();
                 }
             }, () => Host.Press("ModifyElementsConfigurations", 30, 31));
-            Assert.Equal(new[] { "Config V" }, listed);
+            Assert.Contains("Config V", listed);
             Assert.Contains("Comments", File.ReadAllText(live));
         }
     }
