@@ -573,7 +573,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         }
 
         /// <summary>
-        /// Scans the whole room document, not a bounding box. It matches curve-driven generic model
+        /// Scans the whole room document, not a bounding box. It matches non-curve-driven generic model
         /// instances whose SpaceInfo equals the room's UniqueId. Entities whose read throws are
         /// skipped.
         /// </summary>

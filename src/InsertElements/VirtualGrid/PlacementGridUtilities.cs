@@ -156,8 +156,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
     }
 
     /// <summary>
-    /// Shows a category browser limited to Generic Model types that the sprinkler filter accepts.
-    /// Returns the chosen type, or null on cancel or when nothing is selected.
+    /// Shows a category browser limited to the families of the Sprinkler types that the sprinkler
+    /// filter accepts. Returns the chosen type, or null on cancel or when nothing is selected.
     /// </summary>
     public static Autodesk.Revit.DB.FamilySymbol PromptToSelectThrowSymbol(Autodesk.Revit.UI.ExternalCommandData commandData, string formCaption)
     {
@@ -165,7 +165,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
       
       var elementIds = new System.Collections.Generic.HashSet<Autodesk.Revit.DB.ElementId>();
       var collector = new Autodesk.Revit.DB.FilteredElementCollector(document);
-      System.Collections.Generic.IList<Autodesk.Revit.DB.Element> elementTypeList = collector.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_GenericModel).WhereElementIsElementType().ToElements();
+      System.Collections.Generic.IList<Autodesk.Revit.DB.Element> elementTypeList = collector.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Sprinklers).WhereElementIsElementType().ToElements();
       var filter = new PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Sprinklers.SprinklerVirtualGridElementSelectionFilter();
       foreach (Autodesk.Revit.DB.Element element in elementTypeList)
       {
@@ -175,7 +175,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
       // Types are passed to an instance filter; what that filter does with a FamilySymbol is
       // decided in its own code.
       if (fs != null && filter.AllowElement(fs))
-          elementIds.Add(fs.Id);
+          elementIds.Add(fs.Family.Id);
       }
       }
       Autodesk.Revit.DB.FamilySymbol selectedType = null;
