@@ -130,9 +130,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DefineConnec
 
             // The combo is bound to a table with a single "EC" row; the stored value and the shown
             // text are the same.
-            var d = new System.Data.DataTable();
-            d.Columns.Add("Value");
-            d.Columns.Add("Display");
+            var d = Utilities.DataSetUtilities.GetDataTable4DataSource();
             d.Rows.Add("EC", "EC");
             cbAccordingTo.DataSource = d;
             cbAccordingTo.DisplayMember = "Display";
