@@ -190,8 +190,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 		}
 
 		/// <summary>
-		/// Keeps asking for a pick until the picked element's own string parameter equals
-		/// valueForCheck. The comparison ignores case, done with ToLower on both sides. A cancel
+		/// Keeps asking for a pick until the picked element's own string parameter, or that of its
+		/// family type, equals valueForCheck. The comparison ignores case, done with ToLower on both sides. A cancel
 		/// throws and ends the loop with null.
 		/// </summary>
 		public static Element PromptUserToSelectInModelWithParameterCheck(ExternalCommandData commandData, ObjectType objectType, ISelectionFilter selectionFilter,
@@ -221,7 +221,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 								p = fs.get_Parameter(builtInParameter);
 								if (p != null && p.StorageType == StorageType.String && p.AsString().ToLower().Equals(valueForCheck.ToLower()))
 								{
-									break;
+									return elem;
 								}
 							}
 						}
