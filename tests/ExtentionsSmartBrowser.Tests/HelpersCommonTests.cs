@@ -9,6 +9,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Microsoft.VisualBasic;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.HellperClasses;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Xunit;
 
@@ -175,6 +176,56 @@ namespace ExtentionsSmartBrowser.Tests
             }
             GlobalErrorHandler.SetLastSerializationError();
             Assert.True(GlobalErrorHandler.HaveGlobalErrors());
+        }
+
+        [Fact]
+        public void RoomsDataGroupingRulesUseOnlyTheCheckedFields()
+        {
+            var data = new RoomsData(true);
+            data.AddGroupingField("Level", "globalCaptionLevel", true);
+            data.AddGroupingField("Name", "globalCaptionName", false);
+            data.AddGroupingField("Number", "globalCaptionNumber", true);
+            Assert.True(data.IsGroupingFieldChecked("Level"));
+            Assert.False(data.IsGroupingFieldChecked("Name"));
+            Assert.False(data.IsGroupingFieldChecked("Area"));
+
+            var list = new List<string> { "First" };
+            Assert.Equal(new[] { "First", "Level", "Number" }, data.GetGroupingFieldsNames(list));
+
+            var table = new DataTable();
+            table.Columns.Add("Level");
+            table.Columns.Add("Name");
+            table.Columns.Add("Number");
+            table.Rows.Add("L'1", "Office", null);
+            string filter = data.GetRowFilter(table.Rows[0]);
+            Assert.Equal("[Level] = 'L''1' AND [Number] is NULL ", filter);
+            table.Rows.Add("L'1", "Hall", null);
+            table.Rows.Add("L'1", "Store", "7");
+            Assert.Equal(2, table.Select(filter).Length);
+
+            // Check boxes are found anywhere in the form, grouping ones under their prefix.
+            var form = new Form();
+            var panel = new Panel();
+            var level = new CheckBox { Name = "cbLevel" };
+            var name = new CheckBox { Name = "cbName", Checked = true };
+            panel.Controls.Add(level);
+            form.Controls.Add(panel);
+            form.Controls.Add(name);
+            data.SetCheckBoxes(form, "cb");
+            Assert.True(level.Checked);
+            Assert.False(name.Checked);
+        }
+
+        [Fact]
+        public void LineVectorIsTheUnitDirectionAndNoneForAnArc()
+        {
+            var geometry = new ManageElementGeometry();
+            Line line = Line.CreateBound(new XYZ(0, 0, 0), new XYZ(0, 4, 0));
+            Assert.True(geometry.GetVectorOfLine(line).IsAlmostEqualTo(new XYZ(0, 1, 0)));
+            Assert.True(geometry.GetMiddlePointOfCurve(line).IsAlmostEqualTo(new XYZ(0, 2, 0)));
+            Arc arc = Arc.Create(new XYZ(1, 0, 0), new XYZ(-1, 0, 0), new XYZ(0, 1, 0));
+            Assert.Null(geometry.GetVectorOfLine(arc));
+            Assert.True(geometry.GetMiddlePointOfCurve(arc).IsAlmostEqualTo(new XYZ(0, 1, 0)));
         }
     }
 }
