@@ -13,17 +13,13 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Regression;
 using RevitHost;
 using Xunit;
+using static ExtentionsSmartBrowser.Tests.Host;
 
 namespace ExtentionsSmartBrowser.Tests
 {
     /// <summary>Public helpers of the calculations, wall joins and grid sorting that no job calls.</summary>
     public class HelpersCalculateTests
     {
-        private static Element E(Document document, int id)
-        {
-            return document.GetElement(new ElementId(id));
-        }
-
         /// <summary>Calls a method of the grid sorter's internal MyFunc.</summary>
         private static object Func(string name, params object[] arguments)
         {

@@ -12,17 +12,13 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.HellperClasses;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Xunit;
+using static ExtentionsSmartBrowser.Tests.Host;
 
 namespace ExtentionsSmartBrowser.Tests
 {
     /// <summary>The rules of the common helpers that no job calls: number boxes, settings, tables, storage, diagnostics.</summary>
     public class HelpersCommonTests
     {
-        private static Element E(Document document, int id)
-        {
-            return document.GetElement(new ElementId(id));
-        }
-
         [Fact]
         public void CheckNumberRoundsBeforeTheRangeTestAndColoursTheBox()
         {

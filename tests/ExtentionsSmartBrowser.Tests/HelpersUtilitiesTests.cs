@@ -7,17 +7,13 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using RevitHost;
 using Xunit;
+using static ExtentionsSmartBrowser.Tests.Host;
 
 namespace ExtentionsSmartBrowser.Tests
 {
     /// <summary>The helpers of Utilities that no job calls: assemblies, failure handling, library paths, polyloops, selection.</summary>
     public class HelpersUtilitiesTests
     {
-        private static Element E(Document document, int id)
-        {
-            return document.GetElement(new ElementId(id));
-        }
-
         [Fact]
         public void CopyAssemblyInstanceIdJoinsTheSourceViewsAssembly()
         {

@@ -75,6 +75,11 @@ namespace ExtentionsSmartBrowser.Tests
             return reopened;
         }
 
+        public static Element E(Document document, int id)
+        {
+            return document.GetElement(new ElementId(id));
+        }
+
         public static double Value(this Document document, int id, string parameter)
         {
             return document.GetElement(new ElementId(id)).get_Parameter(parameter).AsDouble();

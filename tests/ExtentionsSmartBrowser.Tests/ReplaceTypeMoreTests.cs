@@ -86,6 +86,13 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void AssemblyTakesTheSizeOfItsWindow()
+        {
+            Host.Press("ResizeAssembliesByWindow", 1965);
+            Assert.Equal(1956, AssemblyOf(Host.Saved(), 1965));
+        }
+
+        [Fact]
         public void FixLinksTheAssemblyOfTheWindowsSize()
         {
             Host.Press("FixWindowAssemblies", 1965);

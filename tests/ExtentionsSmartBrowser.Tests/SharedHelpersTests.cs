@@ -10,17 +10,13 @@ using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Persistence;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using Xunit;
+using static ExtentionsSmartBrowser.Tests.Host;
 
 namespace ExtentionsSmartBrowser.Tests
 {
     /// <summary>The rules and error paths of the shared helpers that have no job of their own.</summary>
     public class SharedHelpersTests
     {
-        private static Element E(Document document, int id)
-        {
-            return document.GetElement(new ElementId(id));
-        }
-
         [Fact]
         public void ElementInfoFallsBackToTypesHostsAndBoundaries()
         {

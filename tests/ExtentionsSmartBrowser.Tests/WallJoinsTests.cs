@@ -105,6 +105,17 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.True(LineOf(saved, 2104).GetEndPoint(0).IsAlmostEqualTo(new XYZ(215, 31.5, 0)));
         }
 
+        [Fact]
+        public void ChangeGapByTypeTakesTheTypesGapOverTheGeneralOne()
+        {
+            Configure(0.25, WallShorteningType.AtStartPoint);
+            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
+            Configure(0.5, WallShorteningType.AtStartPoint,
+                new WallTypeGapInformation { TypeName = "Generic - 1ft", TypeFamilyName = "Basic Wall", GapDistance = 1, AllowJoins = true });
+            Press(host, "ChangeWallJoinsGapByType", 2102);
+            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
+        }
+
         [Theory]
         [InlineData("WallJoinsClickShorten", 219.5, -0.5)]
         [InlineData("WallJoinsClickLengthen", 220.5, 0.5)]
