@@ -21,12 +21,9 @@ namespace Autodesk.Revit.ApplicationServices
 
         public Autodesk.Revit.Creation.Application Create { get; private set; }
         public string VersionName { get { return "Revit stand-in"; } }
-        public string VersionNumber { get { return "2014"; } }
         public string Product { get { return "Revit stand-in"; } }
         public LanguageType Language { get { return LanguageType.English_USA; } }
         public AddInId ActiveAddInId { get; internal set; }
-
-        public DocumentSet Documents { get { return new DocumentSet(documents); } }
 
         public Document OpenDocumentFile(string path)
         {

@@ -12,11 +12,6 @@ namespace Autodesk.Revit.DB
 
         protected internal AssemblyInstance() { }
 
-        public ICollection<ElementId> GetMemberIds()
-        {
-            return members.Where(id => Document.GetElement(id) != null).ToList();
-        }
-
         public void AddMemberIds(ICollection<ElementId> memberIds)
         {
             CheckModifiable();

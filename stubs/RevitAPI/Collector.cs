@@ -169,8 +169,6 @@ namespace Autodesk.Revit.DB
 
         public IList<Element> ToElements() { return elements.ToList(); }
         public ICollection<ElementId> ToElementIds() { return elements.Select(e => e.Id).ToList(); }
-        public Element FirstElement() { return elements.FirstOrDefault(); }
-        public ElementId FirstElementId() { Element e = FirstElement(); return e == null ? ElementId.InvalidElementId : e.Id; }
         public int GetElementCount() { return elements.Count(); }
 
         public IEnumerator<Element> GetEnumerator()

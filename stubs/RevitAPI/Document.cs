@@ -171,11 +171,6 @@ namespace Autodesk.Revit.DB
             WriteXml().Save(path);
         }
 
-        public void SaveAs(string path, SaveAsOptions options)
-        {
-            SaveAs(path);
-        }
-
         public bool Close(bool saveModified)
         {
             return true;
@@ -203,10 +198,5 @@ namespace Autodesk.Revit.DB
             nextId = savedNextId;
             RestoreBindings(snapshot);
         }
-    }
-
-    public class SaveAsOptions
-    {
-        public bool OverwriteExistingFile { get; set; }
     }
 }

@@ -99,11 +99,6 @@ namespace Autodesk.Revit.DB
             foreach (Element e in elements) hidden.Remove(e.Id.IntegerValue);
         }
 
-        internal bool IsHidden(Element element)
-        {
-            return hidden.Contains(element.Id.IntegerValue);
-        }
-
         public ViewType ViewType { get { return viewType; } }
         public string ViewName { get { return Name; } set { Name = value; } }
         public int Scale { get { return scale; } }
@@ -160,15 +155,8 @@ namespace Autodesk.Revit.DB
             get { return new FamilySymbolSet(Document.elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == Id).ToList()); }
         }
 
-        public ISet<ElementId> GetFamilySymbolIds()
-        {
-            return new HashSet<ElementId>(Document.elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == Id).Select(s => s.Id));
-        }
-
         /// <summary>A family itself has no category, as in Revit; its types and instances have the family's category.</summary>
         public override Category Category { get { return null; } }
-
-        public Category FamilyCategory { get { return base.Category; } }
 
         internal FamilyHostingBehavior Hosting
         {

@@ -18,8 +18,6 @@ namespace Autodesk.Revit.DB
             this.points = points.ToList();
         }
 
-        public int NumberOfPoints { get { return points.Count; } }
-
         public IList<XYZ> GetPoints()
         {
             return points.ToList();

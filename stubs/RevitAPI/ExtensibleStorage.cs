@@ -215,11 +215,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return fields.FirstOrDefault(f => f.FieldName == fieldName);
         }
 
-        public IList<Field> ListFields()
-        {
-            return fields.ToList();
-        }
-
         /// <summary>Removes the schema from memory and its entities from the elements of every open document.</summary>
         public static void EraseSchemaAndAllEntities(Schema schema, bool overrideWriteAccessWithUserPermission)
         {

@@ -250,14 +250,6 @@ namespace Autodesk.Revit.DB
         Fine,
     }
 
-    public enum ViewDetailLevel
-    {
-        Undefined = 0,
-        Coarse,
-        Medium,
-        Fine,
-    }
-
     public class Options : APIObject
     {
         public bool ComputeReferences { get; set; }

@@ -136,26 +136,6 @@ namespace Autodesk.Revit.DB
         public bool Set(string v) { return Store(StorageType.String, v); }
         public bool Set(ElementId v) { return Store(StorageType.ElementId, v); }
 
-        /// <summary>Sets a value from the user's text in the display unit.</summary>
-        public bool SetValueString(string text)
-        {
-            switch (StorageType)
-            {
-                case StorageType.Double:
-                    double d;
-                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return false;
-                    DisplayUnitType unit = DisplayUnitType;
-                    return Set(unit == DisplayUnitType.DUT_UNDEFINED ? d : UnitUtils.ConvertToInternalUnits(d, unit));
-                case StorageType.Integer:
-                    int i;
-                    return int.TryParse(text, out i) && Set(i);
-                case StorageType.String:
-                    return Set(text);
-                default:
-                    return false;
-            }
-        }
-
         private bool Store(StorageType type, object v)
         {
             if (IsReadOnly)

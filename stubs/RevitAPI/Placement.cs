@@ -18,8 +18,6 @@ namespace Autodesk.Revit.DB
 
         public bool CanFlipHand { get { return true; } }
 
-        public bool CanFlipFacing { get { return true; } }
-
         /// <summary>True when the instance may take another type (a nested, shared component may not).</summary>
         public bool CanHaveTypeAssigned()
         {

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
     public class SpatialElementBoundaryOptions : APIObject
     {
         public SpatialElementBoundaryLocation SpatialElementBoundaryLocation { get; set; }
-        public bool StoreFreeBoundaryFaces { get; set; }
     }
 
     public class BoundarySegment : APIObject
@@ -34,9 +33,6 @@ namespace Autodesk.Revit.DB
         {
             return curve;
         }
-
-        /// <summary>The stand-in does not record which wall bounds a segment.</summary>
-        public ElementId ElementId { get { return ElementId.InvalidElementId; } }
     }
 
     public partial class SpatialElement

@@ -161,11 +161,6 @@ namespace Autodesk.Revit.DB
             return status;
         }
 
-        public TransactionStatus Assimilate()
-        {
-            return Commit();
-        }
-
         public override TransactionStatus RollBack()
         {
             document.openTransactions.Push(this);

@@ -94,10 +94,6 @@ namespace Autodesk.Revit.UI
         public void RefreshActiveView()
         {
         }
-
-        public void ShowElements(ICollection<ElementId> ids)
-        {
-        }
     }
 
     public class UIControlledApplication
@@ -117,10 +113,6 @@ namespace Autodesk.Revit.UI
             RibbonPanel panel = new RibbonPanel(panelName);
             panels.Add(panel);
             return panel;
-        }
-
-        public void CreateRibbonTab(string tabName)
-        {
         }
 
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
@@ -159,7 +151,6 @@ namespace Autodesk.Revit.UI
 
         internal PushButtonData Data { get; private set; }
         public string Name { get { return Data.Name; } }
-        public string ItemText { get { return Data.Text; } }
     }
 
     public class PushButton : RibbonItem
@@ -183,11 +174,6 @@ namespace Autodesk.Revit.UI
             PushButton button = new PushButton((PushButtonData)data);
             items.Add(button);
             return button;
-        }
-
-        public IList<RibbonItem> GetItems()
-        {
-            return items.ToList();
         }
     }
 

@@ -72,12 +72,6 @@ namespace Autodesk.Revit.DB
         FamilyType,
     }
 
-    public enum UnitSystem
-    {
-        Imperial = 0,
-        Metric = 1,
-    }
-
     public static class UnitUtils
     {
         private const double Foot = 0.3048;

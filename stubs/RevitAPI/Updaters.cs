@@ -152,11 +152,6 @@ namespace Autodesk.Revit.DB
             triggers.Add(new Trigger { Updater = id.Guid, Document = document, Filter = filter, Change = change });
         }
 
-        public static void RemoveAllTriggers(UpdaterId id)
-        {
-            triggers.RemoveAll(t => t.Updater == id.Guid);
-        }
-
         /// <summary>Compares the model with its state at the transaction's start and calls the matching updaters.</summary>
         internal static void Run(Document document, Dictionary<int, Tuple<Element, XElement>> before)
         {

@@ -25,7 +25,6 @@ namespace Autodesk.Revit.DB
 
         public XYZ Origin { get { return cropBox.Transform.Origin; } }
         public XYZ ViewDirection { get { return cropBox.Transform.BasisZ; } }
-        public XYZ RightDirection { get { return cropBox.Transform.BasisX; } }
         public XYZ UpDirection { get { return cropBox.Transform.BasisY; } }
 
         private static BoundingBoxXYZ Copy(BoundingBoxXYZ box)

@@ -46,21 +46,10 @@ namespace Autodesk.Revit.DB
             this.layers = layers.Select(l => new CompoundStructureLayer(l.Width, l.Function, l.MaterialId)).ToList();
         }
 
-        public static CompoundStructure CreateSimpleCompoundStructure(IList<CompoundStructureLayer> layers)
-        {
-            return new CompoundStructure(layers);
-        }
-
         /// <summary>A copy of the layers, exterior first.</summary>
         public IList<CompoundStructureLayer> GetLayers()
         {
             return layers.Select(l => new CompoundStructureLayer(l.Width, l.Function, l.MaterialId)).ToList();
-        }
-
-        public void SetLayers(IList<CompoundStructureLayer> newLayers)
-        {
-            layers.Clear();
-            layers.AddRange(newLayers.Select(l => new CompoundStructureLayer(l.Width, l.Function, l.MaterialId)));
         }
 
         public int LayerCount { get { return layers.Count; } }
@@ -70,7 +59,6 @@ namespace Autodesk.Revit.DB
             return layers.Sum(l => l.Width);
         }
 
-        public double GetLayerWidth(int index) { return layers[index].Width; }
         public void SetLayerWidth(int index, double width) { layers[index].Width = width; }
         public void SetLayerFunction(int index, MaterialFunctionAssignment function) { layers[index].Function = function; }
         public ElementId GetMaterialId(int index) { return layers[index].MaterialId; }
