@@ -192,7 +192,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// </summary>
         public virtual void DataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            DataGridView dataGridView = bidBrowser.DataGridView;
+            FormatCell(bidBrowser.DataGridView, e);
+        }
+
+        /// <summary>
+        /// The cell rule of both browsers: a visible, writable column's cell is greyed and locked
+        /// unless IsEditable.
+        /// </summary>
+        internal static void FormatCell(DataGridView dataGridView, DataGridViewCellFormattingEventArgs e)
+        {
             if (e.RowIndex < 0 || e.ColumnIndex < 0 || !dataGridView.Columns.Contains("AGAElementHIDParameters"))
             {
                 return;
@@ -202,13 +210,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             {
                 return;
             }
-            ElementInfoCS info = dataGridView.Rows[e.RowIndex].Cells["AGAElementHid"].Value as ElementInfoCS;
-            HashSet<string> writable = dataGridView.Rows[e.RowIndex].Cells["AGAElementHIDParameters"].Value as HashSet<string>;
-            if (info == null || info.ReadOnly || writable == null || !writable.Contains(column.Name))
+            if (!IsEditable(dataGridView.Rows[e.RowIndex], column.Name))
             {
                 e.CellStyle.BackColor = System.Drawing.Color.LightGray;
                 dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].ReadOnly = true;
             }
+        }
+
+        /// <summary>
+        /// True when the row's element is not read-only and has the parameter as its own writable
+        /// parameter.
+        /// </summary>
+        internal static bool IsEditable(DataGridViewRow row, string parameterName)
+        {
+            ElementInfoCS info = row.Cells["AGAElementHid"].Value as ElementInfoCS;
+            HashSet<string> writable = row.Cells["AGAElementHIDParameters"].Value as HashSet<string>;
+            return info != null && !info.ReadOnly && writable != null && writable.Contains(parameterName);
         }
 
         protected virtual void DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)

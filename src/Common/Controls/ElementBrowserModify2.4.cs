@@ -272,37 +272,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// </summary>
         public virtual void DataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            DataGridView dataGridView = bidBrowser.DataGridView;
-            if (e.RowIndex < 0 || e.ColumnIndex < 0 || !dataGridView.Columns.Contains("AGAElementHIDParameters"))
-            {
-                return;
-            }
-            DataGridViewColumn column = dataGridView.Columns[e.ColumnIndex];
-            if (column.ReadOnly || !column.Visible)
-            {
-                return;
-            }
-            if (!IsEditable(dataGridView.Rows[e.RowIndex], column.Name))
-            {
-                e.CellStyle.BackColor = System.Drawing.Color.LightGray;
-                dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].ReadOnly = true;
-            }
+            ElementBrowser.FormatCell(bidBrowser.DataGridView, e);
         }
 
         protected virtual void DataGridView_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             DataGridView dataGridView = bidBrowser.DataGridView;
-            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !IsEditable(dataGridView.Rows[e.RowIndex], dataGridView.Columns[e.ColumnIndex].Name))
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !ElementBrowser.IsEditable(dataGridView.Rows[e.RowIndex], dataGridView.Columns[e.ColumnIndex].Name))
             {
                 e.Cancel = true;
             }
-        }
-
-        private bool IsEditable(DataGridViewRow row, string parameterName)
-        {
-            ElementInfoCS info = row.Cells["AGAElementHid"].Value as ElementInfoCS;
-            HashSet<string> writable = row.Cells["AGAElementHIDParameters"].Value as HashSet<string>;
-            return info != null && !info.ReadOnly && writable != null && writable.Contains(parameterName);
         }
 
         /// <summary>
