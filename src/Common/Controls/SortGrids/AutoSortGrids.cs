@@ -51,108 +51,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
 
                 DataTable dtSortGridData = ApplyFilterToDataTable(dtGridData, xmlSettings.settings[configurationCode]);
 
-                string startMarkValue = xmlSettings.settings[configurationCode].startMarkValue;
-
-                bool checkMarks = true;
-                // Repeated-letter marks are tried only for marks of two or more characters when
-                // the last-symbol option is off. When they apply, the general algorithm below is
-                // skipped.
-                if ((startMarkValue.Length >= 2) & !xmlSettings.settings[configurationCode].changeLastSymbol)
+                if (!MarkGrids(dtSortGridData, xmlSettings.settings[configurationCode]))
                 {
-                    if (CheckAndMarkAASituations(dtSortGridData, startMarkValue))
-                    {
-                        checkMarks = false;
-                    }
-                }
-                
-                // The time course in the case of all the symbols are the same and Stellox small letters
-                if (checkMarks)
-                {
-                    // Starting value for the algorithm options
-                    int indexta = GetMarkAlgorithm(startMarkValue);
-
-                    // Are all equal symbols
-                    if (indexta == -2) 
-                    {
-                        // A mark whose type changes more than once ends the whole sort here, so
-                        // this configuration and every later one in the list keep their names.
-                        return;
-                    }
-                                        
-                    // Prefix name
-                    string addendum = "";
-                    // It must start giving values ​​from the index
-                    string MarkValue = startMarkValue;
-
-                    // A single type change splits the mark into a fixed prefix and a counting
-                    // part. "A12" keeps "A" and counts from 12, giving A12, A13, A14 along the
-                    // sorted grids.
-                    if (indexta > 0)
-                    {
-                        addendum = startMarkValue.Substring(0, indexta);
-                        MarkValue = startMarkValue.Substring(indexta);
-                    }
-
-                    // Which case the symbols?
-                    bool uppercase = (MarkValue != MarkValue.ToLower());
-
-                    // Command string range containing uppercase and lowercase letters. It can not be allowed frankly!
-                    if (uppercase)
-                    {
-                        // Any uppercase letter puts the whole counting part in uppercase;
-                        // otherwise it is folded to lowercase, so the letter conversion below sees
-                        // a single case.
-                        MarkValue = MarkValue.ToUpper();
-                    }
-                    else
-                    {
-                        MarkValue = MarkValue.ToLower();
-                    }
-
-                    // Starting values ​​for the algorithm
-                    string sTempString = MarkValue;
-                    int iTempValue = 0;
-                    
-                    // At the outset of the figures could have been so I numeric solution
-                    bool numeric = false;
-                    
-                    // Only a FormatException marks the value as letters; a counting part that
-                    // parses as Int32 is numbered with digits.
-                    try
-                    {
-                        iTempValue = Convert.ToInt32(sTempString);
-                        // Now we're dealing with the numbers
-                        numeric = true;
-                    }
-                    catch(FormatException)
-                    {
-                        // Convert it back to the figure MarkValue
-                    }
-                    
-                    try
-                    {
-                        if (!numeric) 
-                        {
-                            if (uppercase)
-                            {
-                                iTempValue = MyFunc.LetterToNumber(sTempString);
-                            }
-                            else
-                            {
-                                iTempValue = MyFunc.LetterToNumberLower(sTempString);
-                            }
-                        }
-                        
-                    }
-                    catch (Exception)
-                    {
-                        // A letter part the converter rejects starts the count at 0.
-                        iTempValue = 0;
-                    }
-                    
-                    // Construction of tags on the same rule for each symbol
-                    int markValue = iTempValue;
-                    markValue = BuildMark(dtSortGridData, addendum, uppercase, numeric, markValue);
+                    // A mark whose type changes more than once ends the whole sort here, so
+                    // this configuration and every later one in the list keep their names.
+                    return;
                 }
                 
                 // Updates grids names
@@ -166,6 +69,116 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
             }
 			
             FormProgressThread.Finish();
+        }
+
+        /// <summary>
+        /// Writes NewName into the rows in their order from the start mark. Returns false, leaving
+        /// the rows unnamed, for a mark whose symbol type changes more than once.
+        /// </summary>
+        internal static bool MarkGrids(DataTable dtSortGridData, SortGridsSettings gridSortSettings)
+        {
+            string startMarkValue = gridSortSettings.startMarkValue;
+
+            bool checkMarks = true;
+            // Repeated-letter marks are tried only for marks of two or more characters when
+            // the last-symbol option is off. When they apply, the general algorithm below is
+            // skipped.
+            if ((startMarkValue.Length >= 2) & !gridSortSettings.changeLastSymbol)
+            {
+                if (CheckAndMarkAASituations(dtSortGridData, startMarkValue))
+                {
+                    checkMarks = false;
+                }
+            }
+            
+            // The time course in the case of all the symbols are the same and Stellox small letters
+            if (checkMarks)
+            {
+                // Starting value for the algorithm options
+                int indexta = GetMarkAlgorithm(startMarkValue);
+
+                // Are all equal symbols
+                if (indexta == -2) 
+                {
+                    return false;
+                }
+                                    
+                // Prefix name
+                string addendum = "";
+                // It must start giving values ​​from the index
+                string MarkValue = startMarkValue;
+
+                // A single type change splits the mark into a fixed prefix and a counting
+                // part. "A12" keeps "A" and counts from 12, giving A12, A13, A14 along the
+                // sorted grids.
+                if (indexta > 0)
+                {
+                    addendum = startMarkValue.Substring(0, indexta);
+                    MarkValue = startMarkValue.Substring(indexta);
+                }
+
+                // Which case the symbols?
+                bool uppercase = (MarkValue != MarkValue.ToLower());
+
+                // Command string range containing uppercase and lowercase letters. It can not be allowed frankly!
+                if (uppercase)
+                {
+                    // Any uppercase letter puts the whole counting part in uppercase;
+                    // otherwise it is folded to lowercase, so the letter conversion below sees
+                    // a single case.
+                    MarkValue = MarkValue.ToUpper();
+                }
+                else
+                {
+                    MarkValue = MarkValue.ToLower();
+                }
+
+                // Starting values ​​for the algorithm
+                string sTempString = MarkValue;
+                int iTempValue = 0;
+                
+                // At the outset of the figures could have been so I numeric solution
+                bool numeric = false;
+                
+                // Only a FormatException marks the value as letters; a counting part that
+                // parses as Int32 is numbered with digits.
+                try
+                {
+                    iTempValue = Convert.ToInt32(sTempString);
+                    // Now we're dealing with the numbers
+                    numeric = true;
+                }
+                catch(FormatException)
+                {
+                    // Convert it back to the figure MarkValue
+                }
+                
+                try
+                {
+                    if (!numeric) 
+                    {
+                        if (uppercase)
+                        {
+                            iTempValue = MyFunc.LetterToNumber(sTempString);
+                        }
+                        else
+                        {
+                            iTempValue = MyFunc.LetterToNumberLower(sTempString);
+                        }
+                    }
+                    
+                }
+                catch (Exception)
+                {
+                    // A letter part the converter rejects starts the count at 0.
+                    iTempValue = 0;
+                }
+                
+                // Construction of tags on the same rule for each symbol
+                int markValue = iTempValue;
+                markValue = BuildMark(dtSortGridData, addendum, uppercase, numeric, markValue);
+            }
+            return true;
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
                 row["NewName"] = DBNull.Value;
             }
             DataTable sorted = AutoSortGrids.FilterGrids(dtGridData, _current);
-            bool marked = AutoSortGrids.MarkGrids(sorted, _current);
+            bool marked = !string.IsNullOrEmpty(_current.startMarkValue) && AutoSortGrids.MarkGrids(sorted, _current);
             if (marked && sorted != dtGridData)
             {
                 foreach (DataRow row in sorted.Rows)
