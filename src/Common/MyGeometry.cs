@@ -65,35 +65,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         /// </summary>
         public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element, ref List<Face> faces, ExternalCommandData commandData)
         {
-            List<XYZ> points = new List<XYZ>();
-            Options options = commandData.Application.Application.Create.NewGeometryOptions();
-            options.ComputeReferences = true;
-            GeometryElement geometry = element.get_Geometry(options);
-            if (geometry == null)
-            {
-                return points;
-            }
-            foreach (GeometryObject geometryObject in geometry.Objects)
-            {
-                Solid solid = geometryObject as Solid;
-                if (solid == null)
-                {
-                    continue;
-                }
-                foreach (Face face in solid.Faces)
-                {
-                    faces.Add(face);
-                    IntersectionResultArray results;
-                    if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
-                    {
-                        foreach (IntersectionResult result in results)
-                        {
-                            points.Add(result.XYZPoint);
-                        }
-                    }
-                }
-            }
-            return points;
+            return FindIntersections(curve, element, faces, null, commandData.Application.Application);
         }
 
         /// <summary>
@@ -106,6 +78,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             {
                 faces = new List<Face>();
             }
+            return FindIntersections(curve, element, null, faces, application);
+        }
+
+        /// <summary>
+        /// Every face of the element's solids goes to allFaces and the face of each crossing point
+        /// to pointFaces, when the list is given.
+        /// </summary>
+        private static List<XYZ> FindIntersections(Curve curve, Element element, List<Face> allFaces, List<Face> pointFaces, Autodesk.Revit.ApplicationServices.Application application)
+        {
             List<XYZ> points = new List<XYZ>();
             Options options = application.Create.NewGeometryOptions();
             options.ComputeReferences = true;
@@ -123,13 +104,20 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                 }
                 foreach (Face face in solid.Faces)
                 {
+                    if (allFaces != null)
+                    {
+                        allFaces.Add(face);
+                    }
                     IntersectionResultArray results;
                     if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
                     {
                         foreach (IntersectionResult result in results)
                         {
                             points.Add(result.XYZPoint);
-                            faces.Add(face);
+                            if (pointFaces != null)
+                            {
+                                pointFaces.Add(face);
+                            }
                         }
                     }
                 }
