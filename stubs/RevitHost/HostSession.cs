@@ -87,7 +87,10 @@ namespace RevitHost
             Document.picks.Enqueue(point);
         }
 
-        /// <summary>Runs the named button's command as Revit does; a cancelled pick ends it as Cancelled.</summary>
+        /// <summary>
+        /// Runs the named button's command as Revit does; a cancelled pick ends it as Cancelled, any other exception
+        /// as Failed with the exception's message. Either way the transactions the command left open are rolled back.
+        /// </summary>
         public Result Press(string buttonName, out string message)
         {
             PushButtonData button = Buttons.FirstOrDefault(b => b.Name == buttonName);
@@ -98,9 +101,12 @@ namespace RevitHost
             {
                 return command.Execute(CommandData, ref message, new ElementSet());
             }
-            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            catch (Exception e)
             {
-                return Result.Cancelled;
+                while (Document.openTransactions.Count > 0) Document.openTransactions.Peek().RollBack();
+                if (e is Autodesk.Revit.Exceptions.OperationCanceledException) return Result.Cancelled;
+                message = e.Message;
+                return Result.Failed;
             }
         }
 

@@ -1,5 +1,6 @@
 // The host example's command line:
-// RevitHost <manifest.addin> <model.xml> <button> [--select 12,15] [--pick 12] [--pick 1.5,2,0] [--save out.xml]
+// RevitHost <manifest.addin> <model.xml> <button> [--select 12,15] [--pick 12] [--pick 1.5,2,0]
+//           [--then <button> [--select ..] [--pick ..]]... [--save out.xml]
 // RevitHost <manifest.addin> --list
 using System;
 using System.Collections.Generic;
@@ -26,15 +27,30 @@ namespace RevitHost
             }
             if (args.Length < 3)
             {
-                Console.Error.WriteLine("usage: RevitHost <manifest.addin> <model.xml> <button> [--select 12,15] [--pick 12] [--pick 1.5,2,0] [--save out.xml]");
+                Console.Error.WriteLine("usage: RevitHost <manifest.addin> <model.xml> <button> [--select 12,15] [--pick 12] [--pick 1.5,2,0] [--then <button> ...] [--save out.xml]");
                 Console.Error.WriteLine("       RevitHost <manifest.addin> --list");
                 return 2;
             }
             HostSession host = new HostSession(args[0]);
             host.Open(args[1]);
             string save = null;
-            for (int i = 3; i + 1 < args.Length; i += 2)
+            string button = args[2];
+            List<string> results = new List<string>();
+            bool failed = false;
+            // A button is pressed with the --select and --pick that follow it, at the next --then or the end;
+            // the forms an earlier button left open stay shown meanwhile.
+            for (int i = 3; button != null; i += 2)
             {
+                if (i + 1 >= args.Length || args[i] == "--then")
+                {
+                    string message;
+                    Result result = host.Press(button, out message);
+                    failed |= result == Result.Failed;
+                    results.Add("Result: " + result + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine + "Message: " + message));
+                    Application.DoEvents();
+                    button = i + 1 < args.Length ? args[i + 1] : null;
+                    continue;
+                }
                 if (args[i] == "--save")
                 {
                     save = args[i + 1];
@@ -51,18 +67,15 @@ namespace RevitHost
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
-            string message;
-            Result result = host.Press(args[2], out message);
             while (Application.OpenForms.Count > 0)
             {
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            Console.WriteLine("Result: " + result);
-            if (!string.IsNullOrEmpty(message)) Console.WriteLine("Message: " + message);
+            foreach (string line in results) Console.WriteLine(line);
             host.Shutdown();
             if (save != null) host.Document.SaveAs(save);
-            return result == Result.Failed ? 1 : 0;
+            return failed ? 1 : 0;
         }
     }
 }

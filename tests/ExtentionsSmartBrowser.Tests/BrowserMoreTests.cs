@@ -314,6 +314,31 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Contains("Cfg M", configurations);
             Assert.Empty(Application.OpenForms.OfType<MODIFY2_TEST>());
         }
+
+        [Fact]
+        public void ModelessBrowserFollowsALaterButtonPressedWithThen()
+        {
+            // Read once ExplodeWalls has replaced wall 1320 by its three layer walls (marked as it was).
+            int[] marked = null;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().FirstOrDefault();
+                Document document = form?.elementBrowser.commandData.Application.ActiveUIDocument.Document;
+                if (document == null || document.GetElement(new ElementId(1320)) != null) return;
+                timer.Stop();
+                marked = form.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>().Select(Id)
+                    .Where(id => document.GetElement(new ElementId(id))?.get_Parameter("Mark")?.AsString() == "W1320").ToArray();
+                form.Close();
+            };
+            timer.Start();
+            int exit = RevitHost.Program.Main(new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExtentionsSmartBrowser.addin"),
+                Host.RepositoryFile(Path.Combine("examples", "model.xml")), "ModifyElementsModeless", "--select", "30", "--then", "ExplodeWalls", "--select", "1320" });
+            timer.Dispose();
+
+            Assert.Equal(0, exit);
+            Assert.Equal(3, marked.Length);
+        }
     }
 }
 

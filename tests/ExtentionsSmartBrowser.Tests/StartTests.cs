@@ -28,6 +28,19 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void ACommandThatThrowsFailsWithTheExceptionsMessageAndLeavesNoTransactionOpen()
+        {
+            RevitHost.HostSession host = Host.Open();
+            host.Select(new[] { 2220 });
+            host.QueuePick(new XYZ(401, 12, 8.5));
+            host.QueuePick(new XYZ(401, 12, 8.5));
+            string message;
+            Assert.Equal(Result.Failed, host.Press("CreatePlaceholder", out message));
+            Assert.Equal("A pipe type, a level and two different points are needed.", message);
+            Assert.False(host.Document.IsModifiable);
+        }
+
+        [Fact]
         public void ACommandWithNothingSelectedChangesNothing()
         {
             Assert.Equal(Result.Cancelled, Host.Press("TotalMass"));
