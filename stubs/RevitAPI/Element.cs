@@ -74,10 +74,20 @@ namespace Autodesk.Revit.DB
             return get_Parameter(parameterName);
         }
 
+        /// <summary>A window's one Width and one Height answer to both built-in ids that Revit gives them.</summary>
+        private static readonly Dictionary<BuiltInParameter, BuiltInParameter> windowSizes = new Dictionary<BuiltInParameter, BuiltInParameter>
+        {
+            { BuiltInParameter.FAMILY_WIDTH_PARAM, BuiltInParameter.WINDOW_WIDTH }, { BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.FAMILY_WIDTH_PARAM },
+            { BuiltInParameter.FAMILY_HEIGHT_PARAM, BuiltInParameter.WINDOW_HEIGHT }, { BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.FAMILY_HEIGHT_PARAM },
+        };
+
         public Parameter get_Parameter(BuiltInParameter parameterId)
         {
             RefreshComputed();
-            return parameterList.FirstOrDefault(p => p.Definition is InternalDefinition && ((InternalDefinition)p.Definition).BuiltInParameter == parameterId);
+            BuiltInParameter other;
+            if (categoryId != BuiltInCategory.OST_Windows || !windowSizes.TryGetValue(parameterId, out other)) other = parameterId;
+            return parameterList.FirstOrDefault(p => p.Definition is InternalDefinition
+                && (((InternalDefinition)p.Definition).BuiltInParameter == parameterId || ((InternalDefinition)p.Definition).BuiltInParameter == other));
         }
 
         public Parameter get_Parameter(Definition definition)

@@ -61,6 +61,8 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Null(saved.GetElement(new ElementId(1952)));
             FamilyInstance window = InstancesOf(saved, "Casement Window").Single(i => i.Host != null && i.Host.Id.IntegerValue == 1950);
             Assert.Equal("600 x 1500", TypeOf(saved, window).Name);
+            Assert.Equal(600 * Mm, TypeOf(saved, window).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Assert.Equal(1500 * Mm, TypeOf(saved, window).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble(), 3);
         }
 
         [Fact]
