@@ -62,6 +62,16 @@ namespace Autodesk.Revit.DB
     {
         protected internal ProjectInfo() { }
 
+        /// <summary>The project's name: its "Project Name" parameter.</summary>
+        public override string Name
+        {
+            get
+            {
+                Parameter p = get_Parameter("Project Name");
+                return p == null ? base.Name : p.AsString();
+            }
+        }
+
         internal override BuiltInCategory DefaultCategory { get { return BuiltInCategory.OST_ProjectInformation; } }
     }
 

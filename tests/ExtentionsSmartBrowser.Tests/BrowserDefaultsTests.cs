@@ -36,7 +36,7 @@ namespace ExtentionsSmartBrowser.Tests
             }, () => Host.Press("ModifyElements", 53));
             // The library's Mark column and Type grouping instead of the built-in Name, Mark and Level.
             Assert.Equal(new[] { "Type", "Mark" }, columns.Where(c => !c.StartsWith("AGA")));
-            Assert.Equal("Project Information(60 W)", tree);
+            Assert.Equal("Example(60 W)", tree);
         }
     }
 }

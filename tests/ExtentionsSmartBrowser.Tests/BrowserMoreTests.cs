@@ -213,8 +213,8 @@ namespace ExtentionsSmartBrowser.Tests
                     f.Find<Button>("buttonOK").PerformClick();
                 }
             }, 30);
-            Assert.Equal("Project Information(Level 1,Level 2)", before);
-            Assert.Equal("Project Information(Level 1(Exterior - 335,Interior - 150,Exterior - 350 Brick,Curtain Wall,Generic - 1ft,Generic - 200),Level 2(Interior - 150))", after);
+            Assert.Equal("Example(Level 1,Level 2)", before);
+            Assert.Equal("Example(Level 1(Exterior - 335,Interior - 150,Exterior - 350 Brick,Curtain Wall,Generic - 1ft,Generic - 200),Level 2(Interior - 150))", after);
             Assert.Equal(new[] { "Level 2" }, levels);
         }
 
