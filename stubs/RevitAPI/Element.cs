@@ -142,9 +142,11 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>Sets a read-only value that the stand-in computes, adding the parameter when it is missing.</summary>
-        internal void SetComputed(string parameterName, BuiltInParameter builtIn, ParameterType type, double value)
+        internal void SetComputed(string parameterName, BuiltInParameter builtIn, ParameterType type, object value, StorageType storage = StorageType.Double)
         {
-            AddParameter(parameterName, builtIn, type, StorageType.Double, true).Load(value);
+            Parameter p = AddParameter(parameterName, builtIn, type, storage, true);
+            p.computed = true;
+            p.Load(value);
         }
 
         internal static StorageType StorageOf(ParameterType type)
@@ -230,7 +232,7 @@ namespace Autodesk.Revit.DB
             }
             LocationCurve lc = Location as LocationCurve;
             if (lc != null) x.Add(lc.Curve.WriteXml());
-            foreach (Parameter p in parameterList)
+            foreach (Parameter p in parameterList.Where(q => !q.computed))
             {
                 XElement px = new XElement("Param", new XAttribute("name", p.Definition.Name));
                 InternalDefinition d = p.Definition as InternalDefinition;

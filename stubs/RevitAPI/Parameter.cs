@@ -56,6 +56,8 @@ namespace Autodesk.Revit.DB
     public class Parameter : APIObject
     {
         private object value;
+        /// <summary>A value the stand-in works out from the element: worked out again when read, not written to the model file.</summary>
+        internal bool computed;
 
         internal Parameter(Element element, Definition definition, StorageType storageType, bool isReadOnly)
         {

@@ -109,7 +109,7 @@ namespace Autodesk.Revit.DB
 
         internal override void RefreshComputed()
         {
-            AddParameter(LabelUtils.GetLabelFor(BuiltInParameter.HOST_ID_PARAM), BuiltInParameter.HOST_ID_PARAM, ParameterType.Invalid, StorageType.ElementId, true).Load(hostId);
+            SetComputed(LabelUtils.GetLabelFor(BuiltInParameter.HOST_ID_PARAM), BuiltInParameter.HOST_ID_PARAM, ParameterType.Invalid, hostId, StorageType.ElementId);
         }
     }
 

@@ -284,8 +284,8 @@ namespace Autodesk.Revit.DB
         {
             SetComputed("Width", BuiltInParameter.WALL_ATTR_WIDTH_PARAM, ParameterType.Length, Width);
             // The system family the type belongs to, as Revit names it.
-            AddParameter("Family Name", BuiltInParameter.ALL_MODEL_FAMILY_NAME, ParameterType.Text, StorageType.String, true)
-                .Load(kind == WallKind.Curtain ? "Curtain Wall" : kind == WallKind.Stacked ? "Stacked Wall" : "Basic Wall");
+            SetComputed("Family Name", BuiltInParameter.ALL_MODEL_FAMILY_NAME, ParameterType.Text,
+                kind == WallKind.Curtain ? "Curtain Wall" : kind == WallKind.Stacked ? "Stacked Wall" : "Basic Wall", StorageType.String);
         }
     }
 
