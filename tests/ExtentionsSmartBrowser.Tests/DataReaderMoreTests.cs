@@ -44,6 +44,7 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.NotNull(room.LookupParameter("Zone Code"));
             Assert.NotNull(room.LookupParameter("Heat Gain per Area"));
             Assert.Equal("V2", room.LookupParameter("Ventilation Class").AsString());
+            Assert.Null(room.LookupParameter("Type"));
             Assert.NotNull(saved.GetElement(new ElementId(1001)).LookupParameter("Heat Gain per Area"));
         }
     }
