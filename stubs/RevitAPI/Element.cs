@@ -74,10 +74,20 @@ namespace Autodesk.Revit.DB
             return get_Parameter(parameterName);
         }
 
+        /// <summary>A window's one Width and one Height answer to both built-in ids that Revit gives them.</summary>
+        private static readonly Dictionary<BuiltInParameter, BuiltInParameter> windowSizes = new Dictionary<BuiltInParameter, BuiltInParameter>
+        {
+            { BuiltInParameter.FAMILY_WIDTH_PARAM, BuiltInParameter.WINDOW_WIDTH }, { BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.FAMILY_WIDTH_PARAM },
+            { BuiltInParameter.FAMILY_HEIGHT_PARAM, BuiltInParameter.WINDOW_HEIGHT }, { BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.FAMILY_HEIGHT_PARAM },
+        };
+
         public Parameter get_Parameter(BuiltInParameter parameterId)
         {
             RefreshComputed();
-            return parameterList.FirstOrDefault(p => p.Definition is InternalDefinition && ((InternalDefinition)p.Definition).BuiltInParameter == parameterId);
+            BuiltInParameter other;
+            if (categoryId != BuiltInCategory.OST_Windows || !windowSizes.TryGetValue(parameterId, out other)) other = parameterId;
+            return parameterList.FirstOrDefault(p => p.Definition is InternalDefinition
+                && (((InternalDefinition)p.Definition).BuiltInParameter == parameterId || ((InternalDefinition)p.Definition).BuiltInParameter == other));
         }
 
         public Parameter get_Parameter(Definition definition)
@@ -132,9 +142,11 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>Sets a read-only value that the stand-in computes, adding the parameter when it is missing.</summary>
-        internal void SetComputed(string parameterName, BuiltInParameter builtIn, ParameterType type, double value)
+        internal void SetComputed(string parameterName, BuiltInParameter builtIn, ParameterType type, object value, StorageType storage = StorageType.Double)
         {
-            AddParameter(parameterName, builtIn, type, StorageType.Double, true).Load(value);
+            Parameter p = AddParameter(parameterName, builtIn, type, storage, true);
+            p.computed = true;
+            p.Load(value);
         }
 
         internal static StorageType StorageOf(ParameterType type)
@@ -220,7 +232,7 @@ namespace Autodesk.Revit.DB
             }
             LocationCurve lc = Location as LocationCurve;
             if (lc != null) x.Add(lc.Curve.WriteXml());
-            foreach (Parameter p in parameterList)
+            foreach (Parameter p in parameterList.Where(q => !q.computed))
             {
                 XElement px = new XElement("Param", new XAttribute("name", p.Definition.Name));
                 InternalDefinition d = p.Definition as InternalDefinition;
