@@ -75,12 +75,18 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Single(Directory.GetFiles(Host.AppData, "sg_Config V.xml", SearchOption.AllDirectories));
 
             // Second run: Comments is removed, then "Config V" is chosen from the saved list and its
-            // columns replace the live ones.
+            // columns replace the live ones; the form opens again with them.
             string live = Directory.GetFiles(Host.AppData, "ModifyConfigurations_SelectedParameters.xml", SearchOption.AllDirectories).Single();
             string[] listed = null;
+            string[] reopened = null;
             Ui.Answer(f =>
             {
-                if (f is FormModifyElementsGroupingByParameters)
+                if (f is FormModifyElementsGroupingByParameters && listed != null)
+                {
+                    reopened = f.Find<BidBrowser>("bidBrowser").dataGridView.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray();
+                    f.Find<Button>("buttonCancel").PerformClick();
+                }
+                else if (f is FormModifyElementsGroupingByParameters)
                 {
                     f.Find<Button>("btGeneric").PerformClick();
                     Assert.DoesNotContain("Comments", File.ReadAllText(live));
@@ -102,6 +108,7 @@ namespace ExtentionsSmartBrowser.Tests
             }, () => Host.Press("ModifyElementsConfigurations", 30, 31));
             Assert.Contains("Config V", listed);
             Assert.Contains("Comments", File.ReadAllText(live));
+            Assert.Contains("Comments", reopened);
         }
     }
 }

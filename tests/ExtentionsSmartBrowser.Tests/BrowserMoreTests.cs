@@ -163,6 +163,44 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(new[] { "W30", "W31-c", "W32-c" }, new[] { 30, 31, 32 }.Select(id => saved.GetElement(new ElementId(id)).get_Parameter("Mark").AsString()));
         }
 
+        /// <summary>
+        /// Right-clicks the wall's Mark cell and clicks the menu item, after copying the Mark cell of
+        /// the wall copied (when given) the same way; returns the wall's saved Mark.
+        /// </summary>
+        private static string RightClickMark(int id, string item, Action<Form> answer, int copied = 0)
+        {
+            Result result = Modify(form =>
+            {
+                DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                if (copied != 0)
+                {
+                    Ui.RightClick(Row(grid, copied).Cells["Mark"]).Items["miCopy"].PerformClick();
+                }
+                Ui.RightClick(Row(grid, id).Cells["Mark"]).Items[item].PerformClick();
+                // OK takes the focus from the grid, as a click on it does.
+                form.buttonOK.Focus();
+                form.buttonOK.PerformClick();
+            }, answer, 30);
+            Assert.Equal(Result.Succeeded, result);
+            return Host.Saved().GetElement(new ElementId(id)).get_Parameter("Mark").AsString();
+        }
+
+        [Fact]
+        public void ChangedValueOfTheRightClickedCellIsSaved()
+        {
+            Assert.Equal("M32", RightClickMark(32, "menuItemChangeValue", f =>
+            {
+                f.Find<TextBox>("tbValue").Text = "M32";
+                f.Find<Button>("buttonOK").PerformClick();
+            }));
+        }
+
+        [Fact]
+        public void CopiedCellIsPastedOnTheRightClickedCell()
+        {
+            Assert.Equal("W31", RightClickMark(34, "miPaste", null, 31));
+        }
+
         [Fact]
         public void BlueprintSectionViewsAreCreatedForTheSelectedElement()
         {

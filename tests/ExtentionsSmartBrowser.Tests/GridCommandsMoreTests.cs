@@ -264,6 +264,26 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void SortMarkNumbersTheRightClickedDoorToo()
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*SMConfig*", SearchOption.AllDirectories))
+                File.Delete(file);
+            Result result = Modify(d => d.Find<Button>("ButtonOK").PerformClick(), new[] { 2321 },
+                form =>
+                {
+                    DataGridView grid = form.elementBrowser.bidBrowser.dataGridView;
+                    DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 2321);
+                    Find(Ui.RightClick(row.Cells["Mark"]).Items, "menuItemSortMark").PerformClick();
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            // One row numbers the whole category, the right-clicked door (D2321 before) among them.
+            int number;
+            Assert.True(int.TryParse(Text(Host.Saved(), 2321, "Mark"), out number));
+        }
+
+        [Fact]
         public void WallIsExplodedFromTheMenu()
         {
             Result result = Modify(d => { throw new InvalidOperationException("Unexpected dialog " + d.Name); }, new[] { 1320 },

@@ -226,5 +226,27 @@ namespace ExtentionsSmartBrowser.Tests
             Func<int, int, bool> allowed = (id, end) => WallUtils.IsWallJoinAllowedAtEnd((Wall)saved.GetElement(new ElementId(id)), end);
             Assert.Equal(new[] { true, true, false, false }, new[] { allowed(30, 0), allowed(30, 1), allowed(2320, 0), allowed(2320, 1) });
         }
+
+        [Fact]
+        public void WallJoinsAreAllowedOnlyAtIntersections()
+        {
+            ToolStripItem disallow = null;
+            Result result = Modify(Answers(), new[] { 2320 },
+                form =>
+                {
+                    Click(form, "menuItemDisallowWallJoinsAtEnd", 2320);
+                    Click(form, "menuItemAllowWallJoinsAtEndOnlyIntersections", 2320);
+                    ContextMenuStrip menu = Ui.OpenContextMenu(form.elementBrowser.bidBrowser.dataGridView);
+                    disallow = Find(menu.Items, "menuItemDisallowWallJoinsAtEndOnlyIntersections");
+                    menu.Close();
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Wall wall = (Wall)Host.Saved().GetElement(new ElementId(2320));
+            Assert.True(WallUtils.IsWallJoinAllowedAtEnd(wall, 0) && WallUtils.IsWallJoinAllowedAtEnd(wall, 1));
+            // Nothing says what the Disallow item would do: it is not offered.
+            Assert.Null(disallow);
+        }
     }
 }

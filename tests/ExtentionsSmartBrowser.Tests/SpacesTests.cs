@@ -52,17 +52,17 @@ namespace ExtentionsSmartBrowser.Tests
             Result result = Result.Failed;
             Ui.AnswerClosingMessages(f =>
             {
-                ElementBrowserModify2 browser = f.Controls.Find("elementBrowser", true).OfType<ElementBrowserModify2>().First();
-                DataGridView grid = browser.bidBrowser.dataGridView;
-                grid.ClearSelection();
-                grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 852)
-                    .Cells["Supply Air per Area"].Selected = true;
-                browser.bidBrowser.cmGrid.Items["menuItemCalculateSpecifiedSupplyAirflowByArea"].PerformClick();
+                DataGridView grid = f.Find<BidBrowser>("bidBrowser").dataGridView;
+                DataGridViewCell cell = grid.Rows.Cast<DataGridViewRow>().First(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id.IntegerValue == 852)
+                    .Cells["Supply Air per Area"];
+                Ui.RightClick(cell).Items["menuItemCalculateSpecifiedSupplyAirflowByArea"].PerformClick();
                 f.Find<Button>("buttonOK").PerformClick();
             }, () => result = Host.Press("SpecifiedSupplyAirflow", 852));
             Assert.Equal(Result.Succeeded, result);
             Element space = Host.Saved().GetElement(new ElementId(852));
             double area = UnitUtils.ConvertFromInternalUnits(space.get_Parameter(BuiltInParameter.ROOM_AREA).AsDouble(), DisplayUnitType.DUT_SQUARE_METERS);
+            // The grid's refresh leaves the right-clicked cell's parameter as it was, not its rounded 0.004557.
+            Assert.Equal(0.0045567220, space.LookupParameter("Supply Air per Area").AsDouble(), 10);
             double perArea = UnitUtils.ConvertFromInternalUnits(space.LookupParameter("Supply Air per Area").AsDouble(), DisplayUnitType.DUT_CUBIC_METERS_PER_HOUR_SQUARE_METER);
             double airflow = UnitUtils.ConvertFromInternalUnits(space.get_Parameter(BuiltInParameter.ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM).AsDouble(), DisplayUnitType.DUT_CUBIC_METERS_PER_HOUR);
             Assert.Equal(area * perArea, airflow, 6);

@@ -92,6 +92,23 @@ namespace ExtentionsSmartBrowser.Tests
             return menu;
         }
 
+        /// <summary>
+        /// Right-clicks the grid's cell, made current by a click before, and opens the grid's menu,
+        /// as a user does (Mono's right-click selects the cell and puts it into edit mode).
+        /// </summary>
+        public static ContextMenuStrip RightClick(DataGridViewCell cell)
+        {
+            DataGridView grid = cell.DataGridView;
+            grid.CurrentCell = cell;
+            System.Drawing.Rectangle bounds = grid.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(DataGridView).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, bounds.X + 5, bounds.Y + 5, 0) });
+            }
+            return OpenContextMenu(grid);
+        }
+
         public static T Find<T>(this Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).First();

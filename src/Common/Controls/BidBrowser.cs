@@ -1207,6 +1207,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// </summary>
         private void cmGrid_Opening(object sender, CancelEventArgs e)
         {
+            // Mono's right-click puts the current cell into edit mode: a typed edit is committed
+            // and an untouched one dropped, so that no command's refresh writes its old text back.
+            if (!dataGridView.IsCurrentCellDirty || !dataGridView.EndEdit())
+            {
+                dataGridView.CancelEdit();
+            }
             if (hideCopyRow)
             {
                 menuItemCopyDataRow.Visible = false;

@@ -60,6 +60,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             bidBrowser.GenericButton.Text = Ac.Mui.Localization.GetString("globalCaptionSelectParameters");
             bidBrowser.GenericButton.Click += GenericButton_Click;
             bidBrowser.DataSourceChanged += DataGridView_DataSourceChanged;
+            // Mono makes the grid's columns anew when the form is shown: they are hidden and locked again then.
+            bidBrowser.DataGridView.DataBindingComplete += DataGridView_DataSourceChanged;
             bidBrowser.RowDeleted += bidBrowser_RowDeleted;
             bidBrowser.DataGridView.CellValueChanged += DataGridView_CellValueChanged;
             bidBrowser.DataGridView.CellFormatting += DataGridView_CellFormatting;
@@ -218,14 +220,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         }
 
         /// <summary>
-        /// True when the row's element is not read-only and has the parameter as its own writable
-        /// parameter.
+        /// True when the row's element (an ElementInfoCS that is not read-only, or a plain Element
+        /// as in the compact table) has the parameter as its own writable parameter.
         /// </summary>
         internal static bool IsEditable(DataGridViewRow row, string parameterName)
         {
-            ElementInfoCS info = row.Cells["AGAElementHid"].Value as ElementInfoCS;
+            object cell = row.Cells["AGAElementHid"].Value;
+            ElementInfoCS info = cell as ElementInfoCS;
             HashSet<string> writable = row.Cells["AGAElementHIDParameters"].Value as HashSet<string>;
-            return info != null && !info.ReadOnly && writable != null && writable.Contains(parameterName);
+            return (info != null ? !info.ReadOnly : cell is Element) && writable != null && writable.Contains(parameterName);
         }
 
         protected virtual void DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)

@@ -179,6 +179,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             bidBrowser.AfterDelete += bidBrowser_AfterDelete;
 
             bidBrowser.DataSourceChanged += DataGridView_DataSourceChanged;
+            // Mono makes the grid's columns anew when the form is shown: they are hidden and locked again then.
+            bidBrowser.DataGridView.DataBindingComplete += DataGridView_DataSourceChanged;
             bidBrowser.TreeAfterSelect += bidBrowser_TreeAfterSelect;
             bidBrowser.RowDeleted += bidBrowser_RowDeleted;
             bidBrowser.DataGridView.CellValueChanged += DataGridView_CellValueChanged;

@@ -12,7 +12,7 @@ using Autodesk.Revit.UI;
 using TaskDialog = Autodesk.Revit.UI.TaskDialog;
 
 namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls {
-public class FormModifyElementsGroupingByParameters : System.Windows.Forms.Form, F1Help
+public class FormModifyElementsGroupingByParameters : System.Windows.Forms.Form, F1Help, IExitCodes
 {
     public ElementBrowserGroupingByParameters 		elementBrowser;
     public bool                                     IsLoaded;
@@ -307,6 +307,15 @@ public class FormModifyElementsGroupingByParameters : System.Windows.Forms.Form,
     {
         ExitCode = FormExitCodes.AdjustView;
         DialogResult = System.Windows.Forms.DialogResult.Cancel;
+        Close();
+    }
+
+    /// <summary>
+    /// Closes the form so that its command opens it again with the data read anew.
+    /// </summary>
+    public void CloseDataRefresh()
+    {
+        ExitCode = FormExitCodes.RefreshData;
         Close();
     }
 

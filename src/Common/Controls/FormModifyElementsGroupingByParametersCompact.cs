@@ -54,12 +54,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 		}
 
 		/// <summary>
-		/// The view-name column is found lazily from the first row whose element has VIEW_NAME. It
-		/// is cached after that. While it is unresolved, formatting is skipped and the search
-		/// repeats on every call.
+		/// The browsers' one cell rule (ElementBrowser.FormatCell), and the view-name column locked.
+		/// The view-name column is found lazily from the first row whose element has VIEW_NAME and
+		/// cached after that; while it is unresolved, the search repeats on every call.
 		/// </summary>
 		private void DataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
 		{
+			DataGridView dgv = (DataGridView)sender;
+
+			ElementBrowser.FormatCell(dgv, e);
+
 			if (_viewName == null)
 			{
 				var dt = elementBrowser.GetDataTable();
@@ -83,21 +87,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 			}
 
 
-			if (_viewName == null)
-			{
-				return;
-			}
-
-			DataGridView dgv = (DataGridView)sender;
-
-			HashSet<string> hs = (HashSet<string>)dgv.Rows[e.RowIndex].Cells["AGAElementHIDParameters"].Value;
-
-			ElementInfoCS elem = (ElementInfoCS)dgv.Rows[e.RowIndex].Cells["AGAElementHid"].Value;
-
-			// A cell is greyed and locked when its column is editable but the row's parameter set
-			// lacks that column, or when the element is read-only. The view-name column is always
-			// locked. Once set, ReadOnly stays on.
-			if (((!hs.Contains(dgv.Columns[e.ColumnIndex].Name) || elem.ReadOnly) && !dgv.Columns[e.ColumnIndex].ReadOnly) || dgv.Columns[e.ColumnIndex].Name == _viewName)
+			if (_viewName != null && dgv.Columns[e.ColumnIndex].Name == _viewName)
 			{
 				e.CellStyle.BackColor = System.Drawing.Color.LightGray;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -399,9 +400,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
             this.menuItemWallJoins = new ToolStripMenuItem(Localization.GetString("menuItemWallJoins")) { Name = "menuItemWallJoins" };
             this.menuItemAllowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEnd"), null, this.menuItemAllowWallJoinsAtEnd_Click, "menuItemAllowWallJoinsAtEnd");
             this.menuItemDisallowWallJoinsAtEnd = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEnd"), null, this.menuItemDisallowWallJoinsAtEnd_Click, "menuItemDisallowWallJoinsAtEnd");
-            this.menuItemAllowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemAllowWallJoinsAtEndOnlyIntersections" };
+            this.menuItemAllowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemAllowWallJoinsAtEndOnlyIntersections"), null,
+                (s, e) => new BID.WallJoins.WallJoinsManager(_commandData).AllowWallJoinsOnlyIntersections(_elementBrowser.GetSelectedElements().OfType<Wall>().ToList()), "menuItemAllowWallJoinsAtEndOnlyIntersections");
+            // Nothing says what the Disallow item does: it is made for the Opening handler but not offered.
             this.menuItemDisallowWallJoinsAtEndOnlyIntersections = new ToolStripMenuItem(Localization.GetString("menuItemDisallowWallJoinsAtEndOnlyIntersections")) { Name = "menuItemDisallowWallJoinsAtEndOnlyIntersections" };
-            this.menuItemWallJoins.DropDownItems.AddRange(new ToolStripItem[] { this.menuItemAllowWallJoinsAtEnd, this.menuItemDisallowWallJoinsAtEnd, this.menuItemAllowWallJoinsAtEndOnlyIntersections, this.menuItemDisallowWallJoinsAtEndOnlyIntersections });
+            this.menuItemWallJoins.DropDownItems.AddRange(new ToolStripItem[] { this.menuItemAllowWallJoinsAtEnd, this.menuItemDisallowWallJoinsAtEnd, this.menuItemAllowWallJoinsAtEndOnlyIntersections });
             GridContextMenu.Items.Insert(index++, this.menuItemWallJoins);
                System.Windows.Forms.ToolStripSeparator menuItemSeparator = new System.Windows.Forms.ToolStripSeparator();
             menuItemSeparator.Size = new System.Drawing.Size(203, 6);
