@@ -170,12 +170,15 @@ public class FormModifyElementsGroupingByParameters : System.Windows.Forms.Form,
     }
 
     /// <summary>
-    /// Replaces the browser's own cell formatter, unhooked in the constructor. The view-name
+    /// Replaces the browser's own cell formatter, unhooked in the constructor: the browsers' one
+    /// cell rule (ElementBrowser.FormatCell), and the view-name column locked. The view-name
     /// parameter's display name is resolved once, lazily, from the first row whose element has a
     /// VIEW_NAME parameter. Rows whose element lookup throws are skipped.
     /// </summary>
     private void DataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
     {
+        var dgw = (DataGridView)sender;
+        ElementBrowser.FormatCell(dgw, e);
         if (_viewName == null)
         {
             var dataTable = elementBrowser.GetDataTable();
@@ -197,18 +200,8 @@ public class FormModifyElementsGroupingByParameters : System.Windows.Forms.Form,
                 }
             }            
         }
-        // If no row carries VIEW_NAME, nothing is greyed out or locked. The lookup is tried again
-        // on every formatting call until a name is found.
-        if (_viewName == null)
-            return;
-        var dgw = (DataGridView)sender;
-        var elementHidParameters = (HashSet<string>)dgw.Rows[e.RowIndex].Cells["AGAElementHIDParameters"].Value;
-        var elementInfoCS = (ElementInfoCS)dgw.Rows[e.RowIndex].Cells["AGAElementHid"].Value;
-        // && binds tighter than ||. A cell is greyed when the element lacks this parameter or is
-        // read-only, but only in a column that is not already read-only. The view-name column is
-        // greyed in every case.
-        if ((!elementHidParameters.Contains(dgw.Columns[e.ColumnIndex].Name) || elementInfoCS.ReadOnly)
-            && !dgw.Columns[e.ColumnIndex].ReadOnly || dgw.Columns[e.ColumnIndex].Name == _viewName )
+        // The lookup is tried again on every formatting call until a name is found.
+        if (_viewName != null && dgw.Columns[e.ColumnIndex].Name == _viewName)
         {
             e.CellStyle.BackColor = System.Drawing.Color.LightGray;
             // Setting the cell read-only here takes effect once the cell has been formatted.
