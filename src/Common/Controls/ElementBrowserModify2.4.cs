@@ -315,13 +315,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             string name = dataGridView.Columns[e.ColumnIndex].Name;
             Element target = typeParameter ? ElementInfoCS.GetObjectTypeAsElement(info.Element) : info.Element;
             Parameter parameter = target == null ? null : target.get_Parameter(name);
-            if (parameter == null || parameter.IsReadOnly)
+            object value = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            // Mono commits an untouched edit too: a cell still showing the parameter's (rounded)
+            // value leaves the parameter as it is.
+            if (parameter == null || parameter.IsReadOnly || Equals(value, ElementsToDataTable.GetCellValue(parameter)))
             {
                 return;
             }
             try
             {
-                ElementsToDataTable.SetParameterFromCell(parameter, dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
+                ElementsToDataTable.SetParameterFromCell(parameter, value);
             }
             catch (Exception ex)
             {
