@@ -68,6 +68,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate
                         IList<CompoundStructureLayer> layers = cs.GetLayers();
                         if (layers != null)
                         {
+                            // GetMaterialVolume is the whole volume of a material in the element,
+                            // so each material is counted once.
+                            HashSet<ElementId> counted = new HashSet<ElementId>();
                             foreach (var layer in layers)
                             {
                                 // Layers whose material does not resolve to a MaterialGeneric are
@@ -75,10 +78,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate
                                 MaterialGeneric mat = e.Document.get_Element(layer.MaterialId) as MaterialGeneric;
                                 if (mat != null)
                                 {
-                                    if (layer.Function == MaterialFunctionAssignment.Structure)
+                                    if (layer.Function == MaterialFunctionAssignment.Structure && counted.Add(mat.Id))
                                     {
-                                        // If two structural layers share one material, that
-                                        // material's volume is added once for each of them.
                                         volume = volume + e.GetMaterialVolume(mat);
 
                                     }
@@ -114,6 +115,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate
                         IList<CompoundStructureLayer> layers = cs.GetLayers();
                         if (layers != null)
                         {
+                            // GetMaterialVolume is the whole volume of a material in the element,
+                            // so each material is counted once in each sum.
+                            HashSet<ElementId> counted = new HashSet<ElementId>();
+                            HashSet<ElementId> countedStructure = new HashSet<ElementId>();
                             foreach (var layer in layers)
                             {
                                 MaterialGeneric mat = e.Document.get_Element(layer.MaterialId) as MaterialGeneric;
@@ -122,16 +127,17 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate
                                     // Volume times unit weight gives a weight (force), not a mass.
                                     double MatCreationMass = e.GetMaterialVolume(mat) * mat.UnitWeight;
 
-                                    if (layer.Function == MaterialFunctionAssignment.Structure)
+                                    if (layer.Function == MaterialFunctionAssignment.Structure && countedStructure.Add(mat.Id))
                                     {
                                         structureMass = structureMass + MatCreationMass;
                                        
 
                                     }
 
-                                    // Every resolved layer counts toward the total, including
+                                    // Every resolved material counts toward the total, including
                                     // structural ones.
-                                    totalMass = totalMass + MatCreationMass;
+                                    if (counted.Add(mat.Id))
+                                        totalMass = totalMass + MatCreationMass;
 
                                 }
                             }

@@ -4075,9 +4075,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
         /// <summary>
         /// Default type name built from the element's size, using the unit text and separator found
-        /// in the type's name. If the name is taken in windowFamily, a counter is appended, but the
-        /// counter loop checks elementFs.Family. The result is only free in windowFamily when the
-        /// two families are the same.
+        /// in the type's name. If the name is taken in windowFamily, the family the type is created
+        /// in, a counter is appended until the name is free there.
         /// </summary>
         public static string FormatDefaultName(FamilySymbol elementFs, Element el, Family windowFamily, Document doc)
         {
@@ -4129,7 +4128,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 int i = 1;
                 string tempNewAssemblyTypeName = newAssemblyTypeName;
                 tempNewAssemblyTypeName += " " + i.ToString();
-                while (!(IsFamilyTypeNameValid(tempNewAssemblyTypeName, elementFs.Family)))
+                while (!(IsFamilyTypeNameValid(tempNewAssemblyTypeName, windowFamily)))
                 {
                     tempNewAssemblyTypeName = newAssemblyTypeName;
 

@@ -200,10 +200,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
                                     double AxisOffsetStructB = list.ElementAt(j).get_Parameter("b").AsDouble();
                                     double difWidth = CurtainWallWidth - AxisOffsetStructA - AxisOffsetStructB;
                                     builderSum.Add(Math.Abs(difWidth));
-                                    // Compares the signed gap with the smallest absolute gap, so a
-                                    // pair that overshoots the width (negative gap) also passes.
-                                    // The last passing pair sets minHeight.
-                                    if (builderSum.Min() >= difWidth)
+                                    // The last pair with the smallest absolute gap so far sets
+                                    // minHeight.
+                                    if (builderSum.Min() >= Math.Abs(difWidth))
                                     {
                                         minHeight = AxisOffsetStructA + AxisOffsetStructB;
                                     }
@@ -277,12 +276,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
                                         if ((Length_Left == Length_Right) && (MinSupport_Left == MinSupport_Right) && (d_Left == d_Right))
                                         {
                                             double difLong = Length_Left - AxisOffset - 2 * MinSupport_Left;
-                                            // minLong is never updated in this loop, so it is
-                                            // still double.MaxValue and any pair with a
-                                            // non-negative surplus passes; the last such pair in
-                                            // loop order wins.
+                                            // The pair with the smallest non-negative surplus wins.
                                             if (difLong >= 0 && difLong < minLong)
                                             {
+                                                minLong = difLong;
                                                 DownFamSymbol = list.ElementAt(i);
                                                 UpFamSymbol = list.ElementAt(j);
                                                 fS[0] = DownFamSymbol;

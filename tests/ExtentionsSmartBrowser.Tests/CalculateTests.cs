@@ -14,9 +14,9 @@ namespace ExtentionsSmartBrowser.Tests
     public class CalculateTests
     {
         // Wall 30: 10 m long, 3 m high, layers plaster 20 mm, mineral wool 100 mm, concrete 200 mm, plaster 15 mm
-        // (unit weights 16, 0.3, 24, 16 kN/m3). Plaster stands in two layers, so its whole volume counts for each.
+        // (unit weights 16, 0.3, 24, 16 kN/m3). Plaster stands in two layers; its whole volume counts once.
         [Theory]
-        [InlineData("TotalMass", "Total Mass", (2 * 0.035 * 16 + 0.1 * 0.3 + 0.2 * 24) * 30 * 1000 / 9.80665)]
+        [InlineData("TotalMass", "Total Mass", (0.035 * 16 + 0.1 * 0.3 + 0.2 * 24) * 30 * 1000 / 9.80665)]
         [InlineData("StructureMass", "Structure Mass", 0.2 * 24 * 30 * 1000 / 9.80665)]
         [InlineData("StructureVolume", "Structure Volume", 0.2 * 30)]
         public void WallLayerJobsWriteIntoTheSelectedWalls(string button, string parameter, double expected)
@@ -26,12 +26,6 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(expected, saved.Value(30, parameter), 6);
             Assert.True(saved.Value(34, parameter) > 0);
             Assert.Equal(0, saved.Value(31, parameter));
-        }
-
-        private static double Density(double kgPerCubicMetre)
-        {
-            // the code turns internal density into pounds per cubic foot and divides by 0.01
-            return kgPerCubicMetre * Math.Pow(0.3048, 3) / 0.45359237 / 0.01;
         }
 
         private static List<double> Sums(string comment)
@@ -48,8 +42,8 @@ namespace ExtentionsSmartBrowser.Tests
             // Outside: plaster 20 mm, then the insulation stops the sum.
             List<double> sums = Sums(comment);
             Assert.Equal(2, sums.Count);
-            Assert.Equal(0.96 * Density(1600) * 0.015 + 0.84 * Density(2400) * 0.085, sums[0], 3);
-            Assert.Equal(0.96 * Density(1600) * 0.02, sums[1], 3);
+            Assert.Equal(0.96 * 1600 * 0.015 + 0.84 * 2400 * 0.085, sums[0], 3);
+            Assert.Equal(0.96 * 1600 * 0.02, sums[1], 3);
         }
 
         [Fact]
@@ -59,7 +53,7 @@ namespace ExtentionsSmartBrowser.Tests
             string comment = Host.Saved().GetElement(new ElementId(21)).get_Parameter("Type Comments").AsString();
             Assert.Contains("Search Depth = 0.075 ", comment);
             List<double> sums = Sums(comment);
-            double expected = 0.96 * Density(1600) * 0.015 + 0.84 * Density(1800) * 0.06;
+            double expected = 0.96 * 1600 * 0.015 + 0.84 * 1800 * 0.06;
             Assert.Equal(expected, sums[0], 3);
             Assert.Equal(expected, sums[1], 3);
         }
@@ -82,7 +76,7 @@ namespace ExtentionsSmartBrowser.Tests
                 document.GetElement(new ElementId(13)).get_Parameter("Csph").Set(0.0);
                 double ce, ci;
                 Assert.True(Calculator.CalculateType((ElementType)document.GetElement(new ElementId(21)), out ce, out ci, document));
-                Assert.Equal(0.84 * Density(1800) * 0.06, ci, 3);
+                Assert.Equal(0.84 * 1800 * 0.06, ci, 3);
                 t.RollBack();
             }
         }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using RevitHost;
 using Xunit;
 
 namespace ExtentionsSmartBrowser.Tests
@@ -74,6 +75,23 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(-40 + 25 * Mm, ((LocationPoint)beams[0].Location).Point.Y, 9);
             Assert.Equal(-40 + 125 * Mm, ((LocationPoint)beams[1].Location).Point.Y, 9);
             Assert.All(beams, b => Assert.Equal(6.889763779527559, ((LocationPoint)b.Location).Point.Z, 9));
+        }
+
+        [Fact]
+        public void InsertBeamPairIsTheShortestThatFillsTheCoreWhateverTheTypeOrder()
+        {
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                // After the others: a longer 100 mm type, then a 200 mm type (a pair of it overshoots the core).
+                ((FamilySymbol)Host.E(host.Document, 1363)).Duplicate("Lintel 2000 x 100").get_Parameter("Length").Set(2000 * Mm);
+                ((FamilySymbol)Host.E(host.Document, 1361)).Duplicate("Lintel 1600 x 200 B");
+                t.Commit();
+            }
+            host.Select(new[] { 1350 });
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("InsertBeam", out message));
+            Assert.Equal(new[] { "Lintel 1300 x 100", "Lintel 1300 x 100" }, Beams(Host.Saved()).Select(b => b.Symbol.Name));
         }
 
         [Fact]

@@ -88,8 +88,7 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(3, atCross.AllRefs.Size);
         }
 
-        [Fact]
-        public void SprinklerInterferenceShowsTheClashingBoxInTheModifyBrowser()
+        private static List<int> SprinklerInterferenceRows()
         {
             List<int> rows = new List<int>();
             Ui.Answer(form =>
@@ -99,11 +98,27 @@ namespace ExtentionsSmartBrowser.Tests
                 rows.AddRange(browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue));
                 form.Close();
             }, () => Host.Press("SprinklerInterference"));
+            return rows;
+        }
+
+        [Fact]
+        public void SprinklerInterferenceShowsTheClashingBoxInTheModifyBrowser()
+        {
+            List<int> rows = SprinklerInterferenceRows();
             // Sprinkler 2225 with the box 2226 near it; not the sprinkler 2223 with nothing near, nor their own pipes.
             Assert.Contains(2225, rows);
             Assert.Contains(2226, rows);
             Assert.DoesNotContain(2223, rows);
             Assert.DoesNotContain(2224, rows);
+        }
+
+        [Fact]
+        public void SprinklerInterferenceListsAnElementFoundInTwoSpacesOnce()
+        {
+            // Sprinkler 2500 stands on the wall between spaces 2201 and 2202, box 2501 beside it.
+            List<int> rows = SprinklerInterferenceRows();
+            Assert.Equal(1, rows.Count(id => id == 2500));
+            Assert.Contains(2501, rows);
         }
     }
 }

@@ -69,6 +69,23 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void DisallowByTypeAtBothEndsGivesAWallOfATypeWithoutEntryTheDefaultGap()
+        {
+            Configure(0.25, WallShorteningType.AtBothEnds,
+                new WallTypeGapInformation { TypeName = "Generic - 1ft", TypeFamilyName = "Basic Wall", GapDistance = 1, AllowJoins = true });
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                WallOf(host.Document, 2102).WallType = (WallType)WallOf(host.Document, 2102).WallType.Duplicate("Generic - 1ft B");
+                t.Commit();
+            }
+            Press(host, "DisallowWallJoinsByType", 2101, 2102);
+            Document saved = Host.Saved();
+            Assert.True(LineOf(saved, 2101).GetEndPoint(1).IsAlmostEqualTo(new XYZ(218.5, 0, 0)));
+            Assert.True(LineOf(saved, 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
+        }
+
+        [Fact]
         public void RestoreBringsBackTheOriginalEndsAndJoins()
         {
             Configure(0.25, WallShorteningType.AtEndPoint);

@@ -193,9 +193,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
             {
                 if (useTypeConfig)
                 {
-                    // gapDistanceInFeet is overwritten in place. In the final else branch a type
-                    // gap taken from Wall0 then becomes the fallback when Wall1's type is looked
-                    // up.
                     gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.Wall0, gapDistanceInFeet);
                 }
                 if (canUnjoinWall0)
@@ -240,13 +237,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                 { return x.Id == wtc.Wall0.Id; })).Count == 1;
                 bool aw1Present = _selectedWalls.FindAll(new Predicate<Wall>(delegate(Wall x)
                 { return x.Id == wtc.Wall1.Id; })).Count == 1;
+                // Each wall's type gap is looked up from the configured default.
+                double defaultGapDistanceInFeet = gapDistanceInFeet;
 
                 if (aw0Present)
                 {
 
                     if (useTypeConfig)
                     {
-                        gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.Wall0, gapDistanceInFeet);
+                        gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.Wall0, defaultGapDistanceInFeet);
                     }
                     if (canUnjoinWall0)
                     {
@@ -268,7 +267,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                 {
                     if (useTypeConfig)
                     {
-                        gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.Wall1, gapDistanceInFeet);
+                        gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.Wall1, defaultGapDistanceInFeet);
                     }
                     if (canUnjoinWall1)
                     {

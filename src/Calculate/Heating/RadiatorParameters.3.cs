@@ -84,8 +84,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 				else
 				{
 					founds = new List<FamilyInstance>();
-					// Units are matched to each room by room number. If two given rooms share a
-					// number, their units are added twice.
+					// Units are matched to each room by room number, taken once per number.
+					HashSet<string> roomNumbers = new HashSet<string>();
 					foreach (Element roomsElement in roomsElements)
 					{
 						// A room that fails to resolve is logged and skipped, and the remaining
@@ -95,6 +95,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 							ElementInfoCS elInfoCS = new ElementInfoCS(roomsElement, true);
 							SpatialElement spatialElement = MyElement.GetSpatialElement(elInfoCS, false);
 							string roomNumber = spatialElement.Number;
+							if (!roomNumbers.Add(roomNumber))
+							{
+								continue;
+							}
 							// A fresh collector is made for each room so that category filters do
 							// not pile up on the earlier one.
 							collector = new FilteredElementCollector(_document);

@@ -161,10 +161,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.KValue
                     {
                         // if has value
                         density = materialDensityParam.AsDouble();                       
-                        // Density is converted out of internal units, then divided by 0.01 to
-                        // bring it to the scale this formula uses.
-                        density = MyUnit.CovertFromAPI(DisplayUnitType.DUT_POUNDS_MASS_PER_CUBIC_FOOT, density);                                                                                                     
-                        density = density / 0.01; // should be kg / mˆ3
+                        // Density is converted out of internal units into kg / mˆ3.
+                        density = MyUnit.CovertFromAPI(DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER, density);                                                                                                     
                     }
                     if (materialCsphParam != null
                                     && materialCsphParam.StorageType == StorageType.Double
@@ -272,8 +270,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.KValue
                     {
                         // if has value
                         density = materialDensityParam.AsDouble();                       
-                        density = MyUnit.CovertFromAPI(DisplayUnitType.DUT_POUNDS_MASS_PER_CUBIC_FOOT, density);                       
-                        density = density / 0.01; // should be kg / mˆ3
+                        density = MyUnit.CovertFromAPI(DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER, density); // kg / mˆ3
                     }
                     if (materialCsphParam != null
                                     && materialCsphParam.StorageType == StorageType.Double

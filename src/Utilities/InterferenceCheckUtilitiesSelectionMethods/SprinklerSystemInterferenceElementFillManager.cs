@@ -96,11 +96,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.InterferenceCheckU
                                 }
                                 if (isToAdd)
                                 {
-                                    selectedElements.Add(element);
                                     // Add throws on a duplicate element id, for example an element
-                                    // found in two spaces. The catch below swallows it, but the
-                                    // element has already been appended to selectedElements.
+                                    // found in two spaces, so the element is appended only once.
                                     elementSpaceDictionary.Add(element.Id.IntegerValue, item.Key);
+                                    selectedElements.Add(element);
                                 }
                             }
                             catch (Exception)

@@ -591,7 +591,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
         /// written into the result never touch the source rows, and the next call replaces both
         /// view settings. Horizontal grids are ordered by their lower Y and everything else by the
         /// lower X, ascending, so the lowest or leftmost grid gets the start mark. An unknown code
-        /// returns the source table itself, unfiltered and unsorted.
+        /// returns the source table itself, its view's filter and sort cleared.
         /// </summary>
         private static DataTable ApplyFilterToDataTable(DataTable dtGridData, SortGridsSettings gridSortSettings)
         {
@@ -664,6 +664,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
                 return dtGridData.DefaultView.ToTable();
             }
 
+            dtGridData.DefaultView.RowFilter = "";
+            dtGridData.DefaultView.Sort = "";
             return dtGridData;
         }
 
