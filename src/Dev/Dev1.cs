@@ -36,13 +36,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Dev
             }
         }
 
-        public void TestConnectorInfo()
+        public DataTable TestConnectorInfo()
         {
+            // One row is added per connector: the owning element, its integer id, and the
+            // pressure drop both in internal units and in display units.
+            DataTable dataTable = new DataTable();
             try
             {
-                // One row is added per connector: the owning element, its integer id, and the
-                // pressure drop both in internal units and in display units.
-                DataTable dataTable = new DataTable();
                 dataTable.Columns.Add("Element", typeof(Element));
                 dataTable.Columns.Add("Id", typeof(int));
                 dataTable.Columns.Add("PresureDropRevit", typeof(Double));
@@ -78,6 +78,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Dev
             catch
             {
             }
+            return dataTable;
         }
         /// <summary>
         /// Proceed the pipe

@@ -16,6 +16,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.KeyNotes
     public partial class frmMain : Form
     {
         private readonly List<KeyNote> _keyNotes;
+        // Kept at OK: under Mono the tree's selection is gone once ShowDialog has returned.
+        private KeyNote _chosenKeyNote;
 
         public frmMain(string keys, string searchKeys, string path)
         {
@@ -36,7 +38,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.KeyNotes
 
         public KeyNote GetSelectedKeyNote()
         {
-            return treeViewKeyNotes.SelectedNode == null ? null : treeViewKeyNotes.SelectedNode.Tag as KeyNote;
+            return _chosenKeyNote ?? (treeViewKeyNotes.SelectedNode == null ? null : treeViewKeyNotes.SelectedNode.Tag as KeyNote);
         }
 
         /// <summary>
@@ -157,7 +159,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.KeyNotes
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            if (GetSelectedKeyNote() == null)
+            _chosenKeyNote = GetSelectedKeyNote();
+            if (_chosenKeyNote == null)
             {
                 MessageBox.Show(Ac.Mui.Localization.GetString("messageSelectKeynote"), this.Text);
                 return;

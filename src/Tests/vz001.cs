@@ -15,10 +15,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Tests
     public class vz001
     {
         /// <summary>
-        /// Builds a transient energy analysis model only to read its openings; the query result is
-        /// never enumerated, so the projection is only built, not run.
+        /// Builds a transient energy analysis model only to read its openings, one line each.
         /// </summary>
-        public static void GetAnalyticalOpenings_test( ExternalCommandData commandData )
+        public static string GetAnalyticalOpenings_test( ExternalCommandData commandData )
         {
             var _document =  commandData.Application.ActiveUIDocument.Document;
 
@@ -43,8 +42,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Tests
         ).Select( item2 => new { item2, mark = ElementInfoCS.GetParameterValueString( item2.item2.item2.item2.element, BuiltInParameter.ALL_MODEL_MARK ) }
         ).Select( item2 => new { id = item2.item2.item2.item2.item2.element.Id, item2.mark, Height = item2.item2.item2.item2.Height, Width = item2.item2.item2.Width, area = item2.item2.area }
 );
+            string openings = string.Join( Environment.NewLine, list10 );
             // Disposed before return because the model is not needed after the openings are read.
             eadm.Dispose();
+            return openings;
         }
         public static void vzTestMyShema( ExternalCommandData commandData )
         {

@@ -60,6 +60,43 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void AnalyseQuantitiesOfSelectedCabinetsGroupsThemByLevelWithTheChosenQuantityAndTotal()
+        {
+            // Cabinets 2610-2614: widths 2, 3 and 4 ft on Level 1, 2 and 5 ft on Level 2. In the column
+            // chooser the user adds Cabinet Width and the quantity and ticks Total for the width.
+            Dictionary<string, string> byLevel = null;
+            try
+            {
+                Ui.Answer(f =>
+                {
+                    if (f is SelectElementsForm4Agregation)
+                    {
+                        DataGridView available = f.Find<DataGridView>("dgAvailable");
+                        foreach (string name in new[] { "Cabinet Width", "res_Quantity" })
+                        {
+                            available.ClearSelection();
+                            available.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == name).Selected = true;
+                            f.Find<Button>("btAdd").PerformClick();
+                        }
+                        f.Find<DataGridView>("dgSelected").Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == "Cabinet Width").Cells["Total"].Value = true;
+                        f.Find<Button>("btOK").PerformClick();
+                        return;
+                    }
+                    f.Find<Button>("btGeneric").PerformClick();
+                    byLevel = f.Find<DataGridView>("dataGridView").Rows.Cast<DataGridViewRow>().ToDictionary(r => "" + r.Cells["Level"].Value,
+                        r => r.Cells["res_Quantity"].Value + " " + r.Cells["Cabinet Width"].Value);
+                    f.Find<Button>("buttonCancel").PerformClick();
+                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 2610)));
+            }
+            finally
+            {
+                ApplicationData.DeleteFile("spap_Casework.xml");
+            }
+            // The widths totalled in millimetres.
+            Assert.Equal(new Dictionary<string, string> { { "Level 1", "3 2743.2" }, { "Level 2", "2 2133.6" } }, byLevel);
+        }
+
+        [Fact]
         public void AnalyseQuantitiesGroupsTheCategoryOfModelAndLinksCountsTotalsAndShowsVaries()
         {
             // The user's saved choices: columns Quantity, Length (marked Total) and Mark for walls,

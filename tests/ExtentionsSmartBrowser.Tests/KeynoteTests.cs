@@ -45,6 +45,21 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void ApplyKeyNoteWritesTheKeynoteThatTheUserPicked()
+        {
+            // The user clears the search ("desk") and picks the meeting table instead of the desk shown first.
+            Ui.Answer(f =>
+            {
+                f.Find<TextBox>("textBoxSearch").Text = "";
+                TreeView tree = f.Find<TreeView>("treeViewKeyNotes");
+                // The key "12 50 00" still narrows the tree to 12 / 12 50 00 / its entries.
+                tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "12 50 00.A2  Meeting table");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Assert.Equal(Result.Succeeded, Host.Press("ApplyKeyNote", 2010)));
+            Assert.Equal("12 50 00.A2", Keynote(Host.Saved(), 2010));
+        }
+
+        [Fact]
         public void ChartFormulaGivesThePressureDropOfTheChartInEveryType()
         {
             // The family's readings follow p = 2e6 q² / d⁴ (q m³/h, d mm, p Pa).
@@ -79,15 +94,21 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
-        public void TestConnectorInfoReadsTheInletAndItsPipe()
+        public void TestConnectorInfoAndAnalyticalOpeningsShowWhatTheyRead()
         {
-            Assert.Equal(Result.Succeeded, Host.Press("TestConnectorInfo", 2022));
-        }
+            // The valve's inlet (3.048 internal units, 10 Pa) and the pipe whose end it takes, in FormShowData.
+            string shown = null;
+            Ui.Answer(f =>
+            {
+                shown = string.Join("|", f.Find<DataGridView>("dataGrid").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Id"].Value + " " + r.Cells["PresureDropDisplay"].Value));
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Assert.Equal(Result.Succeeded, Host.Press("TestConnectorInfo", 2022)));
+            Assert.Equal("2022 10|2023 0", shown);
 
-        [Fact]
-        public void AnalyticalOpeningsReadsTheEnergyModel()
-        {
-            Assert.Equal(Result.Succeeded, Host.Press("AnalyticalOpenings"));
+            // One line per opening: window 51 is 1200 x 1500 mm.
+            string message;
+            Assert.Equal(Result.Succeeded, Host.Open().Press("AnalyticalOpenings", out message));
+            Assert.Contains("{ id = 51, mark = W1, Height = 1500, Width = 1200, area = 1.8 }", message);
         }
 
         [Fact]

@@ -347,39 +347,38 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 				controllerUsed = this.FormController;
 			}
 
-			// Groups are matched by their localized captions, so the saved group names must be in
-			// the current interface language.
+			// Groups are matched by their saved names, as in BidBrowserModify2.GetSelectedGroups.
 			ElementFilter ef;
 			ElementFilterSelected efs;
 			controllerUsed.GetFilter(out ef, out efs);
 
-			// Unmatched captions add nothing; with no filter the result stays None.
-			var ctgGroups = ElementInfoCS.ElementFieldGroups.None;
+			// Unmatched names add nothing; Common is always read.
+			var ctgGroups = ElementInfoCS.ElementFieldGroups.Common;
 			if (efs != null)
 			{
 				foreach (var item in efs.Groups)
 				{
-					if (item == Localization.GetString("globalCaptionArchitectural"))
+					if (item == "Architectural")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Architectural;
 					}
-					if (item == Localization.GetString("globalCaptionCommon"))
+					if (item == "Common")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Common;
 					}
-					if (item == Localization.GetString("globalCaptionHost"))
+					if (item == "Host")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Host;
 					}
-					if (item == Localization.GetString("globalCaptionMechanical"))
+					if (item == "Mechanical")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Mechanical;
 					}
-					if (item == Localization.GetString("globalCaptionCosts"))
+					if (item == "Costs")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Cost;
 					}
-					if (item == Localization.GetString("globalCaptionAssembly"))
+					if (item == "Assembly")
 					{
 						ctgGroups |= ElementInfoCS.ElementFieldGroups.Assembly;
 					}

@@ -259,6 +259,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
       if (selected != null)
       {
         selected.Columns.Add("Total", typeof(Boolean));
+        // Mono's grid does not take up a column added to its bound table: it gets one bound to it.
+        if (f.dgSelected.Columns["Total"] == null)
+          f.dgSelected.Columns.Add(new DataGridViewCheckBoxColumn { Name = "Total", DataPropertyName = "Total" });
 
         f.dgSelected.SelectionMode = DataGridViewSelectionMode.CellSelect;
         f.dgSelected.ReadOnly = false;
