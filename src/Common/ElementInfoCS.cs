@@ -411,14 +411,17 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             }
         }
 
+        /// <summary>
+        /// Writes the element's own parameter only: an instance without it leaves its type as it was.
+        /// </summary>
         public static bool SetParameterValue(Element element, BuiltInParameter builtInParameter, object value)
         {
-            return SetParameterValue(GetParameter(element, builtInParameter), value);
+            return SetParameterValue(element.get_Parameter(builtInParameter), value);
         }
 
         public static bool SetParameterValue(Element element, string name, object value)
         {
-            return SetParameterValue(GetParameter(element, name), value);
+            return SetParameterValue(element.get_Parameter(name), value);
         }
 
         public static void ChangeTypeId(ref Element element, ElementId typeId)

@@ -1009,8 +1009,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
         {
             String path = stateInfo.ToString();
             // Process.Start on an .rfa path opens the file with the program registered for that
-            // file type.
-            System.Diagnostics.Process.Start(path + "");
+            // file type. Without one the saved family stays unopened: on this pool thread the
+            // exception would end the whole program.
+            try
+            {
+                System.Diagnostics.Process.Start(path + "");
+            }
+            catch (Exception ex)
+            {
+                DebugUtilities.WriteLine(ex);
+            }
         }
 
         private void buttonClose_Click(object sender, EventArgs e)

@@ -1,4 +1,4 @@
-// Stand-in for Revit's API: floors, areas, phases, groups, outlines and the bounding-box filter, type
+// Stand-in for Revit's API: floors and floor types, areas, phases, groups, outlines and the bounding-box filter, type
 // duplication and a family instance's facing.
 // - An element's creation phase is its "Phase Created" parameter (storage ElementId, a Phase element's id).
 //   Document.Phases lists the Phase elements in id order; a room exists in its creation phase and after.
@@ -22,6 +22,17 @@ namespace Autodesk.Revit.DB
         protected internal Floor() { }
 
         internal override BuiltInCategory DefaultCategory { get { return BuiltInCategory.OST_Floors; } }
+    }
+
+    public class FloorType : HostObjAttributes
+    {
+        protected internal FloorType() { }
+
+        internal override void RefreshComputed()
+        {
+            // The system family the type belongs to, as Revit names it.
+            AddParameter("Family Name", BuiltInParameter.ALL_MODEL_FAMILY_NAME, ParameterType.Text, StorageType.String, true).Load("Floor");
+        }
     }
 
     public class Area : SpatialElement
@@ -162,6 +173,17 @@ namespace Autodesk.Revit.DB
             x.SetAttributeValue("id", copy.Id.IntegerValue);
             copy.ReadXml(x);
             return copy;
+        }
+
+        /// <summary>The name of the type's family: a family symbol's family, else the system family's "Family Name".</summary>
+        public string FamilyName
+        {
+            get
+            {
+                FamilySymbol symbol = this as FamilySymbol;
+                Parameter p = symbol == null ? get_Parameter(BuiltInParameter.ALL_MODEL_FAMILY_NAME) : null;
+                return symbol != null ? (symbol.Family == null ? "" : symbol.Family.Name) : p == null ? "" : p.AsString();
+            }
         }
 
         /// <summary>The stand-in keeps no preview images: null, as Revit gives for a type without one.</summary>

@@ -140,6 +140,21 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("{http://schemas.microsoft.com/project}Project", System.Xml.Linq.XDocument.Load(file).Root.Name.ToString());
         }
 
+        [Fact]
+        public void ExportToMSProjectKeepsTheSlabOfASystemFamily()
+        {
+            Environment.SetEnvironmentVariable("BID_MSPROJECT_PROGRAM", Host.RepositoryFile(Path.Combine("stubs", "MSProject", "bin", "Release", "net48", "MSProject.exe")));
+            var before = new HashSet<string>(ProjectFiles());
+            RevitHost.HostSession host = Host.Open();
+            host.Select(new[] { 1210 });
+            string message;
+            host.Press("CostReport", out message);
+            host.Press("ExportToMSProject", out message);
+            Project project = (Project)new XmlSerializer(typeof(Project)).Deserialize(System.Xml.Linq.XDocument.Load(ProjectFiles().Single(f => !before.Contains(f))).CreateReader());
+            Assert.Equal(new[] { "Level 1", "Floors", "Floor", "S10 Slab 200" }, project.Tasks.Select(t => t.Name));
+            Assert.Equal(29775m, project.Tasks[3].Cost);
+        }
+
         private static IEnumerable<string> ProjectFiles()
         {
             Guid guid;

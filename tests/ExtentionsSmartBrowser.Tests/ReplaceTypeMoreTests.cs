@@ -86,6 +86,25 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void ResizedWindowLeavesItsOldTypeAsItWas()
+        {
+            RevitHost.HostSession host = Host.Open();
+            // Placed as Revit places a window: its size is its type's alone.
+            FamilyInstance window;
+            using (Transaction t = host.Document.Transaction())
+            {
+                window = host.Document.Create.NewFamilyInstance(new XYZ(27, -100, 3), (FamilySymbol)Host.E(host.Document, 2702), Host.E(host.Document, 1950), (Level)Host.E(host.Document, 2), Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                t.Commit();
+            }
+            host.Select(new[] { window.Id.IntegerValue });
+            string message;
+            host.Press("ResizeWindowsByAssembly", out message);
+            Document saved = Host.Saved();
+            Assert.Equal(1000 * Mm, TypeOf(saved, saved.GetElement(window.Id)).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Assert.Equal(1400 * Mm, saved.Value(2702, "Width"), 3);
+        }
+
+        [Fact]
         public void AssemblyTakesTheSizeOfItsWindow()
         {
             Host.Press("ResizeAssembliesByWindow", 1965);

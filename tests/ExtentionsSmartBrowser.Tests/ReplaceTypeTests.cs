@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -94,6 +96,22 @@ namespace ExtentionsSmartBrowser.Tests
             FamilyInstance placed = Host.Saved().elements.Values.OfType<FamilyInstance>().Single(i => i.Id.IntegerValue > before);
             Assert.Equal(1910, placed.GetTypeId().IntegerValue);
             Assert.Equal(20, ((LocationPoint)placed.Location).Point.X, 6);
+        }
+
+        [Fact]
+        public void FamilyBrowserEditSavesTheFamilyForEditing()
+        {
+            RevitHost.HostSession host = Host.Open();
+            string file = PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.ApplicationData.GetFilePath("Desk.rfa");
+            File.Delete(file);
+            string message;
+            List<string> messages = Ui.AnswerClosingMessages(f =>
+            {
+                ChooseType(f, "1200 x 600");
+                f.Find<Button>("buttonEditFamily").PerformClick();
+            }, () => host.Press("FamilyBrowser", out message));
+            Assert.Empty(messages);
+            Assert.True(File.Exists(file));
         }
     }
 }

@@ -31,8 +31,8 @@ namespace ExtentionsSmartBrowser.Tests
                 Assert.False(ElementInfoCS.SetParameterValue(door, "No Such Parameter", "x"));
                 Assert.True(ElementInfoCS.SetParameterValue(door, "Mark", 7));
                 Assert.Equal("7", ElementInfoCS.GetParameterValueString(door, "Mark"));
-                Assert.True(ElementInfoCS.SetParameterValue(door, BuiltInParameter.FAMILY_WIDTH_PARAM, 3));
-                Assert.Equal(3.0, ElementInfoCS.GetParameterValueAsDoubleNotNullable(E(doc, 41), "Width"));
+                Assert.False(ElementInfoCS.SetParameterValue(door, BuiltInParameter.FAMILY_WIDTH_PARAM, 3));
+                Assert.Equal(2.952755905511811, ElementInfoCS.GetParameterValueAsDoubleNotNullable(E(doc, 41), "Width"), 9);
                 t.RollBack();
             }
             Element desk = E(doc, 54);
