@@ -89,37 +89,37 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
         }
 
         /// <summary>
-        /// Shows the results in the Modify browser with the saved interference configurations;
-        /// while it is open the interference updater watches the shown elements and reloads the
-        /// browser when they change.
+        /// Shows the results in the Modify browser with the saved interference configurations, left
+        /// open beside the model: the command's transaction commits, and while the browser is open
+        /// the interference updater watches the shown elements and reloads it when a committed
+        /// change reaches them.
         /// </summary>
-        public System.Windows.Forms.DialogResult ShowResults()
+        public void ShowResults()
         {
             if (Results.Count == 0)
             {
                 Utilities.ShowText(Ac.Mui.Localization.GetString("messageNoInterferenceFound"));
-                return System.Windows.Forms.DialogResult.None;
+                return;
             }
             AddInId addInId = _commandData.Application.Application.ActiveAddInId;
             MODIFY2_TEST form = new MODIFY2_TEST();
             form.FormMultiConfigurationController = new Modify2MultiConfigurationControllerForInterference("Interference");
             form.ShowDialog(_commandData, Results, ElementSpaceDictionary, _interferenceRun);
 
+            // RegisterUpdater adds the triggers only to an updater not yet registered: the one
+            // registered at start goes first, and comes back when the browser closes.
             InterferenceCheckUpdater.UnregisterUpdater(addInId);
             InterferenceCheckUpdater updater = new InterferenceCheckUpdater(addInId);
             updater._document = _commandData.Application.ActiveUIDocument.Document;
             updater.elementIds = Results.Keys.Concat(Results.Values.SelectMany(x => x)).Select(x => x.Id).ToList();
             updater.callbackRefresh = (sender, e) => form.elementBrowser.ReloadSelectedParameterAndRefreshBidBrowser();
             updater.RegisterUpdater(updater);
-            try
-            {
-                return form.ShowDialog();
-            }
-            finally
+            form.FormClosed += (sender, e) =>
             {
                 InterferenceCheckUpdater.UnregisterUpdater(addInId);
                 InterferenceCheckUpdater.RegisterUpdater(addInId);
-            }
+            };
+            form.Show();
         }
     }
 }

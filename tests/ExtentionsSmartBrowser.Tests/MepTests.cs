@@ -91,14 +91,11 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void SprinklerInterferenceShowsTheClashingBoxInTheModifyBrowser()
         {
-            List<int> rows = new List<int>();
-            Ui.Answer(form =>
-            {
-                MODIFY2_TEST browser = form as MODIFY2_TEST;
-                if (browser == null) return;
-                rows.AddRange(browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue));
-                form.Close();
-            }, () => Host.Press("SprinklerInterference"));
+            Host.Press("SprinklerInterference");
+            // The results are left open beside the model.
+            MODIFY2_TEST browser = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            List<int> rows = browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue).ToList();
+            browser.Close();
             // Sprinkler 2225 with the box 2226 near it; not the sprinkler 2223 with nothing near, nor their own pipes.
             Assert.Contains(2225, rows);
             Assert.Contains(2226, rows);

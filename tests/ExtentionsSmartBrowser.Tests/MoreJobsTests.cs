@@ -58,16 +58,44 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void FamilyInstanceInterferenceListsTheSelectedInstanceAndWhatClashesWithIt()
         {
-            List<int> rows = new List<int>();
-            Ui.Answer(form =>
-            {
-                MODIFY2_TEST browser = form as MODIFY2_TEST;
-                if (browser == null) return;
-                rows.AddRange(browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue));
-                form.Close();
-            }, () => Assert.Equal(Result.Succeeded, Host.Press("FamilyInstanceInterference", 2225)));
+            Assert.Equal(Result.Succeeded, Host.Press("FamilyInstanceInterference", 2225));
+            MODIFY2_TEST browser = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            List<int> rows = browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue).ToList();
+            browser.Close();
             Assert.Contains(2226, rows);
             Assert.DoesNotContain(2223, rows);
+        }
+
+        [Fact]
+        public void InterferenceResultsFollowAChangeCommittedWhileTheyAreOpen()
+        {
+            HostSession host = Host.Open();
+            Document document = host.Document;
+            FamilyInstance box;
+            using (Transaction t = document.Transaction())
+            {
+                box = document.Create.NewFamilyInstance(new XYZ(410.3, 16.2, 7), (FamilySymbol)Host.E(document, 2215), (Level)Host.E(document, 2), Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                t.Commit();
+            }
+            host.Select(new[] { 2225 });
+            // Results shown modally would hold the press: closed after a while, they leave nothing open.
+            Timer close = new Timer { Interval = 3000 };
+            close.Tick += (s, e) => { close.Stop(); foreach (Form f in Application.OpenForms.OfType<MODIFY2_TEST>().ToList()) f.Close(); };
+            close.Start();
+            string message;
+            host.Press("FamilyInstanceInterference", out message);
+            close.Dispose();
+            MODIFY2_TEST browser = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            using (Transaction t = document.Transaction())
+            {
+                box.get_Parameter("Mark").Set("B1");
+                t.Commit();
+            }
+            Application.DoEvents();
+            object mark = browser.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>()
+                .Single(r => ((ElementInfoCS)r.Cells["AGAElementHid"].Value).Element.Id == box.Id).Cells["Mark"].Value;
+            browser.Close();
+            Assert.Equal("B1", mark);
         }
 
         [Fact]
