@@ -90,14 +90,11 @@ namespace ExtentionsSmartBrowser.Tests
 
         private static List<int> SprinklerInterferenceRows()
         {
-            List<int> rows = new List<int>();
-            Ui.Answer(form =>
-            {
-                MODIFY2_TEST browser = form as MODIFY2_TEST;
-                if (browser == null) return;
-                rows.AddRange(browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue));
-                form.Close();
-            }, () => Host.Press("SprinklerInterference"));
+            Host.Press("SprinklerInterference");
+            // The results are left open beside the model.
+            MODIFY2_TEST browser = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            List<int> rows = browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue).ToList();
+            browser.Close();
             return rows;
         }
 
