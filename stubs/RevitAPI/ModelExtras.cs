@@ -181,8 +181,9 @@ namespace Autodesk.Revit.DB
             get
             {
                 FamilySymbol symbol = this as FamilySymbol;
-                Parameter p = symbol == null ? get_Parameter(BuiltInParameter.ALL_MODEL_FAMILY_NAME) : null;
-                return symbol != null ? (symbol.Family == null ? "" : symbol.Family.Name) : p == null ? "" : p.AsString();
+                if (symbol != null) return symbol.Family == null ? "" : symbol.Family.Name;
+                Parameter p = get_Parameter(BuiltInParameter.ALL_MODEL_FAMILY_NAME);
+                return p == null ? "" : p.AsString();
             }
         }
 
