@@ -363,7 +363,7 @@ namespace ExtentionsSmartBrowser.Tests
             {
                 MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().FirstOrDefault();
                 Document document = form?.elementBrowser.commandData.Application.ActiveUIDocument.Document;
-                if (document == null || document.GetElement(new ElementId(1320)) != null) return;
+                if (document == null || document.IsModifiable || document.GetElement(new ElementId(1320)) != null) return;
                 timer.Stop();
                 marked = form.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>().Select(Id)
                     .Where(id => document.GetElement(new ElementId(id))?.get_Parameter("Mark")?.AsString() == "W1320").ToArray();
