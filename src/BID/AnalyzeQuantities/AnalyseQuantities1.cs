@@ -157,8 +157,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 
 
 					// Cleared before GetData refills it, otherwise refreshed elements would be
-					// duplicated. The selected set is not cleared.
+					// duplicated. The selected set is cleared too.
 					_allElements.Clear();
+					_selectedElements.Clear();
 				} while (GetData());
 
 				// Only an OK result commits; any other close or an exception falls through to the
