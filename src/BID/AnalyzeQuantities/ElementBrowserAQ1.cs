@@ -694,16 +694,32 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 		{
 			try
 			{
-				List<ElementInfoCS> eic = GetAllElements();
+				// Each grid row is a group, so the elements of every shown group are selected,
+				// found in the element table by the group's field values as in Agregate.
+				string columnsAndSorting;
+				string[] selectedFields = controler.GetFilterSelectedFields(out columnsAndSorting);
 				commandData.Application.ActiveUIDocument.Selection.Elements.Clear();
-				foreach (ElementInfoCS el in eic)
+				foreach (DataGridViewRow row in bidBrowser.dataGridView.Rows)
 				{
-					try
+					DataRowView group = row.DataBoundItem as DataRowView;
+					if (group == null)
 					{
-						commandData.Application.ActiveUIDocument.Selection.Elements.Add(el.Element);
+						continue;
 					}
-					catch
-					{ 
+					string rowFilter = "";
+					foreach (string field in selectedFields)
+					{
+						rowFilter += " AND " + DataSetUtilities.GetString4RowFilter(field, group[field]);
+					}
+					foreach (DataRowView member in new DataView(_allElementsTable, rowFilter.Substring(5), "", DataViewRowState.CurrentRows))
+					{
+						try
+						{
+							commandData.Application.ActiveUIDocument.Selection.Elements.Add((member["AGAElementHid"] as ElementInfoCS).Element);
+						}
+						catch
+						{ 
+						}
 					}
 				}
 			}
