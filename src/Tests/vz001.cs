@@ -31,11 +31,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Tests
 
             IList<EnergyAnalysisOpening> eao = eadm.GetAnalyticalOpenings();
 
-            // Each Select wraps the previous anonymous object, so later steps reach back through
-            // nested item2 members; the last step flattens them into id, mark, height, width and
-            // area.
+            // Openings whose host id gives no element are skipped. Each Select wraps the previous
+            // anonymous object, so later steps reach back through nested item2 members; the last
+            // step flattens them into id, mark, height, width and area.
             var list10 = (from item in eao
-                                 select new { item, element = _document.get_Element( item.OriginatingElementId.HostElementId )  }
+                                 let element = _document.get_Element( item.OriginatingElementId.HostElementId )
+                                 where element != null
+                                 select new { item, element }
         ).Select( item2 => new { item2, Height = MyUnit.CovertFromAPI( DisplayUnitType.DUT_MILLIMETERS, item2.item.Height ) }
         ).Select( item2 => new { item2, Width = MyUnit.CovertFromAPI( DisplayUnitType.DUT_MILLIMETERS, item2.item2.item.Width ) }
         ).Select( item2 => new { item2, area = MyUnit.CovertFromAPI( DisplayUnitType.DUT_SQUARE_METERS, item2.item2.item2.item.GetPolyloop().ComputeArea() ) }

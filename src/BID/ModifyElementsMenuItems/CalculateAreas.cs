@@ -49,8 +49,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ModifyElementsMenuItems
                 foreach (Element element in elements)
                 {
 
-                    // Keeps openings whose host is this element; a host id with no element gives
-                    // null and throws, ending the whole run in the catch.
+                    // Keeps openings whose host is this element; a host id with no element is
+                    // skipped.
                     var items = energyAnalysisOpenings
                         .Select (t=>new   {
                             item =t,
@@ -60,7 +60,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ModifyElementsMenuItems
                         item = t.item,
                         elem = t.elem,
                     areaa = t.item.GetPolyloop().ComputeArea()})
-                      .Where(t => element.UniqueId == t.elem.UniqueId)
+                      .Where(t => t.elem != null && element.UniqueId == t.elem.UniqueId)
                       .Select (t=>new {
                           item = t.item,
                           area = t.areaa
