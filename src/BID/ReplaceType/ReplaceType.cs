@@ -109,9 +109,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.ReplaceType
                     }
                     catch
                     {
+                         if(global::Ac.Gui.Forms.Progress.IsShown)
+                         {
+                              global::Ac.Gui.Forms.Progress.Hide();
+                         }
+                         MessageBoxUtilities.ShowMessage("messageFamilyInstanceCantHaveTypeAssigned", System.Windows.Forms.MessageBoxIcon.Exclamation);
+                         return Result.Failed;
                     }
-                    // Succeeded is returned even when the try block threw, because the empty catch
-                    // swallows the exception.
+                    // Succeeded is returned only when the try block completed without an exception.
                     return Result.Succeeded;
                }
                return Result.Cancelled;
