@@ -798,6 +798,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
         private void ProceedTJT2(WallsToConnectJoin wtc, double gapDistanceInFeet)
         {
             gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.TTypeJoiner, gapDistanceInFeet);
+            if (!IsUnjoinAllowedFromTypesConfig(wtc.TTypeJoiner))
+                return;
             LocationCurve locationCurve1 = MyGeometry.GetLocationCurve(wtc.TTypeJoiner);
 
             Plane plane1;
