@@ -224,11 +224,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
             if (curve is Line)
             {
                 Line line = curve as Line;
-                // Direction points from end 0 to end 1, so adding it to end 0 moves it inward.
-                // With both shifts the ends cross over, and a line shorter than 2000 comes out
-                // reversed.
-                XYZ startPoint = line.get_EndPoint(0) + (line.Direction * lengthenDistance1);
-                XYZ endPoint = line.get_EndPoint(1) + (line.Direction.Negate() * lengthenDistance2);
+                // Direction points from end 0 to end 1, so subtracting it from end 0 moves it outward.
+                // With both shifts the ends move apart, and the line grows by 2000 while keeping
+                // its direction.
+                XYZ startPoint = line.get_EndPoint(0) + (line.Direction.Negate() * lengthenDistance1);
+                XYZ endPoint = line.get_EndPoint(1) + (line.Direction * lengthenDistance2);
                 // Set the start and end location 
                 Line GeomLine = commandData.Application.Application.Create.NewLineBound(startPoint, endPoint);
 
