@@ -133,7 +133,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                         }
                     }
                     // Values under 1 are treated as unset, so a zero Room temperature falls back
-                    // to a Space with the same UniqueId, then the Space's own value, then its
+                    // to a Space located in that Room, then the Space's own value, then its
                     // Zone.
                     if (!zoneTemperature.HasValue || zoneTemperature < 1)
                     {
@@ -158,10 +158,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                             }
                         }
 
-                        // A Space only matches here when it has the same UniqueId as the room.
+                        // A Space only matches here when it lies in the room.
                         var query21 =
                             from spaceItem in allSpaces
-                            let aaa = new { space = spaceItem, uId = spaceItem.UniqueId }
+                            let aaa = new { space = spaceItem, uId = null != spaceItem.Room ? spaceItem.Room.UniqueId : null }
                             where aaa.uId == cp.uid
                             select aaa;
 
@@ -356,9 +356,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                 // given; otherwise the log-log curve with factors a and b is used.
                 if (factorK > 0 && kv <= 0)
                 {
-                    // Dynamic pressure form: K·v²/2·ρ with flow divided by the pipe cross-section
-                    // π·d²/4. The diameter is read as a length and converted to metres first.
-                    pressureDropR = Math.Pow(flow, 2.0) * factorK / 2.0 * 0.98 / (3.14 * Math.Pow(weldOutletDiameter, 2) / 4) * 1;
+                    // Dynamic pressure form: K·v²/2·ρ with the flow in m³/s divided by the pipe
+                    // cross-section π·d²/4; ρ = 0.98 t/m³, so ×1000 gives Pa. The diameter is read
+                    // as a length and converted to metres first.
+                    pressureDropR = Math.Pow(flow / 1000, 2.0) * factorK / 2.0 * 0.98 / Math.Pow(3.14 * Math.Pow(weldOutletDiameter, 2) / 4, 2) * 1000;
                 }
                 else
                 {
