@@ -163,8 +163,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
                         // Indices are removed from highest to lowest so that earlier removals do
                         // not shift later ones. A window matched by two heaters gets two equal
-                        // indices, and the second RemoveAt then removes a different element.
-                        foreach (int i in removeIndex.OrderByDescending(index => index))
+                        // indices, so duplicates are dropped before removal.
+                        foreach (int i in removeIndex.Distinct().OrderByDescending(index => index))
                         {
                             roomElements.RemoveAt(i);
                         }
@@ -237,6 +237,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
                             // Если есть другие приборы отопления - вычитаем их мощности
                             power_max = power_max - correctPower;
+                            if (power_max <= 0) continue;
 
                             if (!filterByBeginningRoom1Number)
                             {
