@@ -174,7 +174,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
                                     // Removed from the highest index down, so earlier removals do
                                     // not shift the indices still to be removed.
-                                    foreach (var removedIndex in windowsIndexRemove.OrderByDescending(x => x))
+                                    foreach (var removedIndex in windowsIndexRemove.Distinct().OrderByDescending(x => x))
                                     {
                                         windowsInRoom.RemoveAt(removedIndex);
                                     }
@@ -226,8 +226,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                         widthData.WidthFactor = widthData.Width / allwidth;
                                     }
                                 }
-                                // Reset so nativeIndex points to the share at the same position as
-                                // the radiator being processed.
+                                // Reset so, in a room without windows, nativeIndex points to the
+                                // share at the same position as the radiator being processed.
                                 nativeIndex = -1;
                                 foreach (var changeTypeCalculation_value in resultRadiatorsCalculationChange)
                                 {
@@ -287,7 +287,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                                         }
                                         else
                                         {
-                                            recalculatedPower = recalculatedPower * widthDtata[nativeIndex].WidthFactor;
+                                            var shareIndex = isRoomOK ? windowsInRoom.FindIndex(w => w.Element.UniqueId == changeTypeCalculation_value.WindowsUid) : nativeIndex;
+                                            recalculatedPower = recalculatedPower * widthDtata[shareIndex].WidthFactor;
                                         }
                                         if (recalculatedPower == null)
                                         {
