@@ -172,10 +172,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
                                         // A window not yet in the room list is offered to
                                         // SetAction1, which pairs it only when it shares the
-                                        // radiator's room. Even so, the pairing is stored and
-                                        // serialized for every window the box returns.
+                                        // radiator's room. The pairing is stored and serialized
+                                        // only for a window that SetAction1 paired.
                                         Element window1 = GetWindow(element);
                                         SetAction1(ref foundRadiator, fix, window1, familyInstance, linkedInstanceUID);
+                                        if (window1 == null || foundRadiator.WindowsUid != window1.UniqueId)
+                                        {
+                                            continue;
+                                        }
                                         DataRow dr = null;
                                         List<String> importDeletedUniqueIds = new List<string>();
                                         _radiatorParameters.InsertedRadiatorDataPersistenceData.AddInsertedRadiatorData(ref dr, familyInstance, window1, true);
