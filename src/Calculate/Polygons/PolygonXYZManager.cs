@@ -52,13 +52,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
                                 {
                                     XYZ newp = arc.Evaluate(0.5, true);
                                     boundryPoints.Add(newp);
-                                    XYZ vector = Common.MyGeometry.GetVectorOfCurve(arc);
-                                    // Each component of the arc's vector is made non-negative, so
-                                    // the extra point always lies toward +X, +Y, +Z from the
-                                    // midpoint, one unit per unit of each component.
-                                    vector = new XYZ(System.Math.Abs(vector.X), System.Math.Abs(vector.Y), System.Math.Abs(vector.Z));
-                                    newp = newp + vector * 1;
-                                    boundryPoints.Add(newp);
                                 }
                             }
                         }
