@@ -1522,6 +1522,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             {
                 DataTable dets = dataGridView.DataSource as DataTable;
 
+                var oldMap = new Dictionary<DataRow, DataRow>(_newOldRows);
                 _newOldRows.Clear();
 
                 if (dets != null)
@@ -1545,15 +1546,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                             }
 
                             p.Rows.Add(newrow);
-                            // Each new row is registered as its own source here, not as a
-                            // _dataTable row.
-                            _newOldRows.Add(newrow, newrow);
+                            // Each new row is registered with the source row of the shown row it
+                            // was copied from.
+                            _newOldRows.Add(newrow, oldMap.ContainsKey(row) ? oldMap[row] : row);
                         }
                     }
                     else
                     {
                         PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.EventHandlers.BidBrowserSortDataEventArgs h = new EventHandlers.BidBrowserSortDataEventArgs(dets, p, fields, _newOldRows);
                         SortDataEvent(this, h);
+                        MapToSourceRows(oldMap);
                     }
                     this.ShowTmpTable(p);
                     
@@ -1712,6 +1714,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                     {
                         DataTable dets = dataGridView.DataSource as DataTable;
 
+                        var oldMap = new Dictionary<DataRow, DataRow>(_newOldRows);
                         _newOldRows.Clear();
 
                         if (dets != null)
@@ -1720,6 +1723,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
                             PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.EventHandlers.BidBrowserSortDataEventArgs h = new EventHandlers.BidBrowserSortDataEventArgs(dets, p, Sort, _newOldRows);
                             SortDataEvent(this, h);
+                            MapToSourceRows(oldMap);
                             this.ShowTmpTable(h.Temporary);
                         }
                     }
@@ -1733,6 +1737,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 RowIndex = -1;
                 GC.Collect();
                 sorted = false;
+            }
+        }
+
+        /// <summary>
+        /// A sort handler maps each new row to the shown row it was copied from; this carries the
+        /// mapping on to that shown row's source row.
+        /// </summary>
+        private void MapToSourceRows(Dictionary<DataRow, DataRow> oldMap)
+        {
+            foreach (DataRow newRow in new List<DataRow>(_newOldRows.Keys))
+            {
+                DataRow source;
+                if (oldMap.TryGetValue(_newOldRows[newRow], out source))
+                {
+                    _newOldRows[newRow] = source;
+                }
             }
         }
 
@@ -1853,7 +1873,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         }
 
         /// <summary>
-        /// Copies by column position, so grid column i must correspond to column i of rowTo. A
+        /// Copies by column name, so every grid column must exist in rowTo. A
         /// column named guid, in any case, gets a new Guid.
         /// </summary>
         private DataRow CloneWithValues(DataGridViewRow rowFrom, DataRow rowTo)
@@ -1862,11 +1882,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             {
                 if (rowFrom.Cells[i].OwningColumn.Name.ToLower().Equals("guid"))
                 {
-                    rowTo[i] = Guid.NewGuid().ToString();
+                    rowTo[rowFrom.Cells[i].OwningColumn.Name] = Guid.NewGuid().ToString();
                 }
                 else
                 {
-                    rowTo[i] = rowFrom.Cells[i].Value;
+                    rowTo[rowFrom.Cells[i].OwningColumn.Name] = rowFrom.Cells[i].Value;
                 }
             }
 

@@ -667,23 +667,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
         /// <param name="rowTo">row to</param>
         private static DataRow CloneWithValuesWithoutHVAC(DataGridViewRow rowFrom, DataRow rowTo)
         {
-            // Values are copied by position, which requires the grid columns to be in the same
-            // order as the table columns.
+            // Values are copied by column name, so the grid columns may be in any order.
             for (int i = 0; i < rowFrom.Cells.Count; i++)
             {
                 // Column names are compared in lower case, so "GUID" and "Guid" also get a fresh
                 // identifier.
                 if (rowFrom.Cells[i].OwningColumn.Name.ToLower().Equals("guid"))
                 {
-                    rowTo[i] = Guid.NewGuid().ToString();
+                    rowTo[rowFrom.Cells[i].OwningColumn.Name] = Guid.NewGuid().ToString();
                 }
                 else if (rowFrom.Cells[i].OwningColumn.Name.ToLower().Equals(RoomSpaceGlobalParameters.parameterName_HVACId.ToLower()))
                 {
-                    rowTo[i] = "-";
+                    rowTo[rowFrom.Cells[i].OwningColumn.Name] = "-";
                 }
                 else
                 {
-                    rowTo[i] = rowFrom.Cells[i].Value;
+                    rowTo[rowFrom.Cells[i].OwningColumn.Name] = rowFrom.Cells[i].Value;
                 }
             }
 
