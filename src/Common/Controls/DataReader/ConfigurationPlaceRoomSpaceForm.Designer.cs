@@ -378,20 +378,20 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
             if (((int)Math.Round(_defaultH, 3) == 0) && UpperLimit != null)
             {
                 dataGridViewParameters.Rows[1].Cells["Value"].Value = UpperLimit.Name;
-                UpperHeight = UpperLimit.Elevation;
+                UpperHeight = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, UpperLimit.Elevation);
             }
             else if ((int)Math.Round(_defaultH, 3) == 0)
             {
-                int levelIndex = levelNames.IndexOf(InsertionLevel.Name);
+                int levelIndex = InsertionLevel != null ? levelNames.IndexOf(InsertionLevel.Name) : -1;
                 if (levelIndex == _levels.Count - 1)
                 {
                     dataGridViewParameters.Rows[1].Cells["Value"].Value = InsertionLevel.Name;
-                    UpperHeight = InsertionLevel.Elevation;
+                    UpperHeight = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, InsertionLevel.Elevation);
                 }
                 else
                 {
                     dataGridViewParameters.Rows[1].Cells["Value"].Value = _levels[levelIndex + 1].Name;
-                    UpperHeight = _levels[levelIndex + 1].Elevation;
+                    UpperHeight = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, _levels[levelIndex + 1].Elevation);
                 }
             }
             else
