@@ -21,7 +21,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
 
                 if (item != null)
                 {
-                    cmbUpperLim.Rows.Add(item, item.Name);
+                    cmbUpperLim.Rows.Add(item.Name, item.Name);
                 }
             }
 
@@ -30,7 +30,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
             combo.ValueMember = "Key";
             combo.DisplayMember = "Value";
             // _levels must hold at least one level.
-            combo.Value = _levels[0];
+            combo.Value = _levels[0].Name;
 
             cell = combo;
         }
