@@ -1161,6 +1161,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
                 {
                     CalculateInformationForSpace();
                     limitOffsetFromRoom = LimitOffset;
+                    baseOffsetFromRoom = BaseOffset;
                 }
 
                 UV roomLocationUV = new UV(placePoint.X, placePoint.Y);
