@@ -470,6 +470,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                     {
                         if (!dataTable.Columns.Contains(c.ColumnName)) { _goodDataReader = false; }
                     }
+                    if (_dataTable.Columns.Count != dataTable.Columns.Count) { _goodDataReader = false; }
                     if (_goodDataReader)
                     {
                         _openFiles.Add(FileNames[i]);
@@ -686,6 +687,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                             {
                                 if (!dataTable.Columns.Contains(c.ColumnName)) { _sameDataReader = false; }
                             }
+                            if (_dataTable.Columns.Count != dataTable.Columns.Count) { _sameDataReader = false; }
                             if (_sameDataReader)
                             {
                                 _openFiles.Add(openFileDialog.FileNames[i]);
