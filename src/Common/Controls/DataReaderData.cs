@@ -618,6 +618,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                             else
                             {
                                 #region
+                                try
+                                {
                                 if (row.Table.Columns[ci.ColumnName].DataType.Equals(typeof(double))
                                     && _dataReaderParameterInfo.ContainsKey(ci.ColumnName)
                                     && _dataReaderParameterInfo[ci.ColumnName].displayUnitType != null
@@ -636,6 +638,20 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                                 else
                                 {
                                     row[ci.ColumnName] = fdr[ci.ColumnName];
+                                }
+                                }
+                                catch (Exception ex)
+                                {
+                                    if (goodMessageFlag)
+                                    {
+                                        MessageBox.Show(ex.Message,
+                                             Ac.Mui.Localization.GetString("messageBoxCaptionMessage")
+                                             , MessageBoxButtons.OK
+                                             , MessageBoxIcon.Warning);
+                                        goodMessageFlag = false;
+                                    }
+                                    System.Type columnType = row.Table.Columns[ci.ColumnName].DataType;
+                                    row[ci.ColumnName] = columnType.Equals(typeof(string)) ? (object)string.Empty : Activator.CreateInstance(columnType);
                                 }
                                 #endregion
                             }
