@@ -26,7 +26,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataSerializ
 
         public static ElementFilter Load(string filename)
         {
-            ElementFilter obj = null;
+            ElementFilter obj = new ElementFilter();
             obj.SerializationName = filename;
             return obj;
         }
