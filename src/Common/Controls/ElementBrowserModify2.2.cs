@@ -766,9 +766,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
             ElementsToDataTable elementsToDataTables = new ElementsToDataTable(false);
 
+            CategoryNames.Clear();
             for (int i = 0; i < _allElements.Count; i++)
             {
-                // Categories are added to CategoryNames, which is not cleared here. The
+                // Categories are added to CategoryNames, which is cleared above. The
                 // single-category title depends on its count being exactly 1.
                 CategoryNames.Add(_allElements[i].Category);
             }
