@@ -921,11 +921,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 					}
 				}
 
-				if (filterSelected.Groups.Any(x => x == "SelectedParameters"))
+				if (filterSelected.Groups.Any(x => x == "Selected Parameters"))
 				{
 					foreach (var newField in filter.Fields)
 					{
-						if (newField.GroupCollection.Any(x => x == "SelectedParameters") && newField.Name != "Quantity" && newField.Name != "res_Quantity")
+						if (newField.GroupCollection.Any(x => x == "Selected Parameters") && newField.Name != "Quantity" && newField.Name != "res_Quantity")
 						{
 							AddFieldEPP2(newField);
 						}
@@ -991,11 +991,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 					}
 				}
 
-				if (filterSelected.Groups.Any(x => x == "SelectedParameters"))
+				if (filterSelected.Groups.Any(x => x == "Selected Parameters"))
 				{
 					foreach (var newField in filter.Fields)
 					{
-						if (newField.GroupCollection.Any(x => x == "SelectedParameters") && (newField.Name != "Quantity") && newField.Name != "res_Quantity")
+						if (newField.GroupCollection.Any(x => x == "Selected Parameters") && (newField.Name != "Quantity") && newField.Name != "res_Quantity")
 						{
 							AddFieldEPP2(newField);
 						}
@@ -1179,10 +1179,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 				{
 					foreach (ListViewItem it in listViewFields.Items)
 					{
-						bool newItem = true;
+						bool newItem = false;
 						foreach (DataSerializations.Field cField in _filter.Fields)
 						{
-							if (cField.GroupCollection.Any(x => x == "SelectedParameters"))
+							if (cField.GroupCollection.Any(x => x == "Selected Parameters") && it.Tag.ToString() == cField.Name)
 							{
 								newItem = true;
 								break;
