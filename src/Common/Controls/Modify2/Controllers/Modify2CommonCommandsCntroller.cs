@@ -154,16 +154,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                     _elementBrowser.bidBrowser.dataGridView.CellValueChanged += _elementBrowser.DataGridView_CellValueChanged;
                     
                     watch.Stop();
-                    // Timings are shown to the user in message boxes. The first covers the dialog
+                    // Timings are written to the debug output. The first covers the dialog
                     // and the cell writes, and the second covers only the full grid refresh.
-                    MessageBox.Show("Time elapsed[menuItemChangeTypeParameterValue_Click - Before datatable Refresh]: " + watch.Elapsed.TotalSeconds);
+                    System.Diagnostics.Debug.WriteLine("Time elapsed[menuItemChangeTypeParameterValue_Click - Before datatable Refresh]: " + watch.Elapsed.TotalSeconds);
                     watch.Reset();
                     watch.Start();
                     // A full refresh is needed here because a type value is shared by every
                     // instance of that type, including rows outside the selection.
                     _elementBrowser.RefreshDataHEAVY(false);
                     watch.Stop();
-                    MessageBox.Show("Time elapsed[menuItemChangeTypeParameterValue_Click - Datatable Refresh]: " + watch.Elapsed.TotalSeconds);
+                    System.Diagnostics.Debug.WriteLine("Time elapsed[menuItemChangeTypeParameterValue_Click - Datatable Refresh]: " + watch.Elapsed.TotalSeconds);
                 }
                 return;
             }
@@ -1730,7 +1730,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
         {
             List<Element> selectedElements = _elementBrowser.GetSelectedElements();
             Family fam = null;
-            if (!CheckIfChangeTypeIsAvailable(selectedElements, out fam))
+            if (!CheckIfChangeTypeIsAvailable(selectedElements, out fam) || fam == null)
                 return;
 
             DataTable datatable = new DataTable();
@@ -1738,8 +1738,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                 typeof(string));
             datatable.Columns.Add("FamilySymbolId", typeof(ElementId));
 
-            // If the selection is empty, the check above passes with a null family, and reading
-            // its symbols would throw here.
+            // If the selection is empty, the check above passes with a null family, so the
+            // method returns before its symbols are read.
             foreach (FamilySymbol symbol in fam.Symbols)
             {
                 datatable.Rows.Add(symbol.Name,
