@@ -718,6 +718,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                 {
                     string FFN = null;
                     string FFN1 = null;
+                    GetFiles(configurationNameNew, out FFN, out FFN1);
+                    if (!string.Equals(configurationNameOld, configurationNameNew, StringComparison.OrdinalIgnoreCase) && File.Exists(FFN))
+                    {
+                        Utilities.Utilities.ShowText(Ac.Mui.Localization.GetString("messageConfiguration001", new string[] { configurationNameNew }));
+                        return;
+                    }
                     GetFiles(configurationNameOld, out FFN, out FFN1);
                     // Rename deletes the old pair, then saves the current working settings under
                     // the new name. So the renamed configuration holds what is loaded now, not

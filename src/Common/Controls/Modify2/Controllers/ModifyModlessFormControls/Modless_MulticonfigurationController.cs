@@ -179,6 +179,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
                 {
                     string path = null;
                     string path2 = null;
+                    GetFiles(text2, out path, out path2);
+                    if (!string.Equals(text, text2, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(path))
+                    {
+                        Utilities.Utilities.ShowText(Localization.GetString("messageConfiguration001", text2));
+                        return;
+                    }
                     // Paths are taken for the old name to delete, then rebuilt for the new name
                     // before copying.
                     GetFiles(text, out path, out path2);
