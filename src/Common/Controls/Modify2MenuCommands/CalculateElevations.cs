@@ -224,7 +224,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                         // used.
                         if (elements.Count == 0)
                         {
-
+                            elements.Add(element);
                             definitionTypeOfParameterIsWrong = true;
 
                         }
@@ -247,8 +247,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                 else if (dg.SelectedRows.Count == 1 || DataGridViewUtilities.IsSelectedCellsOnSameRow(dg.SelectedCells))
                 {
                     Element element = null;
-                    // The list is left empty on this path, so callers receive no elements from a
-                    // row selection.
+                    // The selected row's element is the only one collected on this path.
                     elements = new List<Element>();
                     element = doc.get_Element(new ElementId((int)dg.Rows[dg.SelectedCells[0].RowIndex].Cells["Id"].Value));
                     if (element.Category != null)
@@ -257,6 +256,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                     }
                     if (category != null)
                     {
+                        elements.Add(element);
                         string newpn = InstaceTextParametersGetter.GetParameter(doc, category, pluginName, ParameterType.Number, "");
                         parameterName = newpn;
                         return true;

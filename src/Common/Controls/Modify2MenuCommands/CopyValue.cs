@@ -74,6 +74,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                         // is used.
                         if (elements.Count == 0)
                         {
+                            elements.Add(element);
                             hasFamilyInstances = true;
                         }
 
@@ -103,7 +104,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                 #region COMMON CELLS HAS SELECTED A ROW
 
                 // For a whole row there is no single column, so parameterName always comes from
-                // the category getter and elements stays empty.
+                // the category getter; the row's element is the only one collected.
                 if (dg.SelectedRows.Count == 1 || DataGridViewUtilities.IsSelectedCellsOnSameRow(dg.SelectedCells))
                 {
                     //Get 'item'
@@ -123,6 +124,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
 
                     if (category != null)
                     {
+                        elements.Add(element);
                         parameterName = InstaceTextParametersGetter.GetAllVisibleNotReadOnlyParameters(doc, category, "BID", ParameterType.Text, "");
                         return true;
                     }
