@@ -123,7 +123,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                         // Both outcomes return true; an error only swaps the parameter name for
                         // the one found by GetTextParameter for the category with "BID".
                         if (elements.Count == 0)
+                        {
+                            elements.Add(firstRelatedElement);
                             isError = true;
+                        }
                         if (isError)
                         {
                             parameterName = InstaceTextParametersGetter.GetTextParameter(doc, category, "BID");
@@ -142,7 +145,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
                     firstRelatedElement = doc.get_Element(new ElementId((int)dg.Rows[dg.SelectedCells[0].RowIndex].Cells["Id"].Value));
 
                     if (firstRelatedElement.Category != null)
+                    {
+                        elements.Add(firstRelatedElement);
                         category = firstRelatedElement.Category;
+                    }
 
                     if (category != null)
                     {
