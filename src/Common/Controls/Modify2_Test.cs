@@ -555,15 +555,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             }
 
 
-            // With one category, the file name still comes from the first element of the active
-            // Revit selection, not from elementsDictionary. With several categories, a file name
-            // passed by the caller is kept.
+            // With one category, the file name comes from the first element collected from
+            // elementsDictionary. With several categories, a file name passed by the caller is
+            // kept.
             if (FormController == null)
             {
                 if (Categories.Count == 1)
                 {
-                    foreach (Autodesk.Revit.DB.Element elemn in commandData.Application.ActiveUIDocument.Selection.Elements)
+                    foreach (ElementInfoCS elemnInfo in selectedElements)
                     {
+                        Autodesk.Revit.DB.Element elemn = elemnInfo.Element;
                         CategorySelectedParameterXmlFile1 = "sp_" + elemn.Category.Name + ".xml";
                         this.selectedCategoriesName = elemn.Category.Name;
                         break;
@@ -835,10 +836,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
         /// </summary>
         private void MODIFY2_TEST_FormClosing(object sender, FormClosingEventArgs e)
         {
-            locationX = this.Location.X;
-            locationY = this.Location.Y;
-            height = this.Height;
-            width = this.Width;
+            Rectangle bounds = this.WindowState == FormWindowState.Normal ? this.Bounds : this.RestoreBounds;
+            locationX = bounds.X;
+            locationY = bounds.Y;
+            height = bounds.Height;
+            width = bounds.Width;
         }
 
         /// <summary>
