@@ -413,6 +413,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
         {
             
             dtGridData.AcceptChanges();
+            // The table may hold only some of the grids; the others can hold names too.
+            int gridCount = new FilteredElementCollector(doc).OfClass(typeof(Grid)).GetElementCount();
             
             foreach (DataRow dr in dtGridData.Rows)
             {
@@ -425,8 +427,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
                     // When changing dimensions displayed the combination of X and Y
                     bool redoFlags = true;
                     string prefixSymbols = "'";
-                    // Each failed rename adds one more apostrophe and tries again, so this loop
-                    // ends only when a suffixed name is accepted.
+                    // Each failed rename adds one more apostrophe and tries again, until a suffixed
+                    // name is accepted or more apostrophes than there are grids have all failed,
+                    // since a clash alone cannot take that many names.
                     while (redoFlags)
                     {
                         try
@@ -443,6 +446,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
                         catch (Exception)
                         {
                             prefixSymbols += "'";
+                            if (prefixSymbols.Length > gridCount + 1)
+                            {
+                                redoFlags = false;
+                            }
                         }
                     }
                 }

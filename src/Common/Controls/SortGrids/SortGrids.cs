@@ -195,8 +195,8 @@ public class SortGrids
             Grid g = doc.get_Element(eid) as Grid;
             bool f = true;
             string suffics = "'";
-            // Loops until a set succeeds; this never ends if setting the name keeps failing for a
-            // reason other than a clash.
+            // Loops until a set succeeds, or until more apostrophes than there are grids have all
+            // failed, since a clash alone cannot take that many names.
             while (f)
             {
               try
@@ -207,6 +207,10 @@ public class SortGrids
               catch (Exception ex)
               {
                 suffics = suffics + "'";
+                if (suffics.Length > dtGridData.Rows.Count + 1)
+                {
+                  f = false;
+                }
               }
             }
         }
