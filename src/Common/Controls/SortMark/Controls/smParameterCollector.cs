@@ -35,6 +35,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Con
             this.Name = "SMParameterCollector";
             this.ItemsChanged += new MyListBoxCollector.ItemsChangedEventHandler(this.ListBoxCollectorItemsChanged);
             this.ItemsOrderChanged += new MyListBoxCollector.ItemsOrderChangedEventHandler(this.ListBoxCollectorItemsOrderChanged);
+            this.Load += new System.EventHandler(this.SMParameterCollector_Load);
             this.ResumeLayout(false);
         }
 
