@@ -149,7 +149,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark.Hel
         private void ItemsMoveUp()
         {
             MyListBoxItems selectedItems = new MyListBoxItems(ListBoxSelectedItems.SelectedItems);
-            for (int i = 0; i <= ListBoxSelectedItems.SelectedItems.Count - 1; i++)
+            for (int i = 0, n = ListBoxSelectedItems.SelectedItems.Count; i <= n - 1; i++)
             {
                 MyListBoxItem item = selectedItems[i];
                 int itemPos = ListBoxSelectedItems.Items.IndexOf(item);
