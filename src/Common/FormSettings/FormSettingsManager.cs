@@ -68,6 +68,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.FormSettings
                 // Keyed by the form's full type name, so every instance of one form class shares a
                 // single entry, and the last save wins.
                 Instance.Items[form.GetType().FullName] = new FormData(form);
+                Instance.Dispose();
             }
             catch (Exception e)
             {
