@@ -49,7 +49,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.FormSettings
         }
 
         /// <summary>
-        /// This is the only place the settings are persisted; SaveFormData only updates memory.
+        /// This is the only place the settings are persisted; SaveFormData calls it after each change.
         /// </summary>
         public void Dispose()
         {
@@ -68,6 +68,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.FormSettings
             try
             {
                 Instance.Items[form.GetType().FullName] = new FormData(form);
+                Instance.Dispose();
             }
             catch (Exception ex)
             {
