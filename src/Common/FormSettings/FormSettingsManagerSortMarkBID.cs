@@ -48,8 +48,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.FormSettings
         }
 
         /// <summary>
-        /// Settings are written to disk only here; changes made through SaveFormData are lost
-        /// unless Dispose is called on the instance.
+        /// Settings are written to disk only here; SaveFormData calls it after each change.
         /// </summary>
         public void Dispose()
         {
@@ -69,6 +68,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.FormSettings
             {
                 // Overwrites any earlier entry for the same form type, so the last save wins.
                 Instance.Items[form.GetType().FullName] = new FormData(form);
+                Instance.Dispose();
             }
             catch (Exception ex)
             {
