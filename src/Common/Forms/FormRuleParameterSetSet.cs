@@ -77,12 +77,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms
 
         public void RefreshSets()
         {
-            // Expects one editor per item; with more than three items the list index runs past its
-            // end and throws.
+            // Each item is paired with its editor by name; items that got no editor are skipped.
             for (int i = 0; i < RuleParameterSetSet.Items.Count; i++)
             {
                 RuleParameterSet ruleParameterSet = RuleParameterSetSet.Items[i];
-                ruleParameterSet.Refresh(_ruleParameterSetControls[i]);                
+                if (tableLayoutPanelParameterSets.GetControlByName("ruleParameterSetControl" + i) is RuleParameterSetControl ruleParameterSetControl
+                    && _ruleParameterSetControls.Contains(ruleParameterSetControl))
+                    ruleParameterSet.Refresh(ruleParameterSetControl);                
             }
         }
 
