@@ -46,8 +46,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms
             this.tableLayoutPanelParameterSet.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
             this.tableLayoutPanelParameterSet.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tableLayoutPanelParameterSet.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-            this.tableLayoutPanelParameterSet.Controls.Add(this.pictureBoxVisualization, 0, 0);
-            this.tableLayoutPanelParameterSet.Controls.Add(this.dataGrid, 0, 0);
+            this.tableLayoutPanelParameterSet.Controls.Add(this.pictureBoxVisualization, 2, 0);
+            this.tableLayoutPanelParameterSet.Controls.Add(this.dataGrid, 1, 0);
             this.tableLayoutPanelParameterSet.Controls.Add(this.pictureBoxGroupImage, 0, 0);
             this.tableLayoutPanelParameterSet.Location = new System.Drawing.Point(3, 3);
             this.tableLayoutPanelParameterSet.Name = "tableLayoutPanelParameterSet";
