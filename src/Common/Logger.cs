@@ -34,7 +34,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             {
                 data = new DataTable();
                 // Tables created here have only the text column; a later WriteLine with elements
-                // then fails on the extra value and is reported by the catch.
+                // adds the element-array column when it is missing.
                 data.Columns.Add("LogData");
             }
             catch (Exception ex) { DebugUtilities.WriteLine(" Init() ", ex); }
@@ -79,14 +79,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         {
             try
             {
-                // The first call decides the layout: a table made here has both the text and
-                // element-array columns, and text-only rows leave the array empty.
+                // A table made here has both the text and element-array columns, a text-only
+                // table gains the array column below, and text-only rows leave the array empty.
                 if (data == null)
                 {
                     data = new DataTable();
                     data.Columns.Add("LogData");
                     data.Columns.Add("ElementArray", typeof(Element[]));
                 }
+                if (!data.Columns.Contains("ElementArray")) { data.Columns.Add("ElementArray", typeof(Element[])); }
                 data.Rows.Add(text, elements);
             }
             catch (Exception ex) { DebugUtilities.WriteLine("  WriteLine(string text, Element[] elements)  ", ex); }
