@@ -51,6 +51,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                         // Only CRLF ends a line, so a file with bare LF endings arrives whole in
                         // Lines[0].
                         var Lines = Regex.Split(fileContents, "\r\n");
+                        if (Lines.Length < 2)
+                        {
+                                return null;
+                        }
                         var headerColumns = ReadLineToHeader(Lines[0]);
                         if (headerColumns == null)
                         {
