@@ -284,8 +284,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         {
           fieldBuilder.SetDocumentation(documentation);
         }
-        // Units are set only for non-string fields, since string fields take no unit type.
-        if (type != typeof(string))
+        // Units are set only for floating-point and vector fields, since other fields take no unit type.
+        if (type == typeof(double) || type == typeof(float) || type == typeof(XYZ) || type == typeof(UV))
         {
           fieldBuilder.SetUnitType(unitType);
         }
