@@ -83,8 +83,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
 
                         // Linked bounds and location are moved into host coordinates so the
                         // intersect filters and wall projection work in the host model.
-                        XYZ XYZ_min = LDI.instance.GetTransform().OfPoint(bb.Min);
-                        XYZ XYZ_max = LDI.instance.GetTransform().OfPoint(bb.Max);
+                        XYZ XYZ_a = LDI.instance.GetTransform().OfPoint(bb.Min);
+                        XYZ XYZ_b = LDI.instance.GetTransform().OfPoint(bb.Max);
+                        XYZ XYZ_min = new XYZ(Math.Min(XYZ_a.X, XYZ_b.X), Math.Min(XYZ_a.Y, XYZ_b.Y), Math.Min(XYZ_a.Z, XYZ_b.Z));
+                        XYZ XYZ_max = new XYZ(Math.Max(XYZ_a.X, XYZ_b.X), Math.Max(XYZ_a.Y, XYZ_b.Y), Math.Max(XYZ_a.Z, XYZ_b.Z));
                         XYZ locationPoint = MyGeometry.GetLocationPointPoint(el);
                         XYZ locationPoint_t = LDI.instance.GetTransform().OfPoint(locationPoint);
 
@@ -103,7 +105,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
                             double height = 1;
                             // Dimensions come back in project display units, rounded (and floored
                             // for millimetres), so type lookup and naming match displayed sizes.
-                            GetDimensions(el, ref width, ref height, el.Document);
+                            GetDimensions(el, ref width, ref height, RevitDAA);
                             FamilySymbol fam_symbol = ExtentionsSmartBrowser.Forms.CategoryBrowserController.FindFamilySymbolInFamily(element_selected.Family, width, height, RevitDAA);
                             if (fam_symbol == null)
                             {
@@ -220,7 +222,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Openings
             {
                 double width_window = 0;
                 double height_window = 0;
-                GetDimensions(linkedWindow, ref width_window, ref height_window,linkedWindow.Document);
+                // Both sizes are given in the units of the openings' (host) document.
+                GetDimensions(linkedWindow, ref width_window, ref height_window,existingOpeners[0].Document);
                 foreach (Element el in existingOpeners)
                 {
                     double width_opening = 0;
