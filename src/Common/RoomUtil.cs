@@ -63,16 +63,18 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                                 result = famInst.get_FromRoom(phase);
                             }
                         }
-                        // These checks run after the phase-based ones and overwrite their result,
-                        // so a non-null unphased FromRoom takes precedence over everything above
-                        // it.
-                        if (famInst.ToRoom != null)
+                        // These checks run only when the phase-based ones found no room; among
+                        // them a non-null unphased FromRoom takes precedence over ToRoom.
+                        if (result == null)
                         {
-                            result = famInst.ToRoom;
-                        }
-                        if (famInst.FromRoom != null)
-                        {
-                            result = famInst.FromRoom;
+                            if (famInst.ToRoom != null)
+                            {
+                                result = famInst.ToRoom;
+                            }
+                            if (famInst.FromRoom != null)
+                            {
+                                result = famInst.FromRoom;
+                            }
                         }
                     }
                     else
@@ -133,9 +135,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                 {
                     var members = element.Group.Members.Cast<Element>().Where(el => !(el is ElementType)).Select(el => GetRoom(el, false)).Where(room => room != null).Distinct(ElementComparer<Room>.Instance);
 
-                    // SingleOrDefault throws if the group's members resolve to more than one
-                    // distinct room, and yields null when none resolve.
-                    result = members.SingleOrDefault();
+                    // Yields null if the group's members resolve to more than one distinct room,
+                    // and also when none resolve.
+                    var found = members.Take(2).ToList();
+                    result = found.Count == 1 ? found[0] : null;
                 }
             }
             return result;
@@ -230,9 +233,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
                                 // Keeps the floor level with the smallest elevation difference
                                 // from the room level; a difference within 0.0001 is always
                                 // accepted, even if a smaller one was found before.
-                                if (diff < elevationDiff || (diff > -0.0001 && diff < 0.0001))
+                                if (Math.Abs(diff) < elevationDiff || (diff > -0.0001 && diff < 0.0001))
                                 {
-                                    elevationDiff = diff;
+                                    elevationDiff = Math.Abs(diff);
                                     _foundNewUpperLimit = level;
                                 }
                             }

@@ -2674,12 +2674,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
                                     elevation = l.Elevation - InsertionLevel.Elevation;
                                 }
 
-                                // The smallest difference from the current level wins. A
-                                // difference within 0.0001 always replaces the choice, even after
-                                // a lower one.
-                                if (elevation < minDiff || (elevation > -0.0001 && elevation < 0.0001))
+                                // The level nearest the current level (by absolute difference)
+                                // wins; a difference within 0.0001 always replaces the choice.
+                                if (Math.Abs(elevation) < minDiff || (elevation > -0.0001 && elevation < 0.0001))
                                 {
-                                    minDiff = elevation;
+                                    minDiff = Math.Abs(elevation);
                                     foundLevel = l;
                                 }
                             }
