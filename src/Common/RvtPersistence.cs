@@ -164,6 +164,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
 			catch (Exception ex)
 			{
 				DebugUtilities.WriteLine(" Serialize()  ", ex);
+				throw;
 			}
 		}
 
