@@ -111,9 +111,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.Parame
             oParameterDefinitions.InitFolders(libraryLocation, builtInParametersFileName, sharedParametersFileName);
             oParameterDefinitions.InitCommandData(commandData);  
             
-            // The private overload returns null when reading or parsing fails, and the calls below
-            // then throw a NullReferenceException.
+            // The private overload returns null when reading or parsing fails. The instance built
+            // above is then returned, with folders and command data set but no Parameters.
             ParameterDefinitions xml = oParameterDefinitions.DeserializeXml();
+
+            if (xml == null)
+            {
+                return oParameterDefinitions;
+            }
 
             xml.InitFolders(libraryLocation, builtInParametersFileName, sharedParametersFileName);
             xml.InitCommandData(commandData);
