@@ -57,15 +57,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable
             {
                 FilteredElementCollector collector = new FilteredElementCollector(_commandData.Application.ActiveUIDocument.Document);
                 IList<Element> groupsCollected = collector.OfClass(typeof(Group)).OwnedByView(view.Id).ToElements();
+                List<ElementId> oldTypeIds = new List<ElementId>();
                 foreach (Group g in groupsCollected)
                 {
                     if (g.Name == view.Name)
                     {
                         LocationPoint Loc = g.Location as LocationPoint;
                         offset = Loc.Point;
+                        oldTypeIds.Add(g.GetTypeId());
                         view.Document.Delete(g.Id); // this will delete exiting table
                     }
-                }                
+                }
+                foreach (ElementId typeId in oldTypeIds.Distinct())
+                {
+                    if (doc.GetElement(typeId) != null && !new FilteredElementCollector(doc).OfClass(typeof(Group)).Any(e => e.GetTypeId() == typeId))
+                    {
+                        doc.Delete(typeId);
+                    }
+                }
 
             }
 
@@ -277,7 +286,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.DrawDataTable
 
                             // Empty or whitespace cells get no note. In the first column this
                             // check also applies to header cells.
-                            if (!string.IsNullOrEmpty(data[p2][j]) && data[p2][j].Trim()!="")
+                            if (!string.IsNullOrEmpty(data[i == 0 ? 0 : p2][j]) && data[i == 0 ? 0 : p2][j].Trim()!="")
                             {
                                 TextNote myNote = null;                                
                                 if (i == 0)
