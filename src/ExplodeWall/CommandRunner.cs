@@ -269,6 +269,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                         WallUtils.AllowWallJoinAtEnd(wall, 1);
                         this.document.Move((Element)wall, XYZ.Zero);
                         XYZ orientation = originalWall.Orientation;
+                        Wall recreated = (Wall)null;
                         try
                         {
                             // When the created wall faces the wrong way, it is recreated with the
@@ -277,25 +278,28 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                             // here are swallowed and the first wall is kept.
                             if (wall.Orientation != null && !wall.Orientation.IsAlmostEqualTo(orientation))
                             {
-                                this.document.Delete((Element)wall);
                                 if (!newWall.Curve.IsCyclic)
-                                    wall = this.document.Create.NewWall(newWall.Profile, newWall.NewWallType, originalWall.Level, false, originalWall.Orientation.Negate());
+                                    recreated = this.document.Create.NewWall(newWall.Profile, newWall.NewWallType, originalWall.Level, false, originalWall.Orientation.Negate());
                                 else
-                                    wall = this.document.Create.NewWall(newWall.Curve, newWall.NewWallType, originalWall.Level, originalWall.Height, 1.0, true, false);
-                                this.document.Move((Element)wall, XYZ.Zero);
-                                if (!wall.Orientation.IsAlmostEqualTo(orientation))
-                                    wall.flip();
-                                WallUtils.DisallowWallJoinAtEnd(wall, 0);
-                                WallUtils.DisallowWallJoinAtEnd(wall, 1);
-                                ((LocationCurve)((Element)wall).Location).Curve = newWall.Curve;
-                                WallUtils.AllowWallJoinAtEnd(wall, 0);
-                                WallUtils.AllowWallJoinAtEnd(wall, 1);
-                                this.document.Move((Element)wall, XYZ.Zero);
-                                wall.Orientation.IsAlmostEqualTo(orientation);
+                                    recreated = this.document.Create.NewWall(newWall.Curve, newWall.NewWallType, originalWall.Level, originalWall.Height, 1.0, true, false);
+                                this.document.Move((Element)recreated, XYZ.Zero);
+                                if (!recreated.Orientation.IsAlmostEqualTo(orientation))
+                                    recreated.flip();
+                                WallUtils.DisallowWallJoinAtEnd(recreated, 0);
+                                WallUtils.DisallowWallJoinAtEnd(recreated, 1);
+                                ((LocationCurve)((Element)recreated).Location).Curve = newWall.Curve;
+                                WallUtils.AllowWallJoinAtEnd(recreated, 0);
+                                WallUtils.AllowWallJoinAtEnd(recreated, 1);
+                                this.document.Move((Element)recreated, XYZ.Zero);
+                                recreated.Orientation.IsAlmostEqualTo(orientation);
+                                this.document.Delete((Element)wall);
+                                wall = recreated;
                             }
                         }
                         catch (Exception)
                         {
+                            if (recreated != null && recreated != wall)
+                                this.document.Delete((Element)recreated);
                         }
                         subTransaction.Commit();
                         // Parameters are restored in their own subtransaction, which is committed
@@ -666,8 +670,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                         newArc1 = this.commandData.Application.Application.Create.NewArc(((Curve)wallArc1).get_EndPoint(0), xyzPoint, midPoint1);
                     else
                         newArc1 = this.commandData.Application.Application.Create.NewArc(xyzPoint, ((Curve)wallArc1).get_EndPoint(1), midPoint1);
-                    wall0.Curve = (Curve)newArc0;
-                    wall1.Curve = (Curve)newArc1;
+                    if (!wall0.WasConnected || wall0.Curve.Length < ((Curve)newArc0).Length)
+                    {
+                        wall0.WasConnected = true;
+                        wall0.Curve = (Curve)newArc0;
+                    }
+                    if (!wall1.WasConnected || wall1.Curve.Length < ((Curve)newArc1).Length)
+                    {
+                        wall1.WasConnected = true;
+                        wall1.Curve = (Curve)newArc1;
+                    }
                 }
             }
             // A line and arc pair is handled by swapping the arguments, so the arc and line branch
