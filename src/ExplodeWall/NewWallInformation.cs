@@ -733,9 +733,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
                 if (!p3.IsReadOnly)
                 {
-                    // Unconnected height is taken as the top offset plus the magnitude of the base
+                    // Unconnected height is taken as the top offset minus the base
                     // offset. Example: top 3.0 and base -0.5 give 3.5.
-                    p3.Set(this.profileZTopOffset + Math.Abs(this.profileZBaseOffset));
+                    p3.Set(this.profileZTopOffset - this.profileZBaseOffset);
                 }
             }
 
