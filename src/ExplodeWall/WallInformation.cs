@@ -209,7 +209,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
                 // The bounding box finds nearby elements too; only those hosted by this wall are
                 // kept.
-                if (parameter.AsElementId().IntegerValue == this.wallId)
+                if (parameter != null && parameter.AsElementId().IntegerValue == this.wallId)
                 {
                     FamilyInstanceInformation fi = new FamilyInstanceInformation(familyInstance);
                     this.familyInstances.Add(fi);
