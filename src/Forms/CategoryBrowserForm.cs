@@ -883,14 +883,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     if ((null != oCategory) && oCategory.Id != null && hash.Contains(oCategory.Id) && !familyHash.Contains(oCategory.Id))
                         familyHash.Add(oCategory.Id);
 
-                    // If nothing has matched so far, familyHash is set to the full list. Later
-                    // matches are then added to that full set, so the result can be wider than the
-                    // predefined categories.
-                    if ((familyHash == null) || ((familyHash != null) && (familyHash.Count == 0)))
-                        familyHash = hash;
                 }
                 catch { }
             }
+
+            // If no predefined category matched, familyHash is set to the full list.
+            if ((familyHash == null) || ((familyHash != null) && (familyHash.Count == 0)))
+                familyHash = hash;
         }
 
         private void buttonEditFamily_Click(object sender, EventArgs e)
