@@ -623,6 +623,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
         {
             // The id can point to a FamilyInstance or to a FamilySymbol. An instance is reduced to
             // its symbol before the naming dialog is built.
+            if (this.selectedElementId == null)
+            {
+                return;
+            }
+
             Element element = _commandData.Application.ActiveUIDocument.Document.get_Element(this.selectedElementId);
 
             FamilySymbol fs = null;
