@@ -36,7 +36,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Diffusers
                 {
                     // Instances that own nested components, or are nested inside another family,
                     // are refused, so only standalone components can be picked.
-                    if (e.SubComponents != null)
+                    if (e.SubComponents != null && !e.SubComponents.IsEmpty)
                         return false;
                     if (e.SuperComponent != null)
                         return false;
