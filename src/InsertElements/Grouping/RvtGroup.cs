@@ -206,6 +206,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
                 // that case.
                 try { groupName = RvtGroup.GetGroup(groupElements[0].Fi); }
                 catch { }
+                if (groupName == invalidGroup) groupName = "";
                 MakeGroupXY(groupElements, fi.GetSpatialElement(), "", binding, groupName, vgManager);
             }
 
@@ -220,13 +221,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
             }
 
             // save for exception handling
-            if (!diffusers)
+            if (groupElements.Count > 0 && !diffusers)
             {
                 var pers = GroupProjectInfoPersistence.Init(doc, true);
                 pers.SetGroupIds(RvtGroup.GetGroupID(groupElements[0].Fi), InsertedElement.ToElementIds(groupElements));
                 pers.Serialize();
             }
-            else
+            else if (groupElements.Count > 0)
             {
                 var pers = GroupProjectInfoPersistence.Init(doc, true);
                 pers.SetGroupIds(RvtGroup.GetGroup(groupElements[0].Fi), InsertedElement.ToElementIds(groupElements));
