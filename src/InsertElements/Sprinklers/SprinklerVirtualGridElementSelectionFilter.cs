@@ -21,7 +21,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Sprinklers
                     FamilyInstance fi = element as FamilyInstance;
                     // Nested families are excluded: an instance with sub-components or a parent
                     // component is never allowed.
-                    if (fi != null && fi.SubComponents == null && fi.SuperComponent == null)
+                    if (fi != null && (fi.SubComponents == null || fi.SubComponents.IsEmpty) && fi.SuperComponent == null)
                     {
                         try
                         {

@@ -24,7 +24,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                         {
                             // Only top-level instances with no nested parts are accepted, so
                             // pieces inside a grid family cannot be picked on their own.
-                            if (fi.SubComponents == null && fi.SuperComponent == null)
+                            if ((fi.SubComponents == null || fi.SubComponents.IsEmpty) && fi.SuperComponent == null)
                             {
                                 // A type without the marker parameter throws on
                                 // get_Parameter(...).AsString(); the catch turns that into a plain
