@@ -29,9 +29,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
         {
             try
             {
-                // Restores in list order; the first failure ends the loop silently, so later
-                // parameters stay unchanged, and a null list also throws into the catch and does
-                // nothing.
+                // Restores in list order; a parameter that fails is skipped silently and the
+                // remaining parameters are still restored, and a null list also throws into the
+                // catch and does nothing.
                 foreach (ParameterInformation pi in parameters)
                 {
                     pi.RestoreParameter(fi);
