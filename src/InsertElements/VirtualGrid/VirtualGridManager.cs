@@ -231,7 +231,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 }
                 catch { }
 
-                if (isVGSubComponentParameterValue)
+                if (isVGSubComponentParameterValue && _gridInfo != null && _vGrid != null)
                 {
                     try
                     {
@@ -247,7 +247,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                         elevation = vgSubComponent.get_Parameter("Diffuser_Elevation").AsDouble();
                         if (_gridInfo.Diffuser_Elevation != elevation)
                         {
-                            xYZ = new XYZ(xYZ.X, xYZ.Y, elevation);
+                            Autodesk.Revit.DB.Level level = ElementInfoCS.GetLevel(vgSubComponent);
+                            double levelElevation = level != null ? level.Elevation : 0;
+                            xYZ = new XYZ(xYZ.X, xYZ.Y, elevation + levelElevation);
 
                             // A stored elevation is adopted only when the element at that height
                             // would still be inside the space; otherwise the grid keeps its
@@ -495,7 +497,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 // Iterates backwards because entries are removed from groupIds during the loop.
                 for (int i = groupIds.Count - 1; i >= 0; i--)
                 {
-                    if (!vgGroupElements.Any(x => x != null && x.Id.IntegerValue == groupIds[i]))
+                    if (!vvgElements.Any(x => x != null && x.Id.IntegerValue == groupIds[i]))
                     {
                         ElementId toDel = new ElementId(groupIds[i]);
                         // An id of -1 is an invalid element id and is never passed to Delete.
