@@ -97,6 +97,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
                 string foundcUid = foundElement.UniqueId;
 
                 BoundingBoxXYZ foundElementBoundingBox = foundElement.get_BoundingBox(null);
+                if (foundElementBoundingBox == null)
+                {
+                    continue;
+                }
                 Outline outline = new Outline(foundElementBoundingBox.Min, foundElementBoundingBox.Max);
 
                 if (outline != null)

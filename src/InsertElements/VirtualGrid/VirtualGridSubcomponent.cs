@@ -82,6 +82,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 // only when its own resolved room is this same room.
                 string spatialElemId = spatialElement.UniqueId;
                 BoundingBoxXYZ bb = spatialElement.get_BoundingBox(null);
+                if (bb == null)
+                {
+                    continue;
+                }
                 Outline ol = new Outline(bb.Min, bb.Max);
                 if (ol == null)
                 {
@@ -168,6 +172,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
             {
                 string spatialElemId = spatialElement.UniqueId;
                 BoundingBoxXYZ bb = spatialElement.get_BoundingBox(null);
+                if (bb == null)
+                {
+                    continue;
+                }
                 Outline ol = new Outline(bb.Min, bb.Max);
 
                 if (ol == null)
