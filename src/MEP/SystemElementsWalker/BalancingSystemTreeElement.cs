@@ -107,13 +107,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
                 }
                 return false;
             }                
-            // Any assigned value, including false, writes 1, and nothing is written when the
+            // True writes 1 and false writes 0, and nothing is written when the
             // parameter is missing; writing needs an open transaction on the model.
             set {
                 Parameter p = e.get_Parameter(BalancingGlobalParameters.Balanced_ParameterName);
                 if (p!=null)
                 {
-                    p.Set(1);
+                    p.Set(value ? 1 : 0);
                 }
             }
         }
