@@ -193,7 +193,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
 					Parameter p = element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
 					// A system type name containing the return name gives a return trace; every
 					// other name gives a supply trace. AsString can return null here.
-					if (p != null && p.AsString().IndexOf(SystemGlobalParameters.returnDirection) >= 0) {
+					if (p != null && p.AsString() != null && p.AsString().IndexOf(SystemGlobalParameters.returnDirection) >= 0) {
 						alwaysSupply = TreeWalkDirection.Direction.Return;
 					}
 				
@@ -203,9 +203,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
                         							
 						if (SelectOnlyInModel == false) 
 						{
-							// The form title reads the system type parameter again with no null
-							// check, so an element without this parameter ends in the catch below.
-							SystemElementsForm frmSystemElementsForm = new SystemElementsForm(commandData,false,  element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsString());
+							// The form title is the system type name, or empty when the element
+							// has no system type parameter.
+							SystemElementsForm frmSystemElementsForm = new SystemElementsForm(commandData,false,  GetSystemTypeName(element));
 							frmSystemElementsForm.Init(resultTree);
 							Ac.Gui.Forms.Progress.Hide (true);
 							frmSystemElementsForm.ShowDialog() ;
@@ -290,7 +290,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
                             							
 							if (SelectOnlyInModel == false) 
 							{
-								SystemElementsForm frmSystemElementsForm = new SystemElementsForm(commandData,false,  element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsString());
+								SystemElementsForm frmSystemElementsForm = new SystemElementsForm(commandData,false,  GetSystemTypeName(element));
 								frmSystemElementsForm.Init(resultTree);
 								Ac.Gui.Forms.Progress.Hide (true);
 								frmSystemElementsForm.ShowDialog() ;
@@ -317,6 +317,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
 					break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Returns the system type name of the element, or an empty string when it has no system
+		/// type parameter.
+		/// </summary>
+		private static string GetSystemTypeName(Element element)
+		{
+			Parameter p = element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
+			return p != null ? p.AsString() : string.Empty;
 		}
 
 		/// <summary>
