@@ -54,8 +54,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.Utilities
 			ElementFilter categoriesFilter = FilteredElementCollectorUtilities.GetCategoriesFilter(categoryIds);
 			List<Element> list = new List<Element>();
 			string uniqueId = spatialElement.UniqueId;
-			// Unlike the method above, a null collector here is not checked before use.
+			// As in the method above, a null collector gives no elements instead of failing.
 			FilteredElementCollector filteredElementCollectorByBoundingBoxXYZ = FilteredElementCollectorUtilities.GetFilteredElementCollectorByBoundingBoxXYZ(spatialElement);
+			if (filteredElementCollectorByBoundingBoxXYZ == null)
+			{
+				return list;
+			}
 			if (searchOnlyForInstance)
 			{
 				filteredElementCollectorByBoundingBoxXYZ.OfClass(typeof(FamilyInstance)).WhereElementIsNotElementType().WherePasses(categoriesFilter);
