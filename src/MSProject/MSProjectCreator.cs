@@ -68,7 +68,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MSProject
 
                 // Duration is read in hours and kept as whole minutes, e.g. 1.75 becomes 105;
                 // fractions of a minute are dropped.
-                int duration = (int)(double.Parse(dr["Duration"].ToString()) * 60);
+                double hours;
+                int duration = double.TryParse(dr["Duration"].ToString(), out hours) ? (int)(hours * 60) : 0;
                 if(duration > 0) // Only include tasks with duration > 0
                 {
                     // Check node names
