@@ -93,9 +93,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 
             else if (value is double || value is int || value is bool)
             {
-                // Numbers and bools are unquoted and formatted with the current culture's
-                // ToString.
-                return "[" + field + "]=" + SqlEncode(value.ToString()) + "";
+                // Numbers and bools are unquoted and formatted with the invariant culture.
+                return "[" + field + "]=" + SqlEncode(System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture)) + "";
             }
 
             return "";
