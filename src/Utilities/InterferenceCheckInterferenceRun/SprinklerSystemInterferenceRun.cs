@@ -171,23 +171,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.InterferenceCheckI
                                 {
                                 }
 
-                                FilteredElementCollector filteredElementCollector = new FilteredElementCollector(element.Document, spaceRelatedElements);
                                 List<ElementId> excludes = new List<ElementId>();
                                 if (currentElementHostInfo != null && currentElementHostInfo.HostElement != null && currentElementHostInfo.HostElement.Id != ElementId.InvalidElementId)
                                 {
                                     excludes.Add(currentElementHostInfo.HostElement.Id);
                                 }
                                 excludes.Add(element.Id);
-                                filteredElementCollector.Excluding(excludes);
 
-                                // One filter per solid against the same collector; the id set
+                                // One filter per solid, each on a fresh collector; the id set
                                 // merges hits from several solids into one entry each.
                                 foreach (Solid solid in solids)
                                 {
                                     if (solid != null)
                                     {
                                         ElementIntersectsSolidFilter itemInBoundingBoxFilter = new ElementIntersectsSolidFilter(solid);
-                                        IList<Element> clsList = filteredElementCollector.WherePasses(itemInBoundingBoxFilter).ToElements();
+                                        FilteredElementCollector solidCollector = new FilteredElementCollector(element.Document, spaceRelatedElements).Excluding(excludes);
+                                        IList<Element> clsList = solidCollector.WherePasses(itemInBoundingBoxFilter).ToElements();
                                         if (clsList != null && clsList.Count > 0)
                                         {
                                             if (intersectingElements == null)
@@ -210,13 +209,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities.InterferenceCheckI
                                             }
                                         }
                                         itemInBoundingBoxFilter.Dispose();
+                                        solidCollector.Dispose();
                                         if (clsList != null)
                                         {
                                             clsList.Clear();
                                         }
                                     }
                                 }
-                                filteredElementCollector.Dispose();
                             }
                         }
                     }
