@@ -137,5 +137,40 @@ namespace ExtentionsSmartBrowser.Tests
             // Every wall of the model and of the link is counted once.
             Assert.Equal(new FilteredElementCollector(model).OfClass(typeof(Wall)).GetElementCount() + 1, byType.Values.Sum(v => (int)v[0]));
         }
+
+        [Fact]
+        public void AnalyseQuantitiesSelectInRevitSelectsTheWallsOfTheShownGroupsOnly()
+        {
+            // Grouped by Type; the grid is narrowed to the Interior - 150 group before "Select in Revit".
+            Assert.NotNull(Host.AppData);
+            ApplicationData.SerializeXml(new List<ParameterInfo>
+            {
+                new ParameterInfo("res_Quantity", StorageType.Integer, "globalCaptionQuantity"),
+                new ParameterInfo("Mark", StorageType.String, "globalCaptionMark"),
+            }, "spap_Walls.xml");
+            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
+                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
+            int[] selected = null;
+            try
+            {
+                Ui.Answer(f =>
+                {
+                    var browser = f.Find<PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities.ElementBrowserAQ1>("elementBrowser");
+                    DataGridView grid = browser.bidBrowser.dataGridView;
+                    browser.bidBrowser.FilterRows(r => "" + ((System.Data.DataRowView)r.DataBoundItem)["Type"] == "Interior - 150");
+                    Ui.OpenContextMenu(grid).Items["miSelectInRevit"].PerformClick();
+                    selected = browser.commandData.Application.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue).OrderBy(x => x).ToArray();
+                    f.Find<Button>("buttonCancel").PerformClick();
+                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
+            }
+            finally
+            {
+                ApplicationData.DeleteFile("spap_Walls.xml");
+                ApplicationData.DeleteFile("grouping_Default.xml");
+            }
+            Document model = Host.Saved();
+            int[] interior = new FilteredElementCollector(model).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Interior - 150").Select(w => w.Id.IntegerValue).OrderBy(x => x).ToArray();
+            Assert.Equal(interior, selected);
+        }
     }
 }

@@ -377,6 +377,43 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(0, exit);
             Assert.Equal(3, marked.Length);
         }
+
+        [Fact]
+        public void ModelessRenameToAnotherSavedNameKeepsBothConfigurations()
+        {
+            foreach (string file in Directory.GetFiles(Host.AppData, "*Cfg R*.xml", SearchOption.AllDirectories))
+            {
+                File.Delete(file);
+            }
+            Assert.Equal(Result.Succeeded, Host.Press("ModifyElementsModeless", 30));
+            Application.DoEvents();
+            MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            Action<string, string> press = (button, name) => Ui.Answer(f =>
+            {
+                if (f is FormGetValue)
+                {
+                    f.Find<TextBox>("tbValue").Text = name;
+                    f.Find<Button>("buttonOK").PerformClick();
+                }
+                else if (f.GetType().Name.Contains("MessageBox"))
+                {
+                    f.Close();
+                }
+            }, () => form.Find<Button>(button).PerformClick());
+            press("_buttonSaveAs", "Cfg R1");
+            press("_buttonSaveAs", "Cfg R2");
+            ComboBox saved = form.Find<ComboBox>("comboBoxSavedConfiguration");
+            saved.SelectedIndex = Array.IndexOf(Configurations(form), "Cfg R1");
+            Application.DoEvents();
+            // "Cfg R2" is taken: the rename is refused, as Save As refuses it.
+            press("_buttonRename", "Cfg R2");
+            string[] configurations = Configurations(form);
+            form.buttonCancel.PerformClick();
+            Application.DoEvents();
+
+            Assert.Contains("Cfg R1", configurations);
+            Assert.Contains("Cfg R2", configurations);
+        }
     }
 }
 

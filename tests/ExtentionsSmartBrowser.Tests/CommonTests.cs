@@ -91,6 +91,21 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void RuleParameterSetSetDialogWithMoreSetsThanPanelsWritesBackTheShownOnes()
+        {
+            var sets = new RuleParameterSetSet { Name = "TestSets", Items = new List<RuleParameterSet> { NewSet(null), NewSet(null), NewSet(null), NewSet(null) } };
+            for (int i = 0; i < sets.Items.Count; i++) sets.Items[i].Name = "Set" + i;
+            Ui.Answer(f =>
+            {
+                f.Find<RuleParameterSetControl>("ruleParameterSetControl2").dataGrid.Rows[0].Cells["Value"].Value = "300";
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => Assert.Equal(DialogResult.OK, new FormRuleParameterSetSet("Sets", sets).ShowDialog()));
+            Assert.Equal(300, sets.GetRuleParameterSet("Set2").GetValueDouble("Distance", 0));
+            // The designer has three panels: the fourth set is not shown and keeps its value.
+            Assert.Equal(1200, sets.GetRuleParameterSet("Set3").GetValueDouble("Distance", 0));
+        }
+
+        [Fact]
         public void ParameterToolTipsAreKeptInTheProject()
         {
             var host = Host.Open();

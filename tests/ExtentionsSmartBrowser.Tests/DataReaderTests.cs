@@ -89,5 +89,43 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("Zone 2", info.LookupParameter("Climate Zone").AsString());
             Assert.Equal(-20, info.LookupParameter("Design Temperature").AsDouble(), 6);
         }
+
+        [Fact]
+        public void DataTableKeepsARowWithAnEmptyNumberWhenSaved()
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "Rooms.SN_0.PN_3.PG_GENERAL.OST_Rooms.txt");
+            File.WriteAllLines(copy, new[] { "Type,HVAC ID##TEXT,Occupancy##NUMBER,Design Area##AREA##m2", "Office,O-1,,30", "Meeting,M-1,10,20" });
+            int rows = 0;
+            Press("DataReader", copy, (form, dataReader) =>
+            {
+                rows = dataReader.Find<BidBrowser>("bidBrowser").dataGridView.Rows.Count;
+                dataReader.menuItemSaveOpendFile.PerformClick();
+                form.Close();
+            });
+            string[] lines = File.ReadAllLines(copy);
+            File.Delete(copy);
+            // The empty Occupancy is read as 0, as an empty number is; the row is neither hidden nor lost on saving.
+            Assert.Equal(2, rows);
+            Assert.Contains("Office,O-1,0,30", lines);
+        }
+
+        [Fact]
+        public void AnEditAfterSortingIsSavedToTheOpenedFile()
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "Rooms.SN_0.PN_3.PG_GENERAL.OST_Rooms.txt");
+            File.Copy(Table("Rooms.SN_0.PN_3.PG_GENERAL.OST_Rooms.txt"), copy, true);
+            Press("DataReader", copy, (form, dataReader) =>
+            {
+                BidBrowser browser = dataReader.Find<BidBrowser>("bidBrowser");
+                browser.SortDataGridView(new System.Collections.Generic.List<string> { "Type" });
+                DataGridView grid = browser.dataGridView;
+                grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Type"].Value == "Office").Cells["Occupancy"].Value = 6.0;
+                dataReader.menuItemSaveOpendFile.PerformClick();
+                form.Close();
+            });
+            string[] lines = File.ReadAllLines(copy);
+            File.Delete(copy);
+            Assert.Contains("Office,O-1,6,30", lines);
+        }
     }
 }

@@ -58,6 +58,25 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(2, All<FamilyInstance>(saved).Count(f => f.Host != null && layerWalls.Any(w => w.Id == f.Host.Id)));
         }
 
+        [Fact]
+        public void ExplodeWallsKeepsTheHeightOfWallsRaisedByABaseOffset()
+        {
+            HostSession host = Host.Open();
+            using (var t = host.Document.Transaction())
+            {
+                foreach (int id in new[] { 1320, 1321 })
+                    Host.E(host.Document, id).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(1.0);
+                t.Commit();
+            }
+            host.Select(new[] { 1320, 1321 });
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("ExplodeWalls", out message));
+            List<Wall> layerWalls = All<Wall>(Host.Saved()).Where(w => w.WallType.Name.EndsWith(" mm")).ToList();
+            Assert.Equal(6, layerWalls.Count);
+            Assert.All(layerWalls, w => Assert.Equal(1.0, w.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble(), 9));
+            Assert.All(layerWalls, w => Assert.Equal(9.84251968503937, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 9));
+        }
+
         private static List<FamilyInstance> Beams(Document document)
         {
             return All<FamilyInstance>(document).Where(f => f.Category.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming && f.Symbol.Family.Name == "Lintel").ToList();

@@ -248,5 +248,20 @@ namespace ExtentionsSmartBrowser.Tests
             // Nothing says what the Disallow item would do: it is not offered.
             Assert.Null(disallow);
         }
+
+        [Fact]
+        public void ChangeTypeWithNoRowSelectedChangesNothing()
+        {
+            // No row is selected (no row has id -1): no type list is shown and the door keeps its type.
+            Result result = Modify(Answers(), new[] { 2321 },
+                form =>
+                {
+                    Click(form, "menuItemChangeType", -1);
+                    form.buttonOK.PerformClick();
+                });
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Equal(41, ((FamilyInstance)Host.Saved().GetElement(new ElementId(2321))).Symbol.Id.IntegerValue);
+        }
     }
 }

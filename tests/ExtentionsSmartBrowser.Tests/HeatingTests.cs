@@ -133,5 +133,52 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(10, point.Y, 6);
             Assert.Equal(1113, grid.Host.Id.IntegerValue);
         }
+
+        [Fact]
+        public void UpdateRadiatorsTakesThePressureDropOfAKCoefficientFromTheFlowVelocity()
+        {
+            // The panel types without kv and with K = 2: Δp = K·ρ·v²/2 with ρ = 980 kg/m³ and v the flow
+            // through the 15 mm nominal diameter.
+            HostSession host = Host.Open();
+            Document document = host.Document;
+            using (Transaction t = document.Transaction())
+            {
+                for (int id = 1131; id <= 1135; id++)
+                {
+                    document.GetElement(new ElementId(id)).get_Parameter("kv").Set(0.0);
+                    document.GetElement(new ElementId(id)).get_Parameter("K Coefficient").Set(2.0);
+                }
+                t.Commit();
+            }
+            host.Select(new int[0]);
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("UpdateRadiators", out message));
+            Document saved = Host.Saved();
+            Assert.Equal(1135, Instance(saved, 1140).Symbol.Id.IntegerValue);
+            double litresPerSecond = 1600 * FactorTC(75, 65, 22) / (1.163 * 10) / 3600;
+            double velocity = litresPerSecond / 1000 / (3.14 * 0.015 * 0.015 / 4);
+            double pascal = UnitUtils.ConvertFromInternalUnits(saved.Value(1140, "Pressure Drop R"), DisplayUnitType.DUT_PASCALS);
+            Assert.Equal(2 * 980 * velocity * velocity / 2, pascal, 3);
+        }
+
+        [Fact]
+        public void PlanRadiatorsPlacesNoneWhereTheRoomsRadiatorCoversTheLoad()
+        {
+            HostSession host = Host.Open();
+            Document document = host.Document;
+            using (Transaction t = document.Transaction())
+            {
+                // Radiator 1140 (800 W) moved into H2 away from its windows; H2's load cut to 500 W.
+                document.GetElement(new ElementId(1140)).Location.Move(new XYZ(19, 10, 0));
+                document.GetElement(new ElementId(1111)).get_Parameter(BuiltInParameter.ROOM_DESIGN_HEATING_LOAD_PARAM).Set(500 * Watt);
+                t.Commit();
+            }
+            host.Select(new[] { 1131, 1126, 1127 });
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("PlanRadiators", out message));
+            var placed = new FilteredElementCollector(Host.Saved()).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                .Where(f => f.Symbol.Family.Id.IntegerValue == 1130 && f.Id.IntegerValue != 1140).ToList();
+            Assert.Empty(placed);
+        }
     }
 }

@@ -117,5 +117,45 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(1, rows.Count(id => id == 2500));
             Assert.Contains(2501, rows);
         }
+
+        [Fact]
+        public void ShowSystemShowsTheFormForAPipeWhoseSystemTypeHasNoValue()
+        {
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                Host.E(host.Document, 2220).get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).Set((string)null);
+                t.Commit();
+            }
+            List<string> nodes = new List<string>();
+            Result result = Result.Failed;
+            Ui.Answer(form =>
+            {
+                if (!(form is SystemElementsForm)) return;
+                TreeView tree = form.Find<TreeView>("treeViewIn");
+                foreach (TreeNode n in tree.Nodes) Collect(n, nodes);
+                form.Close();
+            }, () => { host.QueuePick(2220); string message; result = host.Press("ShowSystem", out message); });
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Equal(6, nodes.Count);
+        }
+
+        [Fact]
+        public void SprinklerInterferenceSkipsAnUnplacedSpace()
+        {
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                host.Document.Create.NewSpace((Phase)Host.E(host.Document, 800));
+                t.Commit();
+            }
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("SprinklerInterference", out message));
+            MODIFY2_TEST browser = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            List<int> rows = browser.elementBrowser.GetAllElementsAsElements().Select(e => e.Id.IntegerValue).ToList();
+            browser.Close();
+            Assert.Contains(2225, rows);
+            Assert.Contains(2226, rows);
+        }
     }
 }

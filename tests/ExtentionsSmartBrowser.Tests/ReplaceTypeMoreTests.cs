@@ -136,6 +136,31 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void LinkedWindowInMetresGetsOneOpeningOfItsSize()
+        {
+            var host = Host.Open();
+            string folder = Path.Combine(Path.GetTempPath(), "esb-linked-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Host.RepositoryFile(Path.Combine("examples", "model.xml")), Path.Combine(folder, "model.xml"));
+            File.WriteAllText(Path.Combine(folder, "linked.xml"), File.ReadAllText(Host.RepositoryFile(Path.Combine("examples", "linked.xml")))
+                .Replace("</Model>", "  <Element id=\"3\" class=\"ProjectUnit\"><Format unitType=\"UT_Length\" units=\"DUT_METERS\" /></Element>\n</Model>"));
+            host.Open(Path.Combine(folder, "model.xml"));
+            string message;
+            for (int run = 0; run < 2; run++)
+            {
+                Ui.Answer(f =>
+                {
+                    ChooseType(f, "Opening", "Opening 600 x 600");
+                    f.Find<Button>("buttonOK").PerformClick();
+                }, () => host.Press("OpeningsLinked", out message));
+            }
+            // Sized in the host's units (mm), and found again by the second run.
+            FamilyInstance opening = InstancesOf(host.Document, "Opening").Single();
+            Assert.Equal(1000 * Mm, TypeOf(host.Document, opening).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble(), 3);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void LocalWindowGetsAnOpeningOfItsSize()
         {
             Ui.Answer(f =>

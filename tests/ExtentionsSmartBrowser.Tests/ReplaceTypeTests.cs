@@ -99,6 +99,23 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void FamilyBrowserListsOnlyTheBrowsableCategoriesOfTheSelection()
+        {
+            var host = Host.Open();
+            // A wall (no family category of the browser) and the desk: only the desk's category is listed.
+            host.Select(new[] { 30, 54 });
+            string message;
+            List<string> types = null;
+            Ui.Answer(f =>
+            {
+                types = f.Find<ListView>("familyTypesListView").Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+                f.Close();
+            }, () => host.Press("FamilyBrowser", out message));
+            Assert.Contains("1200 x 600", types);
+            Assert.DoesNotContain("900 x 2100", types);
+        }
+
+        [Fact]
         public void FamilyBrowserEditSavesTheFamilyForEditing()
         {
             RevitHost.HostSession host = Host.Open();

@@ -168,5 +168,24 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(9, Point(grid).Z, 6);
             Assert.Equal(new[] { 16.0, 20.0 }, new[] { grid.get_Parameter("Width").AsDouble(), grid.get_Parameter("Length").AsDouble() }.Select(v => System.Math.Round(v, 3)).OrderBy(v => v));
         }
+
+        [Fact]
+        public void AGridPlaceHolderWithUnreadableGridDataPlacesNothingAndDoesNotFail()
+        {
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                Element placeHolder = Host.E(host.Document, 1530);
+                Entity entity = placeHolder.GetEntity(VGridSchema.GetSchema());
+                // The stored grid info reads back as null.
+                entity.Set<string>("GridInfo", "<VirtualGridInfo xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:nil=\"true\" />");
+                placeHolder.SetEntity(entity);
+                t.Commit();
+            }
+            host.Select(new[] { 1530 });
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("InsertAirTerminalsOnGrid", out message));
+            Assert.Empty(Instances(host.Document, 1511));
+        }
     }
 }

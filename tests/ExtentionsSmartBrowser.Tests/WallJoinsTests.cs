@@ -160,6 +160,17 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void ClickingTheEndOfATJoinedWallLeavesItWhereItsTypeForbidsUnjoining()
+        {
+            Configure(0, WallShorteningType.AtStartPoint,
+                new WallTypeGapInformation { TypeName = "Generic - 1ft", TypeFamilyName = "Basic Wall", GapDistance = 0, AllowJoins = false });
+            HostSession host = Host.Open();
+            host.QueuePick(new XYZ(215, 31, 0));
+            Press(host, "WallJoinsClickShorten");
+            Assert.True(LineOf(Host.Saved(), 2104).GetEndPoint(0).IsAlmostEqualTo(new XYZ(215, 30, 0)));
+        }
+
+        [Fact]
         public void ConfigurationDialogSavesTheGapInProjectUnitsAndTheShorteningType()
         {
             Configure(0, WallShorteningType.AtStartPoint);
