@@ -188,19 +188,19 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
 			Element win = null;
 			Element radiator = null;
-			InsertedRadiatorDataPersistenceData.GetData(dr, out win, out var _, out radiator);
+			InsertedRadiatorDataPersistenceData.GetData(dr, out radiator, out var _, out win);
 
-			// If the window is gone, only this row's code is queued for removal. If only the unit
-			// is gone, the window's stored data is deleted through DeleteElement.
+			// If the unit is gone, only this row's code is queued for removal. If only the window
+			// is gone, the unit's stored data is deleted through DeleteElement.
 			if (radiator == null || win == null)
 			{
-				if (win == null)
+				if (radiator == null)
 				{
 					deletedUids.Add(dr[ProjectInfoPersistence.Code_FieldName].ToString());
 				}
 				else
 				{
-					InsertedRadiatorDataPersistenceData.DeleteElement(win, ref deletedUids);
+					InsertedRadiatorDataPersistenceData.DeleteElement(radiator, ref deletedUids);
 				}
 				return;
 			}
@@ -210,7 +210,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
 
 
-			GetInsertedRadiatorData(radiator, win, ref checkPoint, ref lpRadiator);
+			GetInsertedRadiatorData(win, radiator, ref checkPoint, ref lpRadiator);
 
 
 			if (lpRadiator != null)
@@ -223,9 +223,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 				{
 					// The offset runs from the unit's point to the boundary point. For example,
 					// checkPoint (10, 5, z) and lpRadiator (10, 4.5, z) give a translation of (0,
-					// 0.5, 0). The element read into win is moved by that offset.
+					// 0.5, 0). The unit is moved by that offset.
 					XYZ translation = checkPoint - lpRadiator;
-					ElementTransformUtilities.MoveElement(win, translation, true);
+					ElementTransformUtilities.MoveElement(radiator, translation, true);
 
 				}
 			}
