@@ -45,7 +45,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             FormProgressThread.Start("Explode wall");
             FormProgressThread.ProgressStatus("Collecting walls");
             FormProgressThread.ProgressMargue();
-            foreach (Element element in (IEnumerable<Element>)elements)
+            foreach (Element element in elements)
             {
                 Wall wall = element as Wall;
                 if (wall != null)
@@ -91,7 +91,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                             // width 0.1 gets shift 0.2, and the next of width 0.2 gets -0.05 +
                             // 0.25 - 0.1 = 0.1.
                             double shift = (-0.5 * width - offset + explodeWall.TotalThickness / 2.0);
-                            Curve geometryCurve = (Curve)null;
+                            Curve geometryCurve = null;
                             if (explodeWall.IsArc)
                             {
                                 XYZ midPoint = ((Arc)explodeWall.Curve).Evaluate(0.5, true);
@@ -118,14 +118,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 // The arc is rebuilt through the shifted start, end and midpoint.
                                 // All three move radially, so the new arc keeps the original
                                 // centre.
-                                geometryCurve = (Curve)this.commandData.Application.Application.Create.NewArc(explodeWall.Curve.get_EndPoint(0) + startShift, explodeWall.Curve.get_EndPoint(1) + endShift, midPoint + midShift);
+                                geometryCurve = this.commandData.Application.Application.Create.NewArc(explodeWall.Curve.get_EndPoint(0) + startShift, explodeWall.Curve.get_EndPoint(1) + endShift, midPoint + midShift);
                             }
                             if (explodeWall.IsLine)
                             {
                                 // A straight wall is simply translated along its orientation by
                                 // the layer's shift.
                                 XYZ lineShift = explodeWall.Orientation * shift;
-                                geometryCurve = (Curve)this.commandData.Application.Application.Create.NewLineBound(explodeWall.Curve.get_EndPoint(0) + lineShift, explodeWall.Curve.get_EndPoint(1) + lineShift);
+                                geometryCurve = this.commandData.Application.Application.Create.NewLineBound(explodeWall.Curve.get_EndPoint(0) + lineShift, explodeWall.Curve.get_EndPoint(1) + lineShift);
                             }
                             list.Add(new NewWallInformation(newWallType, explodeWall, geometryCurve, this));
                             // Accumulates the widths already placed, so each following layer
@@ -175,7 +175,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                         }
                         int missingCount = list1.Count - list2.Count;
                         for (int index = 0; index < missingCount; ++index)
-                            list2.Add((NewWallInformation)null);
+                            list2.Add(null);
                         NewWallInformation[] longerArray = list1.ToArray();
                         NewWallInformation[] shorterArray = list2.ToArray();
                         List<NewWallInformation[]> combinations = new List<NewWallInformation[]>();
@@ -184,7 +184,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                         // scores the first one found is kept.
                         CombinationGenerator<NewWallInformation>.Generate(combinations, shorterArray, shorterArray.Length - 1);
                         int bestValue = -1;
-                        NewWallInformation[] bestCombination = (NewWallInformation[])null;
+                        NewWallInformation[] bestCombination = null;
                         foreach (NewWallInformation[] combination in combinations)
                         {
                             int value = this.ValuateCombination(longerArray, combination);
@@ -194,7 +194,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 bestCombination = combination;
                             }
                         }
-                        NewWallInformation connectTo = (NewWallInformation)null;
+                        NewWallInformation connectTo = null;
                         // Each layer of the longer wall is joined to the layer matched at its
                         // slot. A null slot reuses the last match, and before any match exists it
                         // falls forward to the next non-null one, so every layer gets a partner.
@@ -227,14 +227,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 // Original walls are deleted before the new ones are created, so their hosted
                 // doors and windows go with them. They are recreated later from the saved
                 // FamilyInstanceInformation.
-                this.document.Delete((Element)wallInformation.Wall);
+                this.document.Delete(wallInformation.Wall);
                 FormProgressThread.ProgressNext();
                 object[] commentParts = new object[4]
                 {
-          (object) "Deleting wall ",
-          (object) (++deletedCount),
-          (object) " out of ",
-          (object) walls.Count
+          "Deleting wall ",
+          ++deletedCount,
+          " out of ",
+          walls.Count
                 };
                 string comment = string.Concat(commentParts);
                 FormProgressThread.ProgressComment(comment);
@@ -249,10 +249,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 {
                     if (newWall != null)
                     {
-                        SubTransaction subTransaction = new SubTransaction((Autodesk.Revit.DB.Document)this.commandData.Application.ActiveUIDocument.Document);
+                        SubTransaction subTransaction = new SubTransaction(this.commandData.Application.ActiveUIDocument.Document);
                         subTransaction.Start();
                         WallInformation originalWall = newWall.OriginalWall;
-                        Wall wall = (Wall)null;
+                        Wall wall = null;
                         // A closed (cyclic) curve has no profile path, so it uses the curve-based
                         // overload with the original height.
                         if (!newWall.Curve.IsCyclic)
@@ -264,12 +264,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                         // They are then switched back on, and the zero move forces a regeneration.
                         WallUtils.DisallowWallJoinAtEnd(wall, 0);
                         WallUtils.DisallowWallJoinAtEnd(wall, 1);
-                        ((LocationCurve)((Element)wall).Location).Curve = newWall.Curve;
+                        ((LocationCurve)wall.Location).Curve = newWall.Curve;
                         WallUtils.AllowWallJoinAtEnd(wall, 0);
                         WallUtils.AllowWallJoinAtEnd(wall, 1);
-                        this.document.Move((Element)wall, XYZ.Zero);
+                        this.document.Move(wall, XYZ.Zero);
                         XYZ orientation = originalWall.Orientation;
-                        Wall recreated = (Wall)null;
+                        Wall recreated = null;
                         try
                         {
                             // When the created wall faces the wrong way, it is recreated with the
@@ -282,24 +282,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                     recreated = this.document.Create.NewWall(newWall.Profile, newWall.NewWallType, originalWall.Level, false, originalWall.Orientation.Negate());
                                 else
                                     recreated = this.document.Create.NewWall(newWall.Curve, newWall.NewWallType, originalWall.Level, originalWall.Height, 1.0, true, false);
-                                this.document.Move((Element)recreated, XYZ.Zero);
+                                this.document.Move(recreated, XYZ.Zero);
                                 if (!recreated.Orientation.IsAlmostEqualTo(orientation))
                                     recreated.flip();
                                 WallUtils.DisallowWallJoinAtEnd(recreated, 0);
                                 WallUtils.DisallowWallJoinAtEnd(recreated, 1);
-                                ((LocationCurve)((Element)recreated).Location).Curve = newWall.Curve;
+                                ((LocationCurve)recreated.Location).Curve = newWall.Curve;
                                 WallUtils.AllowWallJoinAtEnd(recreated, 0);
                                 WallUtils.AllowWallJoinAtEnd(recreated, 1);
-                                this.document.Move((Element)recreated, XYZ.Zero);
+                                this.document.Move(recreated, XYZ.Zero);
                                 recreated.Orientation.IsAlmostEqualTo(orientation);
-                                this.document.Delete((Element)wall);
+                                this.document.Delete(wall);
                                 wall = recreated;
                             }
                         }
                         catch (Exception)
                         {
                             if (recreated != null && recreated != wall)
-                                this.document.Delete((Element)recreated);
+                                this.document.Delete(recreated);
                         }
                         subTransaction.Commit();
                         // Parameters are restored in their own subtransaction, which is committed
@@ -327,7 +327,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 foreach (FamilyInstanceInformation familyInstance in newWall.OriginalWall.FamilyInstances)
                                 {
                                     XYZ geometryCenter = wall.Orientation * (wall.Width / 2.0);
-                                    FamilyInstance newInstance = this.document.Create.NewFamilyInstance(familyInstance.Location, familyInstance.familySymbol, (Autodesk.Revit.DB.Element)wall, ((Autodesk.Revit.DB.Element)wall).Level, StructuralType.NonStructural);
+                                    FamilyInstance newInstance = this.document.Create.NewFamilyInstance(familyInstance.Location, familyInstance.familySymbol, wall, wall.Level, StructuralType.NonStructural);
                                     if (familyInstance.FacingFlipped)
                                         newInstance.flipFacing();
                                     if (familyInstance.HandFlipped)
@@ -342,10 +342,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 FormProgressThread.ProgressNext();
                 object[] commentParts = new object[4]
                 {
-          (object) "Creating wall ",
-          (object) (++createdCount),
-          (object) " out of ",
-          (object) dictionary.Values.Count
+          "Creating wall ",
+          ++createdCount,
+          " out of ",
+          dictionary.Values.Count
                 };
                 string comment = string.Concat(commentParts);
                 FormProgressThread.ProgressComment(comment);
@@ -359,18 +359,18 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         /// </summary>
         public void MirrorWall(Autodesk.Revit.DB.Document document, Wall wall)
         {
-            Reference reference = Enumerable.First<Reference>((IEnumerable<Reference>)HostObjectUtils.GetSideFaces((HostObject)wall, ShellLayerType.Exterior));
-            Face geometryObjectFromReference = ((Element)wall).GetGeometryObjectFromReference(reference) as Face;
+            Reference reference = Enumerable.First<Reference>(HostObjectUtils.GetSideFaces(wall, ShellLayerType.Exterior));
+            Face geometryObjectFromReference = wall.GetGeometryObjectFromReference(reference) as Face;
             UV min = geometryObjectFromReference.GetBoundingBox().Min;
             Plane plane = new Plane(geometryObjectFromReference.ComputeNormal(min), geometryObjectFromReference.Evaluate(min).Add(new XYZ(10.0, 10.0, 0.0)));
-            ElementTransformUtils.MirrorElement(document, ((Element)wall).Id, plane);
+            ElementTransformUtils.MirrorElement(document, wall.Id, plane);
         }
 
         private void TestParts(IList<Element> elements)
         {
             Autodesk.Revit.DB.Document document = this.commandData.Application.ActiveUIDocument.Document;
-            ICollection<ElementId> elementSet = (ICollection<ElementId>)new List<ElementId>();
-            foreach (Element element in (IEnumerable<Element>)elements)
+            ICollection<ElementId> elementSet = new List<ElementId>();
+            foreach (Element element in elements)
             {
                 if (element is Wall)
                 {
@@ -383,7 +383,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     associatedPartMaker.GetDividedElementIds();
                     PartUtils.GetAssociatedParts(document, element.Id, true, true);
                     ICollection<ElementId> referenceSet = this.getGrids();
-                    IList<Curve> curveList = (IList<Curve>)new List<Curve>();
+                    IList<Curve> curveList = new List<Curve>();
                     SketchPlane sketchPlane = this.CreateSketchPlane();
                     PartUtils.DivideParts(document, elementSet, referenceSet, curveList, sketchPlane.Id);
                 }
@@ -404,8 +404,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         {
             FilteredElementCollector filteredElementCollector = new FilteredElementCollector(this.commandData.Application.ActiveUIDocument.Document);
             IList<Element> elements = filteredElementCollector.OfCategory(BuiltInCategory.OST_Grids).ToElements();
-            ICollection<ElementId> elementIdSet = (ICollection<ElementId>)new List<ElementId>();
-            foreach (Element element in (IEnumerable<Element>)elements)
+            ICollection<ElementId> elementIdSet = new List<ElementId>();
+            foreach (Element element in elements)
             {
                 if (element is Grid)
                     elementIdSet.Add(element.Id);
@@ -415,7 +415,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
         private void TestWallInformation(IList<Element> elements)
         {
-            foreach (Element element in (IEnumerable<Element>)elements)
+            foreach (Element element in elements)
             {
                 if (element is Wall)
                 {
@@ -423,7 +423,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     wall.FindInserts(true, true, true, true);
                     CompoundStructure compoundStructure = wall.WallType.GetCompoundStructure();
                     IList<CompoundStructureLayer> layers = compoundStructure.GetLayers();
-                    foreach (CompoundStructureLayer compoundStructureLayer in (IEnumerable<CompoundStructureLayer>)layers)
+                    foreach (CompoundStructureLayer compoundStructureLayer in layers)
                     {
                         CompoundStructureLayer layer = compoundStructureLayer;
                     }
@@ -439,7 +439,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     compoundStructure.GetWallSweepsInfo(WallSweepType.Reveal);
                     compoundStructure.GetWallSweepsInfo(WallSweepType.Sweep);
                     compoundStructure.GetRegionIds();
-                    HostObjectUtils.GetSideFaces((HostObject)wall, ShellLayerType.Exterior);
+                    HostObjectUtils.GetSideFaces(wall, ShellLayerType.Exterior);
                     wall.WallType.GetDividedSurfaceData();
                 }
             }
@@ -458,7 +458,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
                 Line unbound = this.commandData.Application.Application.Create.NewLineUnbound(wallsToConnect.OriginalPoint, vector);
                 Line boundLine = this.commandData.Application.Application.Create.NewLineBound(wallsToConnect.OriginalPoint + wallsToConnect.Orientation0, wallsToConnect.OriginalPoint + wallsToConnect.Orientation1);
-                return unbound.Intersect((Curve)boundLine) != SetComparisonResult.Overlap;
+                return unbound.Intersect(boundLine) != SetComparisonResult.Overlap;
 
             }
             catch { return false; }
@@ -490,21 +490,21 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                             switch (layers0[0].Function)
                             {
                                 case MaterialFunctionAssignment.Structure:
-                                    value += ((IEnumerable<NewWallInformation>)c0).Count<NewWallInformation>() * 6;
+                                    value += c0.Count<NewWallInformation>() * 6;
                                     continue;
                                 case MaterialFunctionAssignment.Substrate:
-                                    value += ((IEnumerable<NewWallInformation>)c0).Count<NewWallInformation>() * 5;
+                                    value += c0.Count<NewWallInformation>() * 5;
                                     continue;
                                 case MaterialFunctionAssignment.Insulation:
                                     break;
                                 case MaterialFunctionAssignment.Finish1:
-                                    value += ((IEnumerable<NewWallInformation>)c0).Count<NewWallInformation>() * 3;
+                                    value += c0.Count<NewWallInformation>() * 3;
                                     continue;
                                 case MaterialFunctionAssignment.Finish2:
-                                    value += ((IEnumerable<NewWallInformation>)c0).Count<NewWallInformation>() * 2;
+                                    value += c0.Count<NewWallInformation>() * 2;
                                     continue;
                             }
-                            value += ((IEnumerable<NewWallInformation>)c0).Count<NewWallInformation>();
+                            value += c0.Count<NewWallInformation>();
                         }
                     }
                 }
@@ -535,26 +535,26 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             {
                 Line wallLine0 = (Line)wall0.Curve;
                 Line wallLine1 = (Line)wall1.Curve;
-                Line unbound1 = this.commandData.Application.Application.Create.NewLineUnbound(((Curve)wallLine0).get_EndPoint(0), ((Curve)wallLine0).get_EndPoint(0) - ((Curve)wallLine0).get_EndPoint(1));
-                Line unbound2 = this.commandData.Application.Application.Create.NewLineUnbound(((Curve)wallLine1).get_EndPoint(0), ((Curve)wallLine1).get_EndPoint(0) - ((Curve)wallLine1).get_EndPoint(1));
+                Line unbound1 = this.commandData.Application.Application.Create.NewLineUnbound(wallLine0.get_EndPoint(0), wallLine0.get_EndPoint(0) - wallLine0.get_EndPoint(1));
+                Line unbound2 = this.commandData.Application.Application.Create.NewLineUnbound(wallLine1.get_EndPoint(0), wallLine1.get_EndPoint(0) - wallLine1.get_EndPoint(1));
                 IntersectionResultArray results;
-                if (((Curve)unbound1).Intersect((Curve)unbound2, out results) == SetComparisonResult.Overlap)
+                if (unbound1.Intersect(unbound2, out results) == SetComparisonResult.Overlap)
                 {
                     XYZ xyzPoint = results[0].XYZPoint;
                     Line newLine0;
-                    if ((xyzPoint.DistanceTo(((Curve)wallLine0).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallLine0).get_EndPoint(1))))
-                        newLine0 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine0).get_EndPoint(0));
+                    if ((xyzPoint.DistanceTo(wallLine0.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallLine0.get_EndPoint(1))))
+                        newLine0 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine0.get_EndPoint(0));
                     else
-                        newLine0 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine0).get_EndPoint(1));
+                        newLine0 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine0.get_EndPoint(1));
                     Line newLine1;
-                    if ((xyzPoint.DistanceTo(((Curve)wallLine1).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallLine1).get_EndPoint(1))))
-                        newLine1 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine1).get_EndPoint(0));
+                    if ((xyzPoint.DistanceTo(wallLine1.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallLine1.get_EndPoint(1))))
+                        newLine1 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine1.get_EndPoint(0));
                     else
-                        newLine1 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine1).get_EndPoint(1));
+                        newLine1 = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine1.get_EndPoint(1));
                     // A layer wall already trimmed at this corner only takes the new end if it
                     // makes the wall longer. This way, when one layer is paired with several, it
                     // reaches the farthest partner.
-                    if (!wall0.WasConnected || wall0.Curve.Length < ((Curve)newLine0).Length)
+                    if (!wall0.WasConnected || wall0.Curve.Length < newLine0.Length)
                     {
                         wall0.WasConnected = true;
                         try
@@ -565,28 +565,28 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                             // updated.
                             WallUtils.DisallowWallJoinAtEnd(wall0.OriginalWall.Wall, 0);
                             WallUtils.DisallowWallJoinAtEnd(wall0.OriginalWall.Wall, 1);
-                            ((LocationCurve)((Element)wall0.OriginalWall.Wall).Location).Curve = (Curve)newLine0;
+                            ((LocationCurve)wall0.OriginalWall.Wall.Location).Curve = newLine0;
                             wall0.CalculateProfile(wall0.OriginalWall, this);
                             WallUtils.AllowWallJoinAtEnd(wall0.OriginalWall.Wall, 0);
                             WallUtils.AllowWallJoinAtEnd(wall0.OriginalWall.Wall, 1);
                         }
                         catch { }
-                        wall0.Curve = (Curve)newLine0;
+                        wall0.Curve = newLine0;
                     }
-                    if (!wall1.WasConnected || wall1.Curve.Length < ((Curve)newLine1).Length)
+                    if (!wall1.WasConnected || wall1.Curve.Length < newLine1.Length)
                     {
                         wall1.WasConnected = true;
                         try
                         {
                             WallUtils.DisallowWallJoinAtEnd(wall1.OriginalWall.Wall, 0);
                             WallUtils.DisallowWallJoinAtEnd(wall1.OriginalWall.Wall, 1);
-                            ((LocationCurve)((Element)wall1.OriginalWall.Wall).Location).Curve = (Curve)newLine1;
+                            ((LocationCurve)wall1.OriginalWall.Wall.Location).Curve = newLine1;
                             wall1.CalculateProfile(wall1.OriginalWall, this);
                             WallUtils.AllowWallJoinAtEnd(wall1.OriginalWall.Wall, 0);
                             WallUtils.AllowWallJoinAtEnd(wall1.OriginalWall.Wall, 1);
                         }
                         catch { }
-                        wall1.Curve = (Curve)newLine1;
+                        wall1.Curve = newLine1;
                     }
                 }
             }
@@ -594,14 +594,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             {
                 Arc wallArc = (Arc)wall0.Curve;
                 Line wallLine = (Line)wall1.Curve;
-                XYZ midPoint = ((Curve)wallArc).Evaluate(0.5, true);
+                XYZ midPoint = wallArc.Evaluate(0.5, true);
                 Plane plane = this.commandData.Application.Application.Create.NewPlane(wallArc.Normal, wallArc.Center);
                 // The arc is widened to a full circle so the intersection can fall outside the
                 // current arc span.
                 Arc fullCircle = this.commandData.Application.Application.Create.NewArc(plane, wallArc.Radius, 0.0, 6.283185307179586);
-                Line unbound = this.commandData.Application.Application.Create.NewLineUnbound(((Curve)wallLine).get_EndPoint(0), ((Curve)wallLine).get_EndPoint(0) - ((Curve)wallLine).get_EndPoint(1));
+                Line unbound = this.commandData.Application.Application.Create.NewLineUnbound(wallLine.get_EndPoint(0), wallLine.get_EndPoint(0) - wallLine.get_EndPoint(1));
                 IntersectionResultArray results;
-                if (((Curve)unbound).Intersect((Curve)fullCircle, out results) == SetComparisonResult.Overlap)
+                if (unbound.Intersect(fullCircle, out results) == SetComparisonResult.Overlap)
                 {
                     XYZ xyzPoint;
                     // A line or circle can cut the circle twice. The hit nearest the original
@@ -616,24 +616,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     else
                         xyzPoint = results[0].XYZPoint;
                     Arc newArc;
-                    if ((xyzPoint.DistanceTo(((Curve)wallArc).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallArc).get_EndPoint(1))))
-                        newArc = this.commandData.Application.Application.Create.NewArc(((Curve)wallArc).get_EndPoint(0), xyzPoint, midPoint);
+                    if ((xyzPoint.DistanceTo(wallArc.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallArc.get_EndPoint(1))))
+                        newArc = this.commandData.Application.Application.Create.NewArc(wallArc.get_EndPoint(0), xyzPoint, midPoint);
                     else
-                        newArc = this.commandData.Application.Application.Create.NewArc(xyzPoint, ((Curve)wallArc).get_EndPoint(1), midPoint);
+                        newArc = this.commandData.Application.Application.Create.NewArc(xyzPoint, wallArc.get_EndPoint(1), midPoint);
                     Line newLine;
-                    if ((xyzPoint.DistanceTo(((Curve)wallLine).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallLine).get_EndPoint(1))))
-                        newLine = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine).get_EndPoint(0));
+                    if ((xyzPoint.DistanceTo(wallLine.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallLine.get_EndPoint(1))))
+                        newLine = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine.get_EndPoint(0));
                     else
-                        newLine = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, ((Curve)wallLine).get_EndPoint(1));
-                    if (!wall0.WasConnected || wall0.Curve.Length < ((Curve)newArc).Length)
+                        newLine = this.commandData.Application.Application.Create.NewLineBound(xyzPoint, wallLine.get_EndPoint(1));
+                    if (!wall0.WasConnected || wall0.Curve.Length < newArc.Length)
                     {
                         wall0.WasConnected = true;
-                        wall0.Curve = (Curve)newArc;
+                        wall0.Curve = newArc;
                     }
-                    if (!wall1.WasConnected || wall1.Curve.Length < ((Curve)newLine).Length)
+                    if (!wall1.WasConnected || wall1.Curve.Length < newLine.Length)
                     {
                         wall1.WasConnected = true;
-                        wall1.Curve = (Curve)newLine;
+                        wall1.Curve = newLine;
                     }
                 }
             }
@@ -641,14 +641,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             {
                 Arc wallArc0 = (Arc)wall0.Curve;
                 Arc wallArc1 = (Arc)wall1.Curve;
-                XYZ midPoint0 = ((Curve)wallArc0).Evaluate(0.5, true);
-                XYZ midPoint1 = ((Curve)wallArc1).Evaluate(0.5, true);
+                XYZ midPoint0 = wallArc0.Evaluate(0.5, true);
+                XYZ midPoint1 = wallArc1.Evaluate(0.5, true);
                 Plane plane0 = this.commandData.Application.Application.Create.NewPlane(wallArc0.Normal, wallArc0.Center);
                 Arc fullCircle0 = this.commandData.Application.Application.Create.NewArc(plane0, wallArc0.Radius, 0.0, 6.283185307179586);
                 Plane plane1 = this.commandData.Application.Application.Create.NewPlane(wallArc1.Normal, wallArc1.Center);
                 Arc fullCircle1 = this.commandData.Application.Application.Create.NewArc(plane1, wallArc1.Radius, 0.0, 6.283185307179586);
                 IntersectionResultArray results;
-                if (((Curve)fullCircle0).Intersect((Curve)fullCircle1, out results) == SetComparisonResult.Overlap)
+                if (fullCircle0.Intersect(fullCircle1, out results) == SetComparisonResult.Overlap)
                 {
                     XYZ xyzPoint;
                     if (results.Size == 2)
@@ -661,24 +661,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     else
                         xyzPoint = results[0].XYZPoint;
                     Arc newArc0;
-                    if ((xyzPoint.DistanceTo(((Curve)wallArc0).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallArc0).get_EndPoint(1))))
-                        newArc0 = this.commandData.Application.Application.Create.NewArc(((Curve)wallArc0).get_EndPoint(0), xyzPoint, midPoint0);
+                    if ((xyzPoint.DistanceTo(wallArc0.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallArc0.get_EndPoint(1))))
+                        newArc0 = this.commandData.Application.Application.Create.NewArc(wallArc0.get_EndPoint(0), xyzPoint, midPoint0);
                     else
-                        newArc0 = this.commandData.Application.Application.Create.NewArc(xyzPoint, ((Curve)wallArc0).get_EndPoint(1), midPoint0);
+                        newArc0 = this.commandData.Application.Application.Create.NewArc(xyzPoint, wallArc0.get_EndPoint(1), midPoint0);
                     Arc newArc1;
-                    if ((xyzPoint.DistanceTo(((Curve)wallArc1).get_EndPoint(0))) > (xyzPoint.DistanceTo(((Curve)wallArc1).get_EndPoint(1))))
-                        newArc1 = this.commandData.Application.Application.Create.NewArc(((Curve)wallArc1).get_EndPoint(0), xyzPoint, midPoint1);
+                    if ((xyzPoint.DistanceTo(wallArc1.get_EndPoint(0))) > (xyzPoint.DistanceTo(wallArc1.get_EndPoint(1))))
+                        newArc1 = this.commandData.Application.Application.Create.NewArc(wallArc1.get_EndPoint(0), xyzPoint, midPoint1);
                     else
-                        newArc1 = this.commandData.Application.Application.Create.NewArc(xyzPoint, ((Curve)wallArc1).get_EndPoint(1), midPoint1);
-                    if (!wall0.WasConnected || wall0.Curve.Length < ((Curve)newArc0).Length)
+                        newArc1 = this.commandData.Application.Application.Create.NewArc(xyzPoint, wallArc1.get_EndPoint(1), midPoint1);
+                    if (!wall0.WasConnected || wall0.Curve.Length < newArc0.Length)
                     {
                         wall0.WasConnected = true;
-                        wall0.Curve = (Curve)newArc0;
+                        wall0.Curve = newArc0;
                     }
-                    if (!wall1.WasConnected || wall1.Curve.Length < ((Curve)newArc1).Length)
+                    if (!wall1.WasConnected || wall1.Curve.Length < newArc1.Length)
                     {
                         wall1.WasConnected = true;
-                        wall1.Curve = (Curve)newArc1;
+                        wall1.Curve = newArc1;
                     }
                 }
             }
@@ -698,7 +698,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
           Wall wallInQuestion,
           List<WallInformation> explodeWalls)
         {
-            LocationCurve location = (LocationCurve)((Element)wallInQuestion).Location;
+            LocationCurve location = (LocationCurve)wallInQuestion.Location;
             for (int index = 0; index < 2; ++index)
             {
                 foreach (Element element in location.get_ElementsAtJoin(index))
@@ -708,12 +708,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     {
                         foreach (WallInformation wallInformation in explodeWalls)
                         {
-                            if (wallInformation.WallId == wall.Id.IntegerValue && ((Element)wallInQuestion).Id.IntegerValue != wallInformation.WallId)
+                            if (wallInformation.WallId == wall.Id.IntegerValue && wallInQuestion.Id.IntegerValue != wallInformation.WallId)
                             {
                                 bool alreadyListed = false;
                                 foreach (WallsToConnect wallsToConnect in listWallsToConnect)
                                 {
-                                    if ((wallsToConnect.Wall0Id == ((Element)wallInQuestion).Id.IntegerValue && wallsToConnect.Wall1Id == ((Element)wallInformation.Wall).Id.IntegerValue) || (wallsToConnect.Wall1Id == ((Element)wallInQuestion).Id.IntegerValue && wallsToConnect.Wall0Id == ((Element)wallInformation.Wall).Id.IntegerValue))
+                                    if ((wallsToConnect.Wall0Id == wallInQuestion.Id.IntegerValue && wallsToConnect.Wall1Id == wallInformation.Wall.Id.IntegerValue) || (wallsToConnect.Wall1Id == wallInQuestion.Id.IntegerValue && wallsToConnect.Wall0Id == wallInformation.Wall.Id.IntegerValue))
                                         alreadyListed = true;
                                 }
                                 PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType wtc;
@@ -736,15 +736,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
           out PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType wtc)
         {
             wtc = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.EndToEnd;
-            LocationCurve location0 = (LocationCurve)((Element)wall0).Location;
-            LocationCurve location1 = (LocationCurve)((Element)wall1).Location;
+            LocationCurve location0 = (LocationCurve)wall0.Location;
+            LocationCurve location1 = (LocationCurve)wall1.Location;
             bool joined0 = false;
             bool joined1 = false;
             for (int index = 0; index < 2; ++index)
             {
                 foreach (Element element in location0.get_ElementsAtJoin(index))
                 {
-                    if (element.Id == ((Element)wall1).Id)
+                    if (element.Id == wall1.Id)
                     {
                         joined0 = true;
                         break;
@@ -755,7 +755,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             {
                 foreach (Element element in location1.get_ElementsAtJoin(index))
                 {
-                    if (element.Id == ((Element)wall0).Id)
+                    if (element.Id == wall0.Id)
                     {
                         joined1 = true;
                         break;
@@ -794,7 +794,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 }
             }
             WallType templateType = null;
-            WallType fallbackType = (WallType)null;
+            WallType fallbackType = null;
             foreach (WallType element in this.document.WallTypes)
             {
                 CompoundStructure compoundStructure = element.GetCompoundStructure();
@@ -815,9 +815,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 if (fallbackType != null)
                     templateType = fallbackType;
                 else
-                    return (WallType)null;
+                    return null;
             }
-            SubTransaction subTransaction = new SubTransaction((Autodesk.Revit.DB.Document)this.commandData.Application.ActiveUIDocument.Document);
+            SubTransaction subTransaction = new SubTransaction(this.commandData.Application.ActiveUIDocument.Document);
             subTransaction.Start();
             WallType newWallType = templateType.Duplicate(newWallTypeName) as WallType;
             subTransaction.Commit();
@@ -842,7 +842,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                             this.wallTypes.Add(newWallTypeName, newWallType);
                         }
                         else
-                            newWallType = (WallType)null;
+                            newWallType = null;
                     }
                 }
             }
