@@ -423,9 +423,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     wall.FindInserts(true, true, true, true);
                     CompoundStructure compoundStructure = wall.WallType.GetCompoundStructure();
                     IList<CompoundStructureLayer> layers = compoundStructure.GetLayers();
-                    foreach (CompoundStructureLayer compoundStructureLayer in layers)
+                    foreach (CompoundStructureLayer layer in layers)
                     {
-                        CompoundStructureLayer layer = compoundStructureLayer;
                     }
                     Options options = new Options();
                     options.ComputeReferences = true;
@@ -434,7 +433,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                     GeometryElement geometryElement = element.get_Geometry(options);
                     foreach (GeometryObject geometryObject in geometryElement.Objects)
                     {
-                        GeometryObject geoObject = geometryObject;
                     }
                     compoundStructure.GetWallSweepsInfo(WallSweepType.Reveal);
                     compoundStructure.GetWallSweepsInfo(WallSweepType.Sweep);
