@@ -41,7 +41,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         {
             List<WallInformation> walls = new List<WallInformation>();
             List<WallsToConnect> listWallsToConnect = new List<WallsToConnect>();
-            Dictionary<int, List<NewWallInformation>> dictionary = new Dictionary<int, List<NewWallInformation>>();
+            Dictionary<int, List<NewWallInformation>> newWallsByWallId = new Dictionary<int, List<NewWallInformation>>();
             FormProgressThread.Start("Explode wall");
             FormProgressThread.ProgressStatus("Collecting walls");
             FormProgressThread.ProgressMargue();
@@ -73,8 +73,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             FormProgressThread.ProgressMargue();
             foreach (WallInformation explodeWall in walls)
             {
-                List<NewWallInformation> list = new List<NewWallInformation>();
-                dictionary.Add(explodeWall.WallId, list);
+                List<NewWallInformation> newWalls = new List<NewWallInformation>();
+                newWallsByWallId.Add(explodeWall.WallId, newWalls);
                 double offset = 0.0;
                 foreach (WallType newWallType in explodeWall.NewWallTypeList)
                 {
@@ -127,7 +127,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 XYZ lineShift = explodeWall.Orientation * shift;
                                 geometryCurve = this.commandData.Application.Application.Create.NewLineBound(explodeWall.Curve.get_EndPoint(0) + lineShift, explodeWall.Curve.get_EndPoint(1) + lineShift);
                             }
-                            list.Add(new NewWallInformation(newWallType, explodeWall, geometryCurve, this));
+                            newWalls.Add(new NewWallInformation(newWallType, explodeWall, geometryCurve, this));
                             // Accumulates the widths already placed, so each following layer
                             // starts where the previous one ended.
                             offset += width;
@@ -141,8 +141,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 // corner points.
                 if (wallsToConnect.WallConenctionType != PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.TType)
                 {
-                    List<NewWallInformation> newWalls0 = dictionary[wallsToConnect.Wall0Id];
-                    List<NewWallInformation> newWalls1 = dictionary[wallsToConnect.Wall1Id];
+                    List<NewWallInformation> newWalls0 = newWallsByWallId[wallsToConnect.Wall0Id];
+                    List<NewWallInformation> newWalls1 = newWallsByWallId[wallsToConnect.Wall1Id];
                     this.ClearWasConnected(newWalls0);
                     this.ClearWasConnected(newWalls1);
                     List<NewWallInformation> list1 = newWalls0.ToList<NewWallInformation>();
@@ -240,12 +240,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 FormProgressThread.ProgressComment(comment);
             }
             FormProgressThread.ProgressStatus("Creating walls");
-            FormProgressThread.ProgressInit(dictionary.Values.Count);
+            FormProgressThread.ProgressInit(newWallsByWallId.Values.Count);
             int createdCount = 0;
-            foreach (List<NewWallInformation> list in dictionary.Values)
+            foreach (List<NewWallInformation> newWalls in newWallsByWallId.Values)
             {
                 bool instancesPlaced = false;
-                foreach (NewWallInformation newWall in list)
+                foreach (NewWallInformation newWall in newWalls)
                 {
                     if (newWall != null)
                     {
@@ -345,7 +345,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
           "Creating wall ",
           ++createdCount,
           " out of ",
-          dictionary.Values.Count
+          newWallsByWallId.Values.Count
                 };
                 string comment = string.Concat(commentParts);
                 FormProgressThread.ProgressComment(comment);
@@ -360,9 +360,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         public void MirrorWall(Autodesk.Revit.DB.Document document, Wall wall)
         {
             Reference reference = Enumerable.First<Reference>(HostObjectUtils.GetSideFaces(wall, ShellLayerType.Exterior));
-            Face geometryObjectFromReference = wall.GetGeometryObjectFromReference(reference) as Face;
-            UV min = geometryObjectFromReference.GetBoundingBox().Min;
-            Plane plane = new Plane(geometryObjectFromReference.ComputeNormal(min), geometryObjectFromReference.Evaluate(min).Add(new XYZ(10.0, 10.0, 0.0)));
+            Face face = wall.GetGeometryObjectFromReference(reference) as Face;
+            UV min = face.GetBoundingBox().Min;
+            Plane plane = new Plane(face.ComputeNormal(min), face.Evaluate(min).Add(new XYZ(10.0, 10.0, 0.0)));
             ElementTransformUtils.MirrorElement(document, wall.Id, plane);
         }
 
@@ -714,9 +714,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                     if ((wallsToConnect.Wall0Id == wallInQuestion.Id.IntegerValue && wallsToConnect.Wall1Id == wallInformation.Wall.Id.IntegerValue) || (wallsToConnect.Wall1Id == wallInQuestion.Id.IntegerValue && wallsToConnect.Wall0Id == wallInformation.Wall.Id.IntegerValue))
                                         alreadyListed = true;
                                 }
-                                PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType wtc;
-                                if (!alreadyListed && ConnectingByEnds(wallInQuestion, wallInformation.Wall, out wtc))
-                                    listWallsToConnect.Add(new WallsToConnect(wallInQuestion, wallInformation.Wall, location.Curve.get_EndPoint(index), wtc));
+                                PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType connectionType;
+                                if (!alreadyListed && ConnectingByEnds(wallInQuestion, wallInformation.Wall, out connectionType))
+                                    listWallsToConnect.Add(new WallsToConnect(wallInQuestion, wallInformation.Wall, location.Curve.get_EndPoint(index), connectionType));
                             }
                         }
                     }
@@ -731,9 +731,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         public static bool ConnectingByEnds(
           Wall wall0,
           Wall wall1,
-          out PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType wtc)
+          out PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType connectionType)
         {
-            wtc = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.EndToEnd;
+            connectionType = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.EndToEnd;
             LocationCurve location0 = (LocationCurve)wall0.Location;
             LocationCurve location1 = (LocationCurve)wall1.Location;
             bool joined0 = false;
@@ -762,12 +762,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             }
             if (joined0 && joined1)
             {
-                wtc = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.EndToEnd;
+                connectionType = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.EndToEnd;
                 return true;
             }
             if (!(joined0 | joined1))
                 return false;
-            wtc = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.TType;
+            connectionType = PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums.WallConnectionType.TType;
             return true;
         }
 
@@ -783,27 +783,27 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         {
             if (this.wallTypes.ContainsKey(newWallTypeName))
                 return this.wallTypes[newWallTypeName];
-            foreach (WallType element in this.document.WallTypes)
+            foreach (WallType wallType in this.document.WallTypes)
             {
-                if (element.Name == newWallTypeName)
+                if (wallType.Name == newWallTypeName)
                 {
-                    this.wallTypes.Add(newWallTypeName, element);
-                    return element;
+                    this.wallTypes.Add(newWallTypeName, wallType);
+                    return wallType;
                 }
             }
             WallType templateType = null;
             WallType fallbackType = null;
-            foreach (WallType element in this.document.WallTypes)
+            foreach (WallType wallType in this.document.WallTypes)
             {
-                CompoundStructure compoundStructure = element.GetCompoundStructure();
+                CompoundStructure compoundStructure = wallType.GetCompoundStructure();
                 if (compoundStructure != null)
                 {
                     IList<CompoundStructureLayer> layers = compoundStructure.GetLayers();
                     if (layers != null && compoundStructure != null && (layers != null && layers.Count == 1))
                     {
-                        fallbackType = element;
+                        fallbackType = wallType;
                         if (layers[0].Function == currentLayer.Function)
-                            templateType = element;
+                            templateType = wallType;
                     }
                 }
             }
