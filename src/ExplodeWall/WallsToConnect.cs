@@ -8,7 +8,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 	/// </summary>
 	public class WallsToConnect
 	{
-		private WallConnectionType _wcc;
+		private WallConnectionType connectionType;
 
 		private bool isLine0;
 
@@ -34,14 +34,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
 		private XYZ orientation1;
 
-		public WallsToConnect(Wall wall0, Wall wall1, XYZ originalPoint, WallConnectionType wcc)
+		public WallsToConnect(Wall wall0, Wall wall1, XYZ originalPoint, WallConnectionType connectionType)
 		{
-			_wcc = wcc;
+			this.connectionType = connectionType;
 			wall0Id = wall0.Id.IntegerValue;
 			wall1Id = wall1.Id.IntegerValue;
 			this.originalPoint = originalPoint;
 			// True when the two walls use different wall types.
-			different = !((Element)wall0.WallType).Id.Equals(((Element)wall1.WallType).Id);
+			different = !wall0.WallType.Id.Equals(wall1.WallType.Id);
 			flipped0 = wall0.Flipped;
 			flipped1 = wall1.Flipped;
 			orientation0 = wall0.Orientation;
@@ -56,11 +56,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 		{
 			get
 			{
-				return _wcc;
+				return connectionType;
 			}
 			set
 			{
-				_wcc = value;
+				connectionType = value;
 			}
 		}
 
@@ -104,8 +104,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 		{
 			// A wall whose Location is not a LocationCurve makes this cast throw; GetWallVector
 			// uses "as" and would throw on the null instead.
-			LocationCurve val = (LocationCurve)wall.Location;
-			Curve curve = val.Curve;
+			LocationCurve location = (LocationCurve)wall.Location;
+			Curve curve = location.Curve;
 			if (curve is Line)
 			{
 				return true;
@@ -119,8 +119,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 		/// </summary>
 		private XYZ GetWallVector(Wall wall)
 		{
-			LocationCurve val = wall.Location as LocationCurve;
-			Curve curve = val.Curve;
+			LocationCurve location = wall.Location as LocationCurve;
+			Curve curve = location.Curve;
 			if (curve is Line line)
 			{
 				// For a line, the endpoint farther from the joint is used, so the vector runs
