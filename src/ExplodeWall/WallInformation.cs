@@ -66,7 +66,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 this.isArc = true;
                 // Normalized parameter 0.5 is the arc midpoint, which fixes the side the rebuilt
                 // arc bulges to.
-                XYZ middlePoint = ((Arc)curve).Evaluate(0.5, true); 
+                XYZ middlePoint = curve.Evaluate(0.5, true); 
                 this.curve = this.commandRunner.CommandData.Application.Application.Create.NewArc(curve.get_EndPoint(0), curve.get_EndPoint(1), middlePoint);
             }
             
@@ -116,9 +116,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 // Layer width is converted from internal units to the display
                                 // value and labeled mm, e.g. "Concrete 200 mm"; this name selects
                                 // the matching wall type.
-                                string mn = material.Name + " " + MyUnit.CovertFromAPI(commandRunner.Document, UnitType.UT_Length, layer.Width) + " mm" ;
+                                string newWallTypeName = material.Name + " " + MyUnit.CovertFromAPI(commandRunner.Document, UnitType.UT_Length, layer.Width) + " mm" ;
 
-                                WallType newWallType = commandRunner.GetNewWallType(layer,mn);
+                                WallType newWallType = commandRunner.GetNewWallType(layer,newWallTypeName);
 
                                 if (newWallType == null)
                                 {
@@ -126,12 +126,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                     
                                     string message = Localization.GetString("messageExplodeWallMaterialNotFound");
 
-                                    string capture = Localization.GetString("messageBoxCaptionExplodeWallMaterialNotFound");
-                                    capture = String.Format(capture, wall.WallType.Name);
+                                    string caption = Localization.GetString("messageBoxCaptionExplodeWallMaterialNotFound");
+                                    caption = String.Format(caption, wall.WallType.Name);
                                     DialogResult dialogResult = MessageBox.Show
                                         (
                                         message,
-                                        capture,
+                                        caption,
                                         MessageBoxButtons.OK
                                         );
                                     if (dialogResult == DialogResult.OK)
@@ -154,12 +154,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
                                 string message = Localization.GetString("messageExplodeWallMaterialNotFound");
 
-                                string capture = Localization.GetString("messageBoxCaptionExplodeWallMaterialNotFound");
-                                capture = String.Format(capture, wall.WallType.Name);
+                                string caption = Localization.GetString("messageBoxCaptionExplodeWallMaterialNotFound");
+                                caption = String.Format(caption, wall.WallType.Name);
                                 DialogResult dialogResult = MessageBox.Show
                                     (
                                     message,
-                                    capture,
+                                    caption,
                                     MessageBoxButtons.OK
                                     );
                                 if (dialogResult == DialogResult.OK)
