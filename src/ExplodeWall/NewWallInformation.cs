@@ -133,9 +133,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                                 // The name is built as material name, layer width in project
                                 // units, then " mm", and must match the naming GetNewWallType uses
                                 // for the same layer.
-                                string font = material.Name+ " " +MyUnit.CovertFromAPI(commandRunner.Document, UnitType.UT_Length, layer.Width) + " mm";
+                                string newWallTypeName = material.Name+ " " +MyUnit.CovertFromAPI(commandRunner.Document, UnitType.UT_Length, layer.Width) + " mm";
 
-                                WallType newWallTypeSecond = commandRunner.GetNewWallType(layer, font);
+                                WallType newWallTypeSecond = commandRunner.GetNewWallType(layer, newWallTypeName);
 
                                 if (newWallTypeSecond == null)
                                 {
@@ -214,14 +214,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 // The wall is fetched again by id after regeneration rather than reusing the held
                 // reference.
                 Wall nWall = commandRunner.CommandData.Application.ActiveUIDocument.Document.get_Element(originalWall.Wall.Id) as Wall;
-                IList<Reference> ss = HostObjectUtils.GetSideFaces(nWall as HostObject, ShellLayerType.Exterior);
-                IList<Reference> s2s = HostObjectUtils.GetSideFaces(nWall as HostObject, ShellLayerType.Interior);
+                IList<Reference> exteriorFaces = HostObjectUtils.GetSideFaces(nWall, ShellLayerType.Exterior);
+                IList<Reference> interiorFaces = HostObjectUtils.GetSideFaces(nWall, ShellLayerType.Interior);
 
 
                 // Only the first exterior side face is used; the interior face in face2 is read
                 // but never used for the profile.
-                GeometryObject face = originalWall.Wall.GetGeometryObjectFromReference(ss[0]);
-                GeometryObject face2 = originalWall.Wall.GetGeometryObjectFromReference(s2s[0]);
+                GeometryObject face = originalWall.Wall.GetGeometryObjectFromReference(exteriorFaces[0]);
+                GeometryObject face2 = originalWall.Wall.GetGeometryObjectFromReference(interiorFaces[0]);
 
                 profile = new CurveArray();
 
@@ -292,20 +292,20 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             // below.
             profileZTopOffset = FindBiggestZ(profile);
 
-            Parameter op = originalWall.Wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
+            Parameter topConstraint = originalWall.Wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
 
-            ElementId oei = op.AsElementId();
+            ElementId topLevelId = topConstraint.AsElementId();
 
             // When the top is bound to a level, the offset is relative to that level's elevation.
             // Example: top Z 12.0 at a level of elevation 10.0 gives 2.0.
-            if (oei != null)
+            if (topLevelId != null)
             {
-                Element oe = commandRunner.Document.get_Element(oei);
+                Element topElement = commandRunner.Document.get_Element(topLevelId);
 
-                if (oe is Level)
+                if (topElement is Level)
                 {
-                    Level ol = oe as Level;
-                    profileZTopOffset = profileZTopOffset - ol.ProjectElevation;
+                    Level topLevel = topElement as Level;
+                    profileZTopOffset = profileZTopOffset - topLevel.ProjectElevation;
 
                 }
 
@@ -313,7 +313,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
             // An id of -1 means the wall has no top level (unconnected height), so the top is
             // measured from the wall base instead.
-            if (oei.IntegerValue == -1)
+            if (topLevelId.IntegerValue == -1)
             {
 
                 Parameter offsetParameter = originalWall.Wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM);
@@ -371,23 +371,23 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
             double min = Double.MaxValue;
 
 
-            foreach (Curve i in cArrWall)
+            foreach (Curve profileCurve in cArrWall)
             {
 
-                if (!i.IsCyclic)
+                if (!profileCurve.IsCyclic)
                 {
-                    if (i.Evaluate(0, true).Z < min)
+                    if (profileCurve.Evaluate(0, true).Z < min)
                     {
-                        min = i.Evaluate(0, true).Z;
+                        min = profileCurve.Evaluate(0, true).Z;
                     }
-                    if (i.Evaluate(1, true).Z < min)
+                    if (profileCurve.Evaluate(1, true).Z < min)
                     {
-                        min = i.Evaluate(1, true).Z;
+                        min = profileCurve.Evaluate(1, true).Z;
                     }
                 }
                 else
                 {
-                    IList<XYZ> xyzs = i.Tessellate();
+                    IList<XYZ> xyzs = profileCurve.Tessellate();
 
                     foreach (XYZ xyz in xyzs)
                     {
@@ -567,23 +567,23 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         {
             double max = Double.MinValue;
 
-            foreach (Curve i in cArrWall)
+            foreach (Curve profileCurve in cArrWall)
             {
 
-                if (!i.IsCyclic)
+                if (!profileCurve.IsCyclic)
                 {
-                    if (i.Evaluate(0, true).Z > max)
+                    if (profileCurve.Evaluate(0, true).Z > max)
                     {
-                        max = i.Evaluate(0, true).Z;
+                        max = profileCurve.Evaluate(0, true).Z;
                     }
-                    if (i.Evaluate(1, true).Z > max)
+                    if (profileCurve.Evaluate(1, true).Z > max)
                     {
-                        max = i.Evaluate(1, true).Z;
+                        max = profileCurve.Evaluate(1, true).Z;
                     }
                 }
                 else
                 {
-                    IList<XYZ> xyzs = i.Tessellate();
+                    IList<XYZ> xyzs = profileCurve.Tessellate();
 
                     foreach (XYZ xyz in xyzs)
                     {
@@ -609,10 +609,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         /// <summary>
         /// Only writable parameters are stored, since only those can be restored onto the new wall.
         /// </summary>
-        private void SaveParameters(Wall fi)
+        private void SaveParameters(Wall wall)
         {
             parameters = new List<ParameterInformation>();
-            foreach (Parameter p in fi.Parameters)
+            foreach (Parameter p in wall.Parameters)
 
                 if (!p.IsReadOnly)
                 {
@@ -625,12 +625,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
             parametersType = new List<ParameterInformation>();
 
-            if (fi.WallType != null)
+            if (wall.WallType != null)
             {
 
 
 
-                foreach (Parameter p in fi.WallType.Parameters)
+                foreach (Parameter p in wall.WallType.Parameters)
                     if (!p.IsReadOnly)
                     {
                         ParameterInformation pi = new ParameterInformation(p);
@@ -651,14 +651,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
         /// Type parameters are restored first, then the top and base constraints, and only after
         /// that the rest, so offsets are applied relative to the right levels.
         /// </summary>
-        public void RestoreParameters(Wall fi)
+        public void RestoreParameters(Wall wall)
         {
 
-            if (fi.WallType != null)
+            if (wall.WallType != null)
             {
-                foreach (ParameterInformation i in parametersType)
+                foreach (ParameterInformation parameterInformation in parametersType)
                 {
-                    i.RestoreParameterType(fi.WallType);
+                    parameterInformation.RestoreParameterType(wall.WallType);
 
                     
                 }
@@ -672,24 +672,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 try
                 {
 
-                    string topOffset = LabelUtils.GetLabelFor(BuiltInParameter.WALL_HEIGHT_TYPE);
+                    string topConstraintName = LabelUtils.GetLabelFor(BuiltInParameter.WALL_HEIGHT_TYPE);
 
-                    ParameterInformation pi = parameters.Find(x => x.definition.Name == topOffset);
+                    ParameterInformation topConstraint = parameters.Find(x => x.definition.Name == topConstraintName);
 
-                    if (pi != null)
+                    if (topConstraint != null)
                     {
-                        pi.RestoreParameter(fi);
+                        topConstraint.RestoreParameter(wall);
                     }
 
 
 
-                    string bottomOffset = LabelUtils.GetLabelFor(BuiltInParameter.WALL_BASE_CONSTRAINT);
+                    string baseConstraintName = LabelUtils.GetLabelFor(BuiltInParameter.WALL_BASE_CONSTRAINT);
 
-                    ParameterInformation pip = parameters.Find(x => x.definition.Name == bottomOffset);
+                    ParameterInformation baseConstraint = parameters.Find(x => x.definition.Name == baseConstraintName);
 
-                    if (pip != null)
+                    if (baseConstraint != null)
                     {
-                        pip.RestoreParameter(fi);
+                        baseConstraint.RestoreParameter(wall);
                     }
 
 
@@ -704,24 +704,24 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
 
             // This loop sets the two constraint parameters a second time along with all the
             // others.
-            foreach (ParameterInformation i in parameters)
+            foreach (ParameterInformation parameterInformation in parameters)
             {
-                i.RestoreParameter(fi);
+                parameterInformation.RestoreParameter(wall);
 
             }
 
 
             // Offsets are written only for walls on non-cyclic location curves.
-            if (!(fi.Location as LocationCurve).Curve.IsCyclic)
+            if (!(wall.Location as LocationCurve).Curve.IsCyclic)
             {
-                Parameter p1 = fi.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
+                Parameter p1 = wall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
 
                 if (!p1.IsReadOnly)
                 {
                     p1.Set(this.profileZBaseOffset);
                 }
 
-                Parameter p2 = fi.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
+                Parameter p2 = wall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
 
                 if (!p2.IsReadOnly)
                 {
@@ -729,7 +729,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.ExplodeWall
                 }
 
 
-                Parameter p3 = fi.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM);
+                Parameter p3 = wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM);
 
                 if (!p3.IsReadOnly)
                 {
