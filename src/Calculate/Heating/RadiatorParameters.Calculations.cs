@@ -159,13 +159,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                         }
 
                         // A Space only matches here when it lies in the room.
-                        var query21 =
+                        var spacesInRoom =
                             from spaceItem in allSpaces
-                            let aaa = new { space = spaceItem, uId = null != spaceItem.Room ? spaceItem.Room.UniqueId : null }
-                            where aaa.uId == cp.uid
-                            select aaa;
+                            let spaceWithRoomId = new { space = spaceItem, uId = null != spaceItem.Room ? spaceItem.Room.UniqueId : null }
+                            where spaceWithRoomId.uId == cp.uid
+                            select spaceWithRoomId;
 
-                        Space zone = query21.Select(item => item.space).FirstOrDefault();
+                        Space zone = spacesInRoom.Select(item => item.space).FirstOrDefault();
                         if (null != zone)
                         {
                             space = zone;
