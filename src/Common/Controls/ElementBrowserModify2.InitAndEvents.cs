@@ -186,7 +186,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             return RefreshAllData(false);
         }
 
-        protected void qk(string categoryName, EventArgs e)
+        protected void OnSelectedCategoriesChanged(string categoryName, EventArgs e)
         {
             CategoryNames.Clear();
             if (SelectedCategoriesChanged != null)

@@ -590,7 +590,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
                         RefreshSelectedParameters(fileName);
 
-                        qk(_selectedCategories[0].Name, null);
+                        OnSelectedCategoriesChanged(_selectedCategories[0].Name, null);
 
                     }
                     else
@@ -609,7 +609,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 
                         RefreshSelectedParameters(fileName);
 
-                        qk("", null);
+                        OnSelectedCategoriesChanged("", null);
 
 
                     }
