@@ -444,7 +444,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 // shorter than the selected row count.
                 if (bidBrowser.dataGridView.Columns.Contains("AGAElementHid") && !(row.Cells["AGAElementHid"].Value is DBNull))
                 {
-                    var stam = (ElementInfoCS)row.Cells["AGAElementHid"].Value;
                     if (((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element != null)
                     {
                         selectedElements.Add(((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element);
@@ -467,7 +466,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 {
                     if (bidBrowser.dataGridView.Columns.Contains("AGAElementHid") && !(row.Cells["AGAElementHid"].Value is DBNull))
                     {
-                        var stam = (ElementInfoCS)row.Cells["AGAElementHid"].Value;
                         if (((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element != null)
                         {
                             selectedElements.Add(((ElementInfoCS)row.Cells["AGAElementHid"].Value).Element);
