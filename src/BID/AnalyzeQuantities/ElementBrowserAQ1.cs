@@ -406,11 +406,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities
 							if (currP.KeyValueList.GetItemValueAsBoolean("Total") == true)
 							{
 								double summ = 0;
-								foreach (DataRowView drwww in dv)
+								foreach (DataRowView rowView in dv)
 								{
 									try
 									{
-										summ += Convert.ToDouble(drwww[currP.Name]);
+										summ += Convert.ToDouble(rowView[currP.Name]);
 									}
 									catch
 									{ 
