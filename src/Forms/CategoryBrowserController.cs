@@ -2128,8 +2128,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (Math.Abs(requiredWidth - currWidth) <= 0.0001 && Math.Abs(requiredHeight - currHeight) <= 0.0001)
                 {
                     ElementId fsElementId = GetAssemblyId(fs);
-                    Element eleem = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
-                    FamilySymbol fss = (FamilySymbol)eleem;
+                    Element fsAssemblyEl = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
+                    FamilySymbol fss = (FamilySymbol)fsAssemblyEl;
                     Family fassembly = fss.Family;
                     if (fassembly.Id == assemblyFamily.Id)
                     {
@@ -2168,8 +2168,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (Math.Abs(requiredWidth - currWidth) <= 0.0001 && Math.Abs(requiredHeight - currHeight) <= 0.0001)
                 {
                     ElementId fsElementId = GetAssemblyId(fs);
-                    Element eleem = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
-                    FamilySymbol fss = (FamilySymbol)eleem;
+                    Element fsAssemblyEl = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
+                    FamilySymbol fss = (FamilySymbol)fsAssemblyEl;
                     Family fassembly = fss.Family;
                     if (fassembly.Id == assemblyFamily.Id)
                     {
@@ -2196,7 +2196,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
             try
             {
-                int vvv = Convert.ToInt32(suffix);
+                int suffixNumber = Convert.ToInt32(suffix);
 
                 num = true;
             }
@@ -2237,7 +2237,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 try
                 {
-                    int vvv = Convert.ToInt32(suffix);
+                    int suffixNumber = Convert.ToInt32(suffix);
 
                     num = true;
                 }
