@@ -368,11 +368,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                     _vGrid.SetInfo(_gridInfo);
 
 
-                    MepSchemaSubclass subQwq = eleInfoXml.DeserializeXml(typeof(MepSchemaSubclass)) as MepSchemaSubclass;
+                    MepSchemaSubclass mepSchemaSubclass = eleInfoXml.DeserializeXml(typeof(MepSchemaSubclass)) as MepSchemaSubclass;
 
-                    if (subQwq != null)
+                    if (mepSchemaSubclass != null)
                     {
-                        Binding = subQwq.binding;
+                        Binding = mepSchemaSubclass.binding;
                         _vGrid.Binding = Binding;
 
                         _vGrid.GroupID = VGridID;
@@ -464,12 +464,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
         {
             if (groupIds != null)
             {
-                List<FamilyInstance> vvgElements = new List<FamilyInstance>();
+                List<FamilyInstance> keptElements = new List<FamilyInstance>();
                 foreach (FamilyInstance fi in vgGroupElements)
                 {
                     if (fi != null && groupIds.Any(x => x == fi.Id.IntegerValue))
                     {
-                        vvgElements.Add(fi);
+                        keptElements.Add(fi);
                     }
                     else
                     {
@@ -497,7 +497,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 // Iterates backwards because entries are removed from groupIds during the loop.
                 for (int i = groupIds.Count - 1; i >= 0; i--)
                 {
-                    if (!vvgElements.Any(x => x != null && x.Id.IntegerValue == groupIds[i]))
+                    if (!keptElements.Any(x => x != null && x.Id.IntegerValue == groupIds[i]))
                     {
                         ElementId toDel = new ElementId(groupIds[i]);
                         // An id of -1 is an invalid element id and is never passed to Delete.
@@ -517,7 +517,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 }
                 // The result holds only members that matched the list, so the caller's group
                 // shrinks to the persisted set.
-                return vvgElements;
+                return keptElements;
             }
 
             return vgGroupElements;
@@ -676,11 +676,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 try
                 {
 
-                    FamilyInstance fiz = UpdateVirtualGrid(VgElements, _gridInfo, VGridID, _vGrid.Binding);
+                    FamilyInstance firstElement = UpdateVirtualGrid(VgElements, _gridInfo, VGridID, _vGrid.Binding);
                     // Re-initialising from the returned element rereads the schema data, since the
                     // old sub-component may have been replaced or deleted during the update.
-                    if (fiz != null)
-                        Initalize(fiz);
+                    if (firstElement != null)
+                        Initalize(firstElement);
 
 
                 }
@@ -723,9 +723,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                     // The form writes its edits into the grid object, so the manager's info is
                     // refreshed from it before updating.
                     _gridInfo = VGrid.GridInfo;
-                    FamilyInstance fiz = UpdateVirtualGrid(VgElements, GridInfo, VGridID, _vGrid.Binding);
-                    if (fiz != null)
-                        Initalize(fiz);
+                    FamilyInstance firstElement = UpdateVirtualGrid(VgElements, GridInfo, VGridID, _vGrid.Binding);
+                    if (firstElement != null)
+                        Initalize(firstElement);
 
 
                     CheckBinding(_vGrid.Binding);
@@ -763,9 +763,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.VirtualGrid
                 try
                 {
 
-                    FamilyInstance fiz = UpdateVirtualGrid(VgElements, _gridInfo, VGridID, _vGrid.Binding);
-                    if (fiz != null)
-                        Initalize(fiz);
+                    FamilyInstance firstElement = UpdateVirtualGrid(VgElements, _gridInfo, VGridID, _vGrid.Binding);
+                    if (firstElement != null)
+                        Initalize(firstElement);
 
                 }
                 catch
