@@ -502,10 +502,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
       {
         // GetEntity throws if the schema is not readable; Get throws if the field is missing or
         // not a string, and both cases return null after logging.
-        Entity springfieldEntity = element.GetEntity(schema);
-        if (springfieldEntity != null)
+        Entity entity = element.GetEntity(schema);
+        if (entity != null)
         {
-          return springfieldEntity.Get<string>(fieldName);
+          return entity.Get<string>(fieldName);
         }
       }
       catch (Exception ex)
