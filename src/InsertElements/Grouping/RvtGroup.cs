@@ -24,9 +24,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// </summary>
         public static List<FamilyInstance> GetGroupElementsVG(this SpatialElement spatialElement, string groupID)
         {
-            var lsGApls = new List<FamilyInstance>();
+            var groupElements = new List<FamilyInstance>();
             Schema sch = VGridSchema.GetSchema();
-            if (sch == null) return lsGApls;
+            if (sch == null) return groupElements;
 
             if (spatialElement != null)
             {
@@ -52,13 +52,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
                             {
                                 var otherGID = entity.Get<string>(sch.GetField("GroupID"));
                                 if (otherGID == groupID)
-                                    lsGApls.Add(elem as FamilyInstance);
+                                    groupElements.Add(elem as FamilyInstance);
                             }
                         }
                     }
                 }
             }
-            return lsGApls;
+            return groupElements;
         }
 
         public static void MakeGroupSubcomponents(this List<InsertedElement> insertedElements, string groupName, VirtualGridInfo gridInfo, SpatialElement spatialElement, GroupToGroupBinding binding, LockedGroupExtendInfo extendInfo)
@@ -580,9 +580,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// </summary>
         public static List<FamilyInstance> GetGroupElementsSubComp(SpatialElement spatialElement, ISelectionFilter additionalFilter = null)
         {
-            var lsGApls = new List<FamilyInstance>();
+            var groupElements = new List<FamilyInstance>();
             Schema sch = VGridSchema.GetSchema();
-            if (sch == null) return lsGApls;
+            if (sch == null) return groupElements;
 
             var filterListCategory = new List<ElementFilter>();
             filterListCategory.Add(new ElementCategoryFilter(BuiltInCategory.OST_GenericModel));
@@ -608,15 +608,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
                                 if (additionalFilter != null)
                                 {
                                     if (additionalFilter.AllowElement(item))
-                                        lsGApls.Add((FamilyInstance)item);
+                                        groupElements.Add((FamilyInstance)item);
                                 }
-                                else lsGApls.Add((FamilyInstance)item);
+                                else groupElements.Add((FamilyInstance)item);
                             }
                         }
                         catch
                         { }
                 }
-            return lsGApls;
+            return groupElements;
         }
 
         /// <summary>
@@ -625,9 +625,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
         /// </summary>
         public static List<FamilyInstance> GetGroupElements(this SpatialElement spatialElement, string groupID)
         {
-            var lsGApls = new List<FamilyInstance>();
+            var groupElements = new List<FamilyInstance>();
             Schema sch = GroupingSchema.GetSchema();
-            if (sch == null) return lsGApls;
+            if (sch == null) return groupElements;
 
             if (spatialElement != null)
             {
@@ -653,13 +653,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
                             {
                                 var otherGID = entity.Get<string>(sch.GetField("GroupName"));
                                 if (otherGID == groupID)
-                                    lsGApls.Add(elem as FamilyInstance);
+                                    groupElements.Add(elem as FamilyInstance);
                             }
                         }
                     }
                 }
             }
-            return lsGApls;
+            return groupElements;
         }
 
         /// <summary>
