@@ -32,19 +32,19 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                     Wall w = element as Wall;
                     if (w != null)
                     {
-                        foreach (Wall wtestW in explodeWalls)
+                        foreach (Wall explodeWall in explodeWalls)
                         {
                             // Ids are compared by integer value. The second test stops a wall from
                             // pairing with itself.
-                            if (wtestW.Id.IntegerValue == w.Id.IntegerValue && wallInQuestion.Id.IntegerValue != wtestW.Id.IntegerValue)
+                            if (explodeWall.Id.IntegerValue == w.Id.IntegerValue && wallInQuestion.Id.IntegerValue != explodeWall.Id.IntegerValue)
                             {
                                 Boolean foundConnectPair = false;                                
-                                foreach (var conw in listWallsToConnect)
+                                foreach (var wallPair in listWallsToConnect)
                                 {
                                     // Order does not matter here: (A,B) and (B,A) count as the
                                     // same pair.
-                                    if ((conw.Wall0Id == wallInQuestion.Id.IntegerValue && conw.Wall1Id == wtestW.Id.IntegerValue) || 
-                                        (conw.Wall1Id == wallInQuestion.Id.IntegerValue && conw.Wall0Id == wtestW.Id.IntegerValue))
+                                    if ((wallPair.Wall0Id == wallInQuestion.Id.IntegerValue && wallPair.Wall1Id == explodeWall.Id.IntegerValue) || 
+                                        (wallPair.Wall1Id == wallInQuestion.Id.IntegerValue && wallPair.Wall0Id == explodeWall.Id.IntegerValue))
                                     {
                                         foundConnectPair = true;
                                     }
@@ -57,12 +57,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                                 Wall connectsTo;
                                 // The duplicate check runs first, so ConnectingByEnds is only
                                 // called for pairs not yet in the list.
-                                if (!foundConnectPair && ConnectingByEnds(wallInQuestion, wtestW, out wall0End, out wall1End, out wtc, out connector, out connectsTo))
+                                if (!foundConnectPair && ConnectingByEnds(wallInQuestion, explodeWall, out wall0End, out wall1End, out wtc, out connector, out connectsTo))
                                 {
                                     // The point stored is the end of wallInQuestion whose join
                                     // list held the other wall, not a point computed from both
                                     // walls.
-                                    listWallsToConnect.Add(new WallsToConnectJoin(wallInQuestion, wtestW, wall0End, wall1End, locationCurveFound.Curve.get_EndPoint(end),wtc, connectsTo, connector));
+                                    listWallsToConnect.Add(new WallsToConnectJoin(wallInQuestion, explodeWall, wall0End, wall1End, locationCurveFound.Curve.get_EndPoint(end),wtc, connectsTo, connector));
                                 }                                                                
 
                             }
@@ -91,10 +91,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                     if (w != null && wallInQuestion.Id.IntegerValue != w.Id.IntegerValue)
                     {
                         Boolean foundConnectPair = false;
-                        foreach (var conw in listWallsToConnect)
+                        foreach (var wallPair in listWallsToConnect)
                         {
-                            if ((conw.Wall0Id == wallInQuestion.Id.IntegerValue && conw.Wall1Id == w.Id.IntegerValue) ||
-                                (conw.Wall1Id == wallInQuestion.Id.IntegerValue && conw.Wall0Id == w.Id.IntegerValue))
+                            if ((wallPair.Wall0Id == wallInQuestion.Id.IntegerValue && wallPair.Wall1Id == w.Id.IntegerValue) ||
+                                (wallPair.Wall1Id == wallInQuestion.Id.IntegerValue && wallPair.Wall0Id == w.Id.IntegerValue))
                             {
                                 foundConnectPair = true;
                             }
