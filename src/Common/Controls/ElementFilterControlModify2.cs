@@ -1539,9 +1539,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 				if (it.Index > 0)
 				{
 					int index = it.Index;
-					ListViewItem itt = it;
 					listViewFields.Items.RemoveAt(index);
-					listViewFields.Items.Insert(index - 1, itt).Selected = true;
+					listViewFields.Items.Insert(index - 1, it).Selected = true;
 				}
 			}
 			SetMoveButtons();
@@ -1557,9 +1556,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
 				if (item.Index < listViewFields.Items.Count - 1)
 				{
 					int index = item.Index;
-					ListViewItem it = item;
 					listViewFields.Items.RemoveAt(index);
-					listViewFields.Items.Insert(index + 1, it).Selected = true;
+					listViewFields.Items.Insert(index + 1, item).Selected = true;
 				}
 			}
 			SetMoveButtons();
