@@ -95,10 +95,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
             if (checkMarks)
             {
                 // Starting value for the algorithm options
-                int indexta = GetMarkAlgorithm(startMarkValue);
+                int markAlgorithmIndex = GetMarkAlgorithm(startMarkValue);
 
                 // Are all equal symbols
-                if (indexta == -2) 
+                if (markAlgorithmIndex == -2) 
                 {
                     return false;
                 }
@@ -111,10 +111,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
                 // A single type change splits the mark into a fixed prefix and a counting
                 // part. "A12" keeps "A" and counts from 12, giving A12, A13, A14 along the
                 // sorted grids.
-                if (indexta > 0)
+                if (markAlgorithmIndex > 0)
                 {
-                    addendum = startMarkValue.Substring(0, indexta);
-                    MarkValue = startMarkValue.Substring(indexta);
+                    addendum = startMarkValue.Substring(0, markAlgorithmIndex);
+                    MarkValue = startMarkValue.Substring(markAlgorithmIndex);
                 }
 
                 // Which case the symbols?
