@@ -145,20 +145,20 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 // Only the last header decides this flag, since each pass overwrites it. For
                 // "Type,Width##LENGTH##MM" the result is true, even though the first header has no
                 // "##".
-                bool checkCorap = true;
+                bool headerHasType = true;
                 for (int iHeader1 = 0; iHeader1 < headers.Length; iHeader1++)
                 {
                     if (headers[iHeader1].IndexOf("##") >= 0)
                     {
-                        checkCorap = true;
+                        headerHasType = true;
                     }
                     else
                     {
-                        checkCorap = false;
+                        headerHasType = false;
                     }
                 }
 
-                if (checkCorap)
+                if (headerHasType)
                 {
                     for (int iHeader = 0; iHeader < headers.Length; iHeader++)
                     {
