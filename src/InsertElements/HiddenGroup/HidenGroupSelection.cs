@@ -200,7 +200,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.HiddenGroup
             var unique = elements
              .Select(item => new { item, roomEl = PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.MyElement.GetSpatialElement(item, sameProject) })
              .Where(a => a.roomEl != null)
-             .Select(aa => new { aa, uid = aa.roomEl.UniqueId })
+             .Select(a => new { a, uid = a.roomEl.UniqueId })
              .Select(a => a.uid).Distinct();
 
             var mySpatialElements = new List<SpatialElement>();
