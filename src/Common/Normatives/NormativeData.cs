@@ -214,22 +214,22 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Normatives
         if (!string.IsNullOrEmpty(file))
         {
             string[] chank = file.Split('.');
-            int wz = 0;
+            int stepIndex = 0;
             for (int i = 0; i < chank.Length; i++)
             {
                 if (chank[i].ToLower().StartsWith("SN_".ToLower()))
                 {
-                    wz = i;
+                    stepIndex = i;
                     break;
                 }
             }
 
-            if (wz != 0) 
+            if (stepIndex != 0) 
             {
-                wz = wz - 1;
+                stepIndex = stepIndex - 1;
             };
             
-            return chank[wz];
+            return chank[stepIndex];
         }
 
         return "Undefined Step";
