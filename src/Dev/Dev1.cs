@@ -28,7 +28,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Dev
             var element = ManageElement.GetElementSelected(_commandData.Application.ActiveUIDocument);
 
             var connectorInfo = new ConnectorInfo(element);
-            var mmm = MyUnit.CovertToAPI(100, DisplayUnitType.DUT_PASCALS);
+            var pressureToAPI = MyUnit.CovertToAPI(100, DisplayUnitType.DUT_PASCALS);
 
             foreach (var connector in connectorInfo.Connectors)
             {
