@@ -134,15 +134,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
 
             // The category is the second token of a two-part name or the third token of a longer
             // one, so "grouping_x_Walls" matches "Walls".
-            var hh = (from item in filePaths
-                      let fn = Path.GetFileNameWithoutExtension(item)
-                      let sa = fn.Split('_')
-                      let grouping = sa.Length > 0 ? sa[0] : ""
-                      let cat = sa.Length == 2 ? sa[1] : (sa.Length > 2) ? sa[2] : ""
-                      where grouping == "grouping" && cat == categoryName
-                      select new { fn, cat, FullName = item });
+            var groupingFiles = (from item in filePaths
+                               let fn = Path.GetFileNameWithoutExtension(item)
+                               let sa = fn.Split('_')
+                               let grouping = sa.Length > 0 ? sa[0] : ""
+                               let cat = sa.Length == 2 ? sa[1] : (sa.Length > 2) ? sa[2] : ""
+                               where grouping == "grouping" && cat == categoryName
+                               select new { fn, cat, FullName = item });
 
-            foreach (var item in hh)
+            foreach (var item in groupingFiles)
             {
                 ElementFilterSelected grouping = ElementFilterSelected.DeserializeXml(item.FullName);
  
