@@ -40,10 +40,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Serializations.RulePa
                     // is skipped, and the search continues.
                     if (ip.Key.ToString() == Value)
                     {
-                        System.Drawing.Image hh = ip.Value as System.Drawing.Image;
-                        if (hh != null)
+                        System.Drawing.Image image = ip.Value as System.Drawing.Image;
+                        if (image != null)
                         {
-                            return hh;
+                            return image;
                         }
                     }
                 }
