@@ -347,7 +347,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
 
             // The hosting behavior of the reference type decides which insert routine is used.
             // Wall-hosted families are never added here.
-            var pp = ElementInfoCS.GetFamilyHostingBehavior(fi.Symbol);
+            var familyHostingBehavior = ElementInfoCS.GetFamilyHostingBehavior(fi.Symbol);
 
             var added = 0;
 
@@ -363,7 +363,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements.Grouping
                             // For hosted families the point is dropped 1 unit below the grid
                             // point. The original grid point is passed along with it.
                             var p = new XYZ(coords[x, y].X, coords[x, y].Y, coords[x, y].Z - 1);
-                            switch (pp)
+                            switch (familyHostingBehavior)
                             {
                                 case FamilyHostingBehavior.None:
                                     // Non-hosted families are placed exactly at the grid point,
