@@ -59,8 +59,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
 
         public void AddInsertedRadiatorData(Element radiator, Element window, bool serialize = false)
         {
-            DataRow pp = null;
-            AddInsertedRadiatorData(ref pp, radiator, window, serialize);
+            DataRow dataRow = null;
+            AddInsertedRadiatorData(ref dataRow, radiator, window, serialize);
         }
         /// <summary>
         /// Each row is keyed by radiator UniqueId and stores the link instance id in Value, which
