@@ -29,8 +29,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     public static FamilyInstance CreateSpecialGridOnCeilingOrDefault(ExternalCommandData commandData,
       Space space, Wall wall, string familyName)
     {
-      XYZ ceilingOrDefault = SpecialGrid.GetCeilingOrDefault(commandData.Application.ActiveUIDocument.Document, (SpatialElement) space);
-      return SpecialGrid.CreateSpecialGridOnXYZ(commandData, (SpatialElement) space, ceilingOrDefault, familyName, (Element) wall);
+      XYZ ceilingOrDefault = SpecialGrid.GetCeilingOrDefault(commandData.Application.ActiveUIDocument.Document, space);
+      return SpecialGrid.CreateSpecialGridOnXYZ(commandData, space, ceilingOrDefault, familyName, wall);
     }
 
     public static XYZ GetCeilingOrDefault(Document doc, SpatialElement spatialElements)
@@ -38,19 +38,19 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
       List<Element> elementsInSpatialElements = SpecialGrid.GetAllElementsInSpatialElements(new List<SpatialElement>()
       {
         spatialElements
-      }, (ICollection<int>) new List<int>()
+      }, new List<int>()
       {
         (int) BuiltInCategory.OST_Ceilings
       });
       if (elementsInSpatialElements.Count > 0)
       {
         Element host = elementsInSpatialElements[0];
-        List<Face> facesMethod = (List<Face>) null;
+        List<Face> facesMethod = null;
         // A vertical unbound line through the room's bounding-box centre is intersected with the
         // first ceiling found. When it crosses the ceiling's two faces, the lower point, the
         // underside, is returned.
-        Line line = doc.Application.Create.NewLineUnbound(MyGeometry.GetBoundingBoxMidPoint(((Element) spatialElements).get_BoundingBox((View) null)), XYZ.BasisZ);
-        List<XYZ> xyzList = MyGeometry.FindIntersectionsMethod((Curve) line, host, ref facesMethod, doc.Application);
+        Line line = doc.Application.Create.NewLineUnbound(MyGeometry.GetBoundingBoxMidPoint(spatialElements.get_BoundingBox(null)), XYZ.BasisZ);
+        List<XYZ> xyzList = MyGeometry.FindIntersectionsMethod(line, host, ref facesMethod, doc.Application);
         if (xyzList.Count == 2)
         {
           XYZ xyz = xyzList[0];
@@ -72,14 +72,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
       }
       try
       {
-        BoundingBoxXYZ boundingBox = ((Element) spatialElements).get_BoundingBox((View) null);
+        BoundingBoxXYZ boundingBox = spatialElements.get_BoundingBox(null);
         if (boundingBox != null)
         {
           double num = boundingBox.Max.Z - boundingBox.Min.Z;
           // For rooms shorter than the metric default height, the grid is placed at the room's top
           // instead, so it does not end up above the room.
           if (num < 8.202099737525)
-            xyz1 = new XYZ(0.0, 0.0, DoubleUtilities.RoundTruncate(((Element) spatialElements).get_BoundingBox((View) null).Max.Z));
+            xyz1 = new XYZ(0.0, 0.0, DoubleUtilities.RoundTruncate(spatialElements.get_BoundingBox(null).Max.Z));
         }
       }
       catch
@@ -96,12 +96,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     public static List<InsertedElement> PlaceOnCoords(IElementInsertion insertManager, Document doc, XYZ[,] coords, FamilySymbol fs, SpatialElement spatialElement, Level level = null)
     {
       List<InsertedElement> insertedElementList = new List<InsertedElement>();
-      Outline outline = (Outline) null;
+      Outline outline = null;
       if (spatialElement != null)
       {
         // The bounding box of the spatial element limits the host search for floor, ceiling and
         // roof hosts. Without a spatial element or a box, outline stays null.
-        BoundingBoxXYZ boundingBox = ((Element) spatialElement).get_BoundingBox((View) null);
+        BoundingBoxXYZ boundingBox = spatialElement.get_BoundingBox(null);
         if (boundingBox != null)
           outline = FilteredElementCollectorUtilities.GetOutline(boundingBox);
       }
@@ -155,7 +155,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
                   insertManager.AddFaceSingle(doc, fs, insertedElements1, toleranceDistance, doc, coords[index1, index2], pointToPlace2, index1 + 1, index2 + 1, level, collector2);
                   break;
               }
-              insertedElementList.AddRange((IEnumerable<InsertedElement>) insertedElements1);
+              insertedElementList.AddRange(insertedElements1);
             }
           }
         }
@@ -173,16 +173,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
       List<Element> elementList1 = new List<Element>();
       foreach (SpatialElement spatialElement in spatialElements)
       {
-        string uniqueId = ((Element) spatialElement).UniqueId;
-        FilteredElementCollector binBoxFilteredElementCollector = FilteredElementCollectorUtilities.GetFilteredElementCollectorByBoundingBoxXYZ((Element) spatialElement);
+        string uniqueId = spatialElement.UniqueId;
+        FilteredElementCollector binBoxFilteredElementCollector = FilteredElementCollectorUtilities.GetFilteredElementCollectorByBoundingBoxXYZ(spatialElement);
         if (binBoxFilteredElementCollector != null)
         {
           foreach (Element element in binBoxFilteredElementCollector.WhereElementIsNotElementType().WherePasses(categorysFilter))
           {
             if (element != null)
             {
-              Space space = ElementInfoCS.GetSpace(element, (Definition) null);
-              if (space != null && ((Element) space).UniqueId == uniqueId)
+              Space space = ElementInfoCS.GetSpace(element, null);
+              if (space != null && space.UniqueId == uniqueId)
                 elementList1.Add(element);
             }
           }
@@ -194,8 +194,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     public static ElementFilter GetCategorysFilter(ICollection<int> categoryIds)
     {
       List<ElementFilter> categoryFilter = ElementFilterUtilities.GetCategoryFilter(categoryIds);
-      LogicalOrFilter logicalOrFilter = new LogicalOrFilter((IList<ElementFilter>) categoryFilter);
-      return (ElementFilter) logicalOrFilter;
+      LogicalOrFilter logicalOrFilter = new LogicalOrFilter(categoryFilter);
+      return logicalOrFilter;
     }
 
     public static FamilyInstance CreateSpecialGridOnXYZ(ExternalCommandData commandData, SpatialElement space, XYZ pointToPlace, string familyName, Element wall = null)
@@ -217,7 +217,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
       // The points are reversed to a consistent winding before the rectangle search, because
       // FindSmallestBoundingRectangle runs on this array.
       if (polygonXyz.PolygonIsOrientedClockwise())
-        Array.Reverse((Array) polygonXyz.Points);
+        Array.Reverse(polygonXyz.Points);
       list1 = polygonXyz.FindSmallestBoundingRectangle().ToList<XYZ>();
       XYZ edgePointMaxX;
       XYZ edgePointMinX;
@@ -244,25 +244,25 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
         if (specialGridFamilySymbol != null && specialGridFamilySymbol is FamilySymbol)
         {
           FamilySymbol familySymbol = specialGridFamilySymbol as FamilySymbol;
-          FamilyInstance specialGrid = (FamilyInstance) null;
+          FamilyInstance specialGrid = null;
           try
           {
             // If the spatial element has no level, the level at the placement height is used
             // instead. If no level is found at all, specialGrid stays null and the
             // FacingOrientation access below throws.
-            Level level = ((Element) space).Level;
-            if (((Element) space).Level == null)
+            Level level = space.Level;
+            if (space.Level == null)
               level = LevelUtil.GetLevelByElevation(pointToPlace.Z, true, commandData.Application.ActiveUIDocument.Document, false);
             if (level != null)
             {
               XYZ xyz = new XYZ(p3.X, p3.Y, pointToPlace.Z);
               specialGrid = commandData.Application.ActiveUIDocument.Document.Create.NewFamilyInstance(level.PlaneReference, xyz, vector1, familySymbol);
-              (((Element) specialGrid).Location as LocationPoint).Point = xyz;
+              (specialGrid.Location as LocationPoint).Point = xyz;
             }
           }
           catch
           {
-            return (FamilyInstance) null;
+            return null;
           }
           // The instance is created facing along vector1, and Revit picks its facing side. When
           // that side is exactly opposite the second edge, the grid would lie outside the
@@ -270,12 +270,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
           if (specialGrid.FacingOrientation.IsAlmostEqualTo(vector2.Negate()))
           {
             XYZ xyz = new XYZ(otherCornerOnEdge.X, otherCornerOnEdge.Y, pointToPlace.Z);
-            (((Element) specialGrid).Location as LocationPoint).Point = xyz;
+            (specialGrid.Location as LocationPoint).Point = xyz;
             // Rotating by twice the angle between the two rectangle edges, about the far corner,
             // mirrors the grid so that it opens along vector2 rather than away from it.
             double angle = -vector2.AngleTo(vector1) * 2.0;
             Line line = commandData.Application.Application.Create.NewLineUnbound(otherCornerOnEdge, XYZ.BasisZ);
-            ElementTransformUtils.RotateElement(commandData.Application.ActiveUIDocument.Document, ((Element) specialGrid).Id, line, angle);
+            ElementTransformUtils.RotateElement(commandData.Application.ActiveUIDocument.Document, specialGrid.Id, line, angle);
           }
           // The size parameters are written in their own transaction, after placement and any
           // rotation. Width is the perpendicular side and Length is the side along the wall edge,
@@ -287,7 +287,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
           return specialGrid;
         }
       }
-      return (FamilyInstance) null;
+      return null;
     }
 
     /// <summary>
@@ -296,16 +296,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     /// </summary>
     public static Element GetSpecialGridFamilySymbol(Document doc, string familyName)
     {
-      foreach (Element element in new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_GenericModel).WherePasses((ElementFilter) new ElementIsElementTypeFilter()).ToElements())
+      foreach (Element element in new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_GenericModel).WherePasses(new ElementIsElementTypeFilter()).ToElements())
       {
         if (element is FamilySymbol)
         {
           FamilySymbol familySymbol = element as FamilySymbol;
-          if (familySymbol != null && ((Element) familySymbol.Family).Name == familyName)
+          if (familySymbol != null && familySymbol.Family.Name == familyName)
             return element;
         }
       }
-      return (Element) null;
+      return null;
     }
 
     /// <summary>
@@ -317,8 +317,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
       GlobalTransaction.StartTransaction();
       if (setOffset)
         ParameterSetter.WriteDoubleParameterToFamilyInstance(specialGrid, SpecialGrid.GridOffsetParameter, DisplayUnitType.DUT_DECIMAL_FEET, 0.0);
-      ParameterSetter.WriteDoubleParameterToFamilyInstance(specialGrid, "Diffuser Elevation", DisplayUnitType.DUT_DECIMAL_FEET, ((Element) specialGrid).get_Parameter(SpecialGrid.GridOffsetParameter).AsDouble());
-      ((Element) specialGrid).get_Parameter(SpecialGrid.GridPredefinedNumberParameter).Set(1);
+      ParameterSetter.WriteDoubleParameterToFamilyInstance(specialGrid, "Diffuser Elevation", DisplayUnitType.DUT_DECIMAL_FEET, specialGrid.get_Parameter(SpecialGrid.GridOffsetParameter).AsDouble());
+      specialGrid.get_Parameter(SpecialGrid.GridPredefinedNumberParameter).Set(1);
       SpecialGrid.SetXItemCount(specialGrid, 2);
       SpecialGrid.SetYItemCount(specialGrid, 2);
       GlobalTransaction.CommitTransaction();
@@ -332,7 +332,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     {
       try
       {
-        ((Element) specialGrid).get_Parameter(SpecialGrid.GridXCountName).Set(XItemsCount);
+        specialGrid.get_Parameter(SpecialGrid.GridXCountName).Set(XItemsCount);
       }
       catch
       {
@@ -343,7 +343,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertElements
     {
       try
       {
-        ((Element) specialGrid).get_Parameter(SpecialGrid.GridYCountName).Set(YItemsCount);
+        specialGrid.get_Parameter(SpecialGrid.GridYCountName).Set(YItemsCount);
       }
       catch
       {
