@@ -469,7 +469,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 Element currElement = doc.get_Element(info.Id);
                 FamilyInstance currFamilyInst = (FamilyInstance)currElement;
 
-                int hostingBehaviour1 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((currFamilyInst as FamilyInstance).Symbol.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+                int hostingBehaviour1 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(currFamilyInst.Symbol.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
                 int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(newType.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
                 // Hosting behaviour is compared between the old family and the new one. When the
                 // new family has hosting behaviour 0, the old instance is deleted and a
@@ -663,16 +663,16 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 //////// NAMING STARTS //////
 
-                string curtainWallWidth = (curtainWall as Element).get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsValueString();
-                string curtainWallHeight = (curtainWall as Element).get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsValueString();
-                double GetCurtainWallWidth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.CURVE_ELEM_LENGTH);
-                double GetCurtainWallHeigth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.WALL_USER_HEIGHT_PARAM);
+                string curtainWallWidth = curtainWall.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsValueString();
+                string curtainWallHeight = curtainWall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsValueString();
+                double GetCurtainWallWidth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.CURVE_ELEM_LENGTH);
+                double GetCurtainWallHeigth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.WALL_USER_HEIGHT_PARAM);
 
-                GetWidthAndHeightAsProjectUnits(curtainWall as Element, out GetCurtainWallWidth, out GetCurtainWallHeigth, GetCurtainWallWidth, GetCurtainWallHeigth, doc);
+                GetWidthAndHeightAsProjectUnits(curtainWall, out GetCurtainWallWidth, out GetCurtainWallHeigth, GetCurtainWallWidth, GetCurtainWallHeigth, doc);
 
                 // The base offset is added to the midpoint's Z, so the window sits at the wall's
                 // base offset instead of at its level line.
-                double GetCurtainWallBaseOffset = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.WALL_BASE_OFFSET);
+                double GetCurtainWallBaseOffset = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.WALL_BASE_OFFSET);
 
                 string tmpName = "";
                 if (ntn == null)
@@ -684,7 +684,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     string separatorXsymbol = string.Empty;
 
 
-                    findUnitNameAddin((curtainWall as Element).Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
+                    findUnitNameAddin(curtainWall.Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
 
                     if (separatorXsymbol == "")
                     {
@@ -729,7 +729,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
 
 
-                LocationCurve wallLocationLine = (curtainWall as Element).Location as LocationCurve;
+                LocationCurve wallLocationLine = curtainWall.Location as LocationCurve;
                 Line yLine = wallLocationLine.Curve as Line;
 
 
@@ -743,7 +743,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 // Candidate hosts are the walls whose boxes meet the curtain wall's box in the
                 // active view. A curtain wall hidden in that view gives no box, and then has no
                 // candidates.
-                BoundingBoxXYZ bbSymbol = (curtainWall as Element).get_BoundingBox(doc.ActiveView);
+                BoundingBoxXYZ bbSymbol = curtainWall.get_BoundingBox(doc.ActiveView);
                 Outline outlSymbol = new Outline(bbSymbol.Min, bbSymbol.Max);
                 BoundingBoxIntersectsFilter bbfSymbol = new BoundingBoxIntersectsFilter(outlSymbol);
                 FilteredElementCollector collWalls = new FilteredElementCollector(doc); ;
@@ -770,7 +770,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 // window. A value of 0 picks the farthest parallel wall, and anything else, or a
                 // missing parameter, picks the nearest. The parameter name here is lower case,
                 // while the new-dimension path reads "External_Layer".
-                Parameter externalLayerParam = (windowElement as Element).get_Parameter("external_layer");
+                Parameter externalLayerParam = windowElement.get_Parameter("external_layer");
                 bool external = false;
                 if (externalLayerParam != null)
                 {
@@ -786,7 +786,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     // wall. Only walls parallel to the curtain wall are kept as hosts.
                     if ((el is Wall) && ((el as Wall).WallType.Kind != Autodesk.Revit.DB.WallKind.Curtain))
                     {
-                        LocationCurve checkLocCurve = (el as Element).Location as LocationCurve;
+                        LocationCurve checkLocCurve = el.Location as LocationCurve;
                         Line checkWallLine = checkLocCurve.Curve as Line;
 
                         XYZ wallAOrientation = (yLine.get_EndPoint(0) - yLine.get_EndPoint(1)).Normalize();
@@ -834,7 +834,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                         int k = 0;
                         for (; k < foundWallsList.Count; k++)
                         {
-                            Line ll = ((foundWallsList[k] as Element).Location as LocationCurve).Curve as Line;
+                            Line ll = (foundWallsList[k].Location as LocationCurve).Curve as Line;
                             IntersectionResult ir = ll.Project(middleOfWallMoveUpBaseOffset);
                             // Each nearer (or farther) wall also pushes tempLinePoint2XYZ out by
                             // its own thickness, so the end of the temporary line grows with each
@@ -890,7 +890,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (!foundHost)
                 {
                     string messageMessageNoHost = Ac.Mui.Localization.GetString("messageCurrtainWallDoesNotHaveHost");
-                    messageMessageNoHost = String.Format(messageMessageNoHost, (curtainWall as Element).Id.ToString());
+                    messageMessageNoHost = String.Format(messageMessageNoHost, curtainWall.Id.ToString());
                     string captionCaptionNoHost = Ac.Mui.Localization.GetString("messageBoxCaptionCurrtainWallDoesNotHaveHostError");
 
                     DialogResult resultNoHost = MessageBox.Show(messageMessageNoHost, captionCaptionNoHost, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
@@ -901,7 +901,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 }
 
 
-                info.Id = (curtainWall as Element).Id;
+                info.Id = curtainWall.Id;
                 info.Name = tmpName;
                 info.Length = GetCurtainWallWidth;
                 info.Heigth = GetCurtainWallHeigth;
@@ -913,7 +913,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 {
                     // Rotation is read from the chosen type's location. A type normally has no
                     // point location, so the exception path leaves Rotation unchanged.
-                    LocationPoint lp = ((windowElement as Element).Location as LocationPoint);
+                    LocationPoint lp = (windowElement.Location as LocationPoint);
                     info.Rotation = lp.Rotation;
                 }
                 catch (Exception ex)
@@ -1038,7 +1038,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 // Hosting behaviour comes from the chosen window family, not from the curtain
                 // wall.
-                int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((windowFamily as Family), BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+                int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(windowFamily, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
                 List<int> intID = new List<int>();
                 ElementId placedId = null;
                 if (hostingBehaviour2 == 0)
@@ -1094,7 +1094,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     doc.Regenerate();
 
 
-                    LocationPoint lcp = (newInstanceBasedOnWall as Element).Location as LocationPoint;
+                    LocationPoint lcp = newInstanceBasedOnWall.Location as LocationPoint;
                     if (lcp != null && (!lcp.IsReadOnly))
                     {
                         try
@@ -1267,17 +1267,17 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 Wall curtainWall = (Wall)currElement;
 
 
-                double curtainWallWidth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.CURVE_ELEM_LENGTH);
-                double curtainWallHeight = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.WALL_USER_HEIGHT_PARAM);
+                double curtainWallWidth = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.CURVE_ELEM_LENGTH);
+                double curtainWallHeight = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.WALL_USER_HEIGHT_PARAM);
 
-                double curtainWallBaseOffset = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((curtainWall as Element), BuiltInParameter.WALL_BASE_OFFSET);
+                double curtainWallBaseOffset = (double)PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(curtainWall, BuiltInParameter.WALL_BASE_OFFSET);
 
                 double GetCurtainWallWidth = curtainWallWidth;
                 double GetCurtainWallHeigth = curtainWallHeight;
 
 
 
-                LocationCurve wallLocationLine = (curtainWall as Element).Location as LocationCurve;
+                LocationCurve wallLocationLine = curtainWall.Location as LocationCurve;
                 ElementArray placePointEndPointelementX = wallLocationLine.get_ElementsAtJoin(0);
                 ElementArray placePointStartPointelementX = wallLocationLine.get_ElementsAtJoin(1);
                 Line yLine = wallLocationLine.Curve as Line;
@@ -1285,7 +1285,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 XYZ middleOfWall = MyGeometry.GetMiddlePointOfCurve(yLine);
                 XYZ middleOfWallMoveUpBaseOffset = new XYZ(middleOfWall.X, middleOfWall.Y, middleOfWall.Z + curtainWallBaseOffset);
 
-                BoundingBoxXYZ bbSymbol = (curtainWall as Element).get_BoundingBox(doc.ActiveView);
+                BoundingBoxXYZ bbSymbol = curtainWall.get_BoundingBox(doc.ActiveView);
                 Outline outlSymbol = new Outline(bbSymbol.Min, bbSymbol.Max);
                 BoundingBoxIntersectsFilter bbfSymbol = new BoundingBoxIntersectsFilter(outlSymbol);
                 FilteredElementCollector collWalls = new FilteredElementCollector(doc); ;
@@ -1307,7 +1307,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 {
                     if ((el is Wall) && ((el as Wall).WallType.Kind != Autodesk.Revit.DB.WallKind.Curtain))
                     {
-                        LocationCurve checkLocCurve = (el as Element).Location as LocationCurve;
+                        LocationCurve checkLocCurve = el.Location as LocationCurve;
                         Line checkWallLine = checkLocCurve.Curve as Line;
 
                         XYZ wallAOrientation = (yLine.get_EndPoint(0) - yLine.get_EndPoint(1)).Normalize();
@@ -1350,11 +1350,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                         List<double> myWallDistances = new List<double>();
                         for (int j = 0; j < foundWalls.Count; j++)
                         {
-                            Line ll = ((foundWalls[j] as Element).Location as LocationCurve).Curve as Line;
+                            Line ll = (foundWalls[j].Location as LocationCurve).Curve as Line;
                             IntersectionResult ir = ll.Project(middleOfWallMoveUpBaseOffset);
                             // The parameter is read once per wall, with the same result each time.
                             // A value of 0 selects the farthest wall.
-                            Parameter externalLayerParam = (windowElement as Element).get_Parameter("External_Layer");
+                            Parameter externalLayerParam = windowElement.get_Parameter("External_Layer");
                             bool external = false;
                             if (externalLayerParam != null)
                             {
@@ -1415,7 +1415,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (!foundHost)
                 {
                     string messageMessageNoHost = Ac.Mui.Localization.GetString("messageCurrtainWallDoesNotHaveHost");
-                    messageMessageNoHost = String.Format(messageMessageNoHost, (curtainWall as Element).Id.ToString());
+                    messageMessageNoHost = String.Format(messageMessageNoHost, curtainWall.Id.ToString());
                     string captionCaptionNoHost = Ac.Mui.Localization.GetString("messageBoxCaptionCurrtainWallDoesNotHaveHostError");
 
                     DialogResult resultNoHost = MessageBox.Show(messageMessageNoHost, captionCaptionNoHost, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
@@ -1426,7 +1426,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 }
 
 
-                info.Id = (curtainWall as Element).Id;
+                info.Id = curtainWall.Id;
                 info.Length = GetCurtainWallWidth;
                 info.Heigth = GetCurtainWallHeigth;
                 info.BaseOffset = curtainWallBaseOffset;
@@ -1435,7 +1435,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 info.TempLinePoint2 = tempLinePoint2XYZ;
                 try
                 {
-                    LocationPoint lp = ((windowElement as Element).Location as LocationPoint);
+                    LocationPoint lp = (windowElement.Location as LocationPoint);
                     info.Rotation = lp.Rotation;
                 }
                 catch (Exception ex)
@@ -1480,9 +1480,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     doc.Delete(info.Id);
                 }
 
-                doc.Delete((Element)line3);
+                doc.Delete(line3);
 
-                int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((windowFamily as Family), BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+                int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(windowFamily, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
                 List<int> intID = new List<int>();
                 ElementId placedId = null;
                 if (hostingBehaviour2 == 0)
@@ -1526,7 +1526,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 {
                     // Placing the window with Wall hosting behaviour
                     FamilyInstance newInstanceBasedOnWall = doc.Create.NewFamilyInstance(info.InsertionPoint, windowFamilysymbolNEW, info.Host, info.Host.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
-                    LocationPoint lcp = (newInstanceBasedOnWall as Element).Location as LocationPoint;
+                    LocationPoint lcp = newInstanceBasedOnWall.Location as LocationPoint;
                     if (lcp != null && (!lcp.IsReadOnly))
                     {
                         try
@@ -1693,7 +1693,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
         private double GetWallThickness(Wall wall)
         {
             WallType wt = wall.WallType;
-            Parameter para = (wt as Element).get_Parameter(BuiltInParameter.WALL_ATTR_WIDTH_PARAM);
+            Parameter para = wt.get_Parameter(BuiltInParameter.WALL_ATTR_WIDTH_PARAM);
             return para.AsDouble();
         }
         /// <summary>
@@ -1864,7 +1864,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             {
                 FamilyInstance insertedInstance = doc.Create.NewFamilyInstance(insertInfo.InsertionPoint, newType, insertInfo.Host, insertInfo.Host.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
 
-                LocationPoint lcp = (insertedInstance as Element).Location as LocationPoint;
+                LocationPoint lcp = insertedInstance.Location as LocationPoint;
                 // The location is set again after creation, because placement in a host may move
                 // the point.
                 if (lcp != null)
@@ -1911,7 +1911,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 FamilyInstance insertedInstance2 = doc.Create.NewFamilyInstance(insertInfo.InsertionPoint, newType, insertInfo.Host, insertInfo.Host.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
 
 
-                LocationPoint lcp = (insertedInstance as Element).Location as LocationPoint;
+                LocationPoint lcp = insertedInstance.Location as LocationPoint;
                 if (lcp != null)
                 {
                     lcp.Point = insertInfo.InsertionPoint;
@@ -1959,13 +1959,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
             InsertBeam.Util.GetWidthAndHeight(curtainWall, ref GetCurtainWallWidth, ref GetCurtainWallHeigth);
 
-            GetWidthAndHeightAsProjectUnits(curtainWall as Element, out GetCurtainWallWidth, out GetCurtainWallHeigth, GetCurtainWallWidth, GetCurtainWallHeigth, _commandData.Application.ActiveUIDocument.Document);
+            GetWidthAndHeightAsProjectUnits(curtainWall, out GetCurtainWallWidth, out GetCurtainWallHeigth, GetCurtainWallWidth, GetCurtainWallHeigth, _commandData.Application.ActiveUIDocument.Document);
 
 
-            LocationPoint lp = ((curtainWall as Element).Location as LocationPoint);
+            LocationPoint lp = (curtainWall.Location as LocationPoint);
             XYZ pointP = lp.Point;
 
-            info.Id = (curtainWall as Element).Id;
+            info.Id = curtainWall.Id;
             info.Name = name;
             info.Length = GetCurtainWallWidth;
             info.Heigth = GetCurtainWallHeigth;
@@ -2519,10 +2519,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             }
             if (familyType != null)
             {
-                string windowWidth = (element as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
-                string windowHeight = (element as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
-                string assemblyWidth = (familyType as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
-                string assemblyHeight = (familyType as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
+                string windowWidth = element.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
+                string windowHeight = element.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
+                string assemblyWidth = familyType.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
+                string assemblyHeight = familyType.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
 
                 if ((windowWidth == "0.0") || (windowWidth == "0,0"))
                 {
@@ -2537,8 +2537,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             }
             else
             {
-                stringWidth = (element as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
-                stringHeight = (element as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
+                stringWidth = element.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
+                stringHeight = element.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
             }
         }
 
@@ -3423,7 +3423,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             doc.Delete(insertInfo.Id);
 
             doc.Delete(line3);
-            int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((newWindowType.Family as Family), BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+            int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(newWindowType.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
             int id = NewFamilyInstance(doc, hostingBehaviour2, newWindowType, windowElement, insertInfo);
 
             subtrans1.Commit();
@@ -3460,7 +3460,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             doc.Delete(insertInfo.Id);
 
             doc.Delete(line3);
-            int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((newWindowType.Family as Family), BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+            int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue(newWindowType.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
             int id = NewFamilyInstance(doc, hostingBehaviour2, newWindowType, windowElement, insertInfo, realAssId);
 
             subtrans1.Commit();
@@ -3574,8 +3574,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 theWindowFS = (FamilySymbol)windowOrAssemblyEl;
             }
 
-            Parameter widthPar = (theWindowFS as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH);
-            Parameter heightPar = (theWindowFS as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT);
+            Parameter widthPar = theWindowFS.get_Parameter(BuiltInParameter.WINDOW_WIDTH);
+            Parameter heightPar = theWindowFS.get_Parameter(BuiltInParameter.WINDOW_HEIGHT);
             if (widthPar.IsReadOnly || heightPar.IsReadOnly)
             {
                 string messageMessageReadOnlyWH = Ac.Mui.Localization.GetString("messageAssemblyLockedWidthHeight");
@@ -3611,8 +3611,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 theWindowFS = (FamilySymbol)windowOrAssemblyEl;
             }
 
-            Parameter widthPar = (theWindowFS as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH);
-            Parameter heightPar = (theWindowFS as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT);
+            Parameter widthPar = theWindowFS.get_Parameter(BuiltInParameter.WINDOW_WIDTH);
+            Parameter heightPar = theWindowFS.get_Parameter(BuiltInParameter.WINDOW_HEIGHT);
             if (widthPar.IsReadOnly || heightPar.IsReadOnly)
             {
                 return true;
@@ -3868,7 +3868,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 {
                     Element assElement = doc.get_Element(fsElementInstance);
                     FamilySymbol assemblyFS = (FamilySymbol)assElement;
-                    if (!IsWindowAndAssemblyEqual(theId, (assemblyFS as Element).Id, doc))
+                    if (!IsWindowAndAssemblyEqual(theId, assemblyFS.Id, doc))
                     {
                         if (!IsWidthAndHeightReadOnlyNoMessageBox(assemblyFS.Id, doc))
                         {
@@ -4019,12 +4019,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             string secondSymbol = string.Empty;
             string separatorXsymbol = string.Empty;
 
-            double currWidth = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
-            double currHeight = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
+            double currWidth = elementFs.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
+            double currHeight = elementFs.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
             GetDimensions(el, ref currWidth, ref currHeight, doc);
 
-            string stringWidth = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
-            string stringHeight = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
+            string stringWidth = elementFs.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
+            string stringHeight = elementFs.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
 
             GetNameDimensions(el, ref stringWidth, ref stringHeight);
 
@@ -4033,7 +4033,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
 
 
-            findUnitNameAddin((elementFs as Element).Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
+            findUnitNameAddin(elementFs.Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
             string newAssemblyTypeName = string.Empty;
             if (separatorXsymbol == "")
             {
@@ -4084,14 +4084,14 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             string secondSymbol = string.Empty;
             string separatorXsymbol = string.Empty;
 
-            double currWidth = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
-            double currHeight = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
+            double currWidth = elementFs.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
+            double currHeight = elementFs.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
             // The raw parameter values read above are replaced by the project-unit size from
             // GetDimensions.
             GetDimensions(el, ref currWidth, ref currHeight, doc);
 
-            string stringWidth = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
-            string stringHeight = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
+            string stringWidth = elementFs.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsValueString();
+            string stringHeight = elementFs.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsValueString();
 
             GetNameDimensions(el, ref stringWidth, ref stringHeight);
 
@@ -4100,7 +4100,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
 
 
-            findUnitNameAddin((elementFs as Element).Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
+            findUnitNameAddin(elementFs.Name, ref firstSymbol, ref secondSymbol, ref separatorXsymbol);
             string newAssemblyTypeName = string.Empty;
             if (separatorXsymbol == "")
             {
@@ -4142,8 +4142,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
         public static void GetFamilySymbolsWidthAndHeight(FamilySymbol elementFs, ref double returnWidth, ref double returnHeight, Document doc)
         {
-            returnWidth = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
-            returnHeight = (elementFs as Element).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
+            returnWidth = elementFs.get_Parameter(BuiltInParameter.WINDOW_WIDTH).AsDouble();
+            returnHeight = elementFs.get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble();
 
             GetWidthAndHeightAsProjectUnits(elementFs, out returnWidth, out returnHeight, doc);
         }
