@@ -120,7 +120,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             }
             if ((groups & ElementFieldGroups.Mechanical) != 0)
             {
-                Space = GetSpace(element, (Definition)null);
+                Space = GetSpace(element, null);
             }
         }
 
@@ -180,7 +180,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
             typeName = type == null ? element.Name : type.Name;
             familyName = symbol != null && symbol.Family != null ? symbol.Family.Name : (element.Category == null ? string.Empty : element.Category.Name);
             familyAndTypeName = familyName + ": " + typeName;
-            space = GetSpace(element, (Definition)null);
+            space = GetSpace(element, null);
         }
 
         public static Level GetLevel(Element element)
@@ -249,7 +249,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
 
         public static Space GetSpace(FamilyInstance familyInstance)
         {
-            return GetSpace(familyInstance, (Definition)null);
+            return GetSpace(familyInstance, null);
         }
 
         public static Space GetSpace(Element element, Definition definition)

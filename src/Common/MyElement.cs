@@ -29,7 +29,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common
         public static SpatialElement GetSpatialElement(this Element element, bool sameProject)
         {
             List<Document> documents = sameProject ? new List<Document> { element.Document } : DocumentManager.GetAllDocuments(element.Document);
-            return (SpatialElement)ElementInfoCS.GetSpace(element, (Definition)null) ?? ElementInfoCS.GetRoom(element, documents);
+            return (SpatialElement)ElementInfoCS.GetSpace(element, null) ?? ElementInfoCS.GetRoom(element, documents);
         }
 
         public static SpatialElement GetSpatialElement(ElementInfoCS elementInfo, bool sameProject)

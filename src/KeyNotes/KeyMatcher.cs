@@ -15,7 +15,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.KeyNotes
                 bool matches = true;
                 foreach (PropertyData pd in kd.Properties)
                 {
-                    string val = (string)null;
+                    string val = null;
                     object val_obj = Analizer.GetPropertyValue(e, pd.PropertyName);
                     if (val_obj != null) val = val_obj.ToString(); else { matches = false; break; }
                     if (!pd.PropertyValue.Equals(val)) { matches = false; break; }

@@ -120,9 +120,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
             // vertex of the loop.
             for (int i = 0; i < LinesList.Count; i++)
             {
-                CurveData cd = new CurveData(i, LinesList[i].get_EndPoint(0), LinesList[i] as Curve);
+                CurveData cd = new CurveData(i, LinesList[i].get_EndPoint(0), LinesList[i]);
                 CurveDataList.Add(cd);
-                CurveData cd2 = new CurveData(i, LinesList[i].get_EndPoint(1), LinesList[i] as Curve);
+                CurveData cd2 = new CurveData(i, LinesList[i].get_EndPoint(1), LinesList[i]);
                 CurveDataList.Add(cd2);
             }
             var list = (from item in CurveDataList
@@ -143,11 +143,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
             var upperPolyline = LinesCombinedArray.GetCombinedLine(list[0].Index);
             foreach (var pline in upperPolyline.PolyloopLines)
             {
-                plo.UpperCurves.Add(new CurveData(pline.Index, null, LinesList[pline.Index] as Curve));
+                plo.UpperCurves.Add(new CurveData(pline.Index, null, LinesList[pline.Index]));
             }
             for (int i = 0; i < LinesList.Count; i++)
             {
-                var lcurve = new CurveData(i, null, LinesList[i] as Curve);
+                var lcurve = new CurveData(i, null, LinesList[i]);
                 // Membership is decided by segment index only, so every segment outside the upper
                 // group lands in OtherCurves exactly once.
                 if (!plo.UpperCurves.Contains(lcurve, new CurveDataIndexComparer()))

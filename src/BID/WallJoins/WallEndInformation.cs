@@ -100,9 +100,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                     {
                     XYZ point = this.GetOrgPoint();
                     if ( endType == WallEndType.Start )
-                        location.Curve = (Curve)commandData.Application.Application.Create.NewLineBound(point, location.Curve.get_EndPoint(1));
+                        location.Curve = commandData.Application.Application.Create.NewLineBound(point, location.Curve.get_EndPoint(1));
                     else if ( endType == WallEndType.End )
-                        location.Curve = (Curve)commandData.Application.Application.Create.NewLineBound(location.Curve.get_EndPoint(0), point);
+                        location.Curve = commandData.Application.Application.Create.NewLineBound(location.Curve.get_EndPoint(0), point);
                     }
                 }
             }

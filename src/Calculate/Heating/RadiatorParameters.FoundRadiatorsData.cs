@@ -358,8 +358,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating
                     FamilyInstance radiator = foundRadiator.Radiator.Element as FamilyInstance;
                     if (radiator != null)
                     {
-                        int value11 = (int)ElementInfoCS.GetParameterValue((Element)radiator.Symbol.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
-                        int value1 = (int)ElementInfoCS.GetParameterValue((Element)family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+                        int value11 = (int)ElementInfoCS.GetParameterValue(radiator.Symbol.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
+                        int value1 = (int)ElementInfoCS.GetParameterValue(family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
 
                         if (value11 != value1)
                         {

@@ -349,7 +349,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 var elementsToDataTable = new ElementsToDataTable(false);
                 Dictionary< String, ParameterInfo> param1 = new Dictionary<string, ParameterInfo>();
                 var paramstr = new System.Collections.Generic.HashSet<String>();
-                Dictionary<String, ParameterInfo> param2 = new Dictionary<String, ParameterInfo>(param1) as Dictionary<String, ParameterInfo>;
+                Dictionary<String, ParameterInfo> param2 = new Dictionary<String, ParameterInfo>(param1);
 
                 // Only the newly added field groups are filled in before the tree is rebuilt.
                 this._dataTable = elementsToDataTable.RefillDataTable(this._elements, paramstr, ref param1, ref param2, this._allDocuments, true, this._dataTable, newGroups, this._allDocuments);

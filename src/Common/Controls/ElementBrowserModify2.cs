@@ -477,7 +477,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 }
             }
 
-            bidBrowser.Init(commandData, _dataTable, selectedParameters, (BidBrowserControler)controler);
+            bidBrowser.Init(commandData, _dataTable, selectedParameters, controler);
 
             return true;
         }
@@ -495,7 +495,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                 return false;
             }
 
-            bidBrowser.Init(commandData, _dataTable, selectedParameters, (BidBrowserControler)controler);
+            bidBrowser.Init(commandData, _dataTable, selectedParameters, controler);
 
             return true;
         }

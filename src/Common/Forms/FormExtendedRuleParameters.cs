@@ -291,7 +291,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms
                     {
                         if (ParameterSet.RuleParameters[i].KeyValues.Count > 0)
                         {
-                            DataGridViewCell cell = (DataGridViewCell)this.dgData.Rows[i].Cells["Value"];
+                            DataGridViewCell cell = this.dgData.Rows[i].Cells["Value"];
                             this.ParameterSet.RuleParameters[i].SetDataSource(ref cell);
                             this.dgData.Rows[i].Cells["Value"] = cell;
                         }
@@ -299,7 +299,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Forms
 
                     else if (ParameterSet.RuleParameters[i].DataSource != null)
                     {
-                        DataGridViewCell cell = (DataGridViewCell)this.dgData.Rows[i].Cells["Value"];
+                        DataGridViewCell cell = this.dgData.Rows[i].Cells["Value"];
                         this.ParameterSet.RuleParameters[i].SetDataSource1(ref cell);
                         this.dgData.Rows[i].Cells["Value"] = cell;
 

@@ -145,7 +145,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
 						return;
 					// Now we get the element to work with
 					if (pickedRef != null) {
-						element = commandData.Application.ActiveUIDocument.Document.GetElement(pickedRef) as Element ;
+						element = commandData.Application.ActiveUIDocument.Document.GetElement(pickedRef);
 					}
 				}
 				//если не трубы ( воздуховоды) то удалить их и исключить...что бы не было ошибок!
@@ -255,7 +255,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.MEP.SystemElementsWalker
 								break;
 							// Now we get the element to work with
 							if (pickedRef != null) {
-								element = commandData.Application.ActiveUIDocument.Document.GetElement(pickedRef) as Element ;
+								element = commandData.Application.ActiveUIDocument.Document.GetElement(pickedRef);
 							}
 						}
 						if ( element != null && element.Category !=null && element.Category.Id != ElementId.InvalidElementId && 

@@ -342,7 +342,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
     /// </summary>
     private void CreateEmptyRooms()
     {
-      DataTable dataTable = (DataTable)dataReader.bidBrowser.DataTable;
+      DataTable dataTable = dataReader.bidBrowser.DataTable;
       if (dataTable.Columns.Contains(DataReaderGlobalParameters.columnName_Name))
       {
         PhaseArray phaseArray = _commandData.Application.ActiveUIDocument.Document.Phases;

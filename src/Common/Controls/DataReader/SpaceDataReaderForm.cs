@@ -228,7 +228,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
         // A fresh GUID name keeps the probe space from clashing with an existing space name.
         sp.Name = System.Guid.NewGuid().ToString();
 
-        ParameterSet ps = ((Element)sp).Parameters;
+        ParameterSet ps = sp.Parameters;
 
         foreach (Parameter p in ps)
         {
@@ -355,7 +355,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.DataReader
               {
                 foreach (DataGridViewColumn col in dataReader.bidBrowser.dataGridView.Columns)
                 {
-                  Parameter param = ((Element)r).get_Parameter(col.Name);
+                  Parameter param = r.get_Parameter(col.Name);
                   if (param != null)
                   {
                     try

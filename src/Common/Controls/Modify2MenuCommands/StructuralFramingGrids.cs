@@ -48,7 +48,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuC
             {
                 try
                 {
-                    Element el = (Element)e;
+                    Element el = e;
                     Parameter param_LocationMark = el.get_Parameter(parameterName);
                     // The clearing runs before the null check, so elements without the parameter
                     // are still passed to SetParameterValue.

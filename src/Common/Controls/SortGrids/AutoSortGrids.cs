@@ -705,7 +705,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortGrids
 
             foreach (Grid grd in lst)
             {
-                Curve curve = grd.Curve as Curve;
+                Curve curve = grd.Curve;
 
                 DataRow drNew = dtGridData.NewRow();
                 // Curves that are neither lines nor arcs get no CurveType and no Orientation, so

@@ -61,7 +61,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.SortMark
                         {
                                 try
                                 {
-                                        Category category = categories.get_Item((BuiltInCategory)builtInCategory);
+                                        Category category = categories.get_Item(builtInCategory);
                                         if (category != null && category.AllowsBoundParameters == true)
                                         {
                                                 sharedParamCategorySet.Insert(category);

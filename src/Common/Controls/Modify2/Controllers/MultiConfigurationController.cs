@@ -178,7 +178,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2.Cont
           {
             // The shown name is turned back into both file names, so a configuration lacking its
             // sg_ file fails at the second copy and is logged.
-            DataGridViewRow row = (DataGridViewRow)form.dataGrid.SelectedRows[0];
+            DataGridViewRow row = form.dataGrid.SelectedRows[0];
             string configurationName = row.Cells["Files"].Value.ToString();
             string fileNameOpenParams = Path.Combine(fullPathName, "sp_" + configurationName + ".xml");
             string fileNameOpenGroups = Path.Combine(fullPathName, "sg_" + configurationName + ".xml");
