@@ -20,6 +20,25 @@ namespace ExtentionsSmartBrowser.Tests
             return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value as string).ToList();
         }
 
+        /// <summary>Presses AnalyseQuantities on wall 34 with the user's saved wall columns and grouping by Type (in the
+        /// test run's settings folder, which Host sets up); the form gets the handler. The settings are removed afterwards.</summary>
+        private static void PressGroupedByType(List<ParameterInfo> columns, Action<Form> handler)
+        {
+            Assert.NotNull(Host.AppData);
+            ApplicationData.SerializeXml(columns, "spap_Walls.xml");
+            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
+                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
+            try
+            {
+                Ui.Answer(handler, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
+            }
+            finally
+            {
+                ApplicationData.DeleteFile("spap_Walls.xml");
+                ApplicationData.DeleteFile("grouping_Default.xml");
+            }
+        }
+
         [Fact]
         public void CalculateAreasWritesTheOpeningAreaOfEachWindowIntoTheChosenParameter()
         {
@@ -100,32 +119,20 @@ namespace ExtentionsSmartBrowser.Tests
         public void AnalyseQuantitiesGroupsTheCategoryOfModelAndLinksCountsTotalsAndShowsVaries()
         {
             // The user's saved choices: columns Quantity, Length (marked Total) and Mark for walls,
-            // grouped by Type (in the test run's settings folder, which Host sets up).
-            Assert.NotNull(Host.AppData);
+            // grouped by Type.
             List<ParameterInfo> columns = new List<ParameterInfo>
             {
                 new ParameterInfo("res_Quantity", StorageType.Integer, "globalCaptionQuantity"),
                 new ParameterInfo("Length", StorageType.Double, "Length") { KeyValueList = new List<KeyValue> { new KeyValue("Total", "True") } },
                 new ParameterInfo("Mark", StorageType.String, "globalCaptionMark"),
             };
-            ApplicationData.SerializeXml(columns, "spap_Walls.xml");
-            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
-                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
             Dictionary<string, object[]> byType = null;
-            try
+            PressGroupedByType(columns, f =>
             {
-                Ui.Answer(f =>
-                {
-                    byType = f.Find<DataGridView>("dataGridView").Rows.Cast<DataGridViewRow>().ToDictionary(r => "" + r.Cells["Type"].Value,
-                        r => new[] { r.Cells["res_Quantity"].Value, r.Cells["Length"].Value, r.Cells["Mark"].Value });
-                    f.Find<Button>("buttonCancel").PerformClick();
-                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
-            }
-            finally
-            {
-                ApplicationData.DeleteFile("spap_Walls.xml");
-                ApplicationData.DeleteFile("grouping_Default.xml");
-            }
+                byType = f.Find<DataGridView>("dataGridView").Rows.Cast<DataGridViewRow>().ToDictionary(r => "" + r.Cells["Type"].Value,
+                    r => new[] { r.Cells["res_Quantity"].Value, r.Cells["Length"].Value, r.Cells["Mark"].Value });
+                f.Find<Button>("buttonCancel").PerformClick();
+            });
             // Interior - 150: every wall of that type, its lengths totalled in millimetres, marks differing.
             Document model = Host.Saved();
             List<Wall> interior = new FilteredElementCollector(model).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Interior - 150").ToList();
@@ -142,32 +149,20 @@ namespace ExtentionsSmartBrowser.Tests
         public void AnalyseQuantitiesSelectInRevitSelectsTheWallsOfTheShownGroupsOnly()
         {
             // Grouped by Type; the grid is narrowed to the Interior - 150 group before "Select in Revit".
-            Assert.NotNull(Host.AppData);
-            ApplicationData.SerializeXml(new List<ParameterInfo>
+            int[] selected = null;
+            PressGroupedByType(new List<ParameterInfo>
             {
                 new ParameterInfo("res_Quantity", StorageType.Integer, "globalCaptionQuantity"),
                 new ParameterInfo("Mark", StorageType.String, "globalCaptionMark"),
-            }, "spap_Walls.xml");
-            new ElementFilter { SerializationName = "grouping_Default.xml" }.SerializeSelected(
-                new ElementFilterSelected { Fields = new List<string> { "Type" }, Groups = new List<string>() });
-            int[] selected = null;
-            try
+            }, f =>
             {
-                Ui.Answer(f =>
-                {
-                    var browser = f.Find<PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities.ElementBrowserAQ1>("elementBrowser");
-                    DataGridView grid = browser.bidBrowser.dataGridView;
-                    browser.bidBrowser.FilterRows(r => "" + ((System.Data.DataRowView)r.DataBoundItem)["Type"] == "Interior - 150");
-                    Ui.OpenContextMenu(grid).Items["miSelectInRevit"].PerformClick();
-                    selected = browser.commandData.Application.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue).OrderBy(x => x).ToArray();
-                    f.Find<Button>("buttonCancel").PerformClick();
-                }, () => Assert.Equal(Result.Succeeded, Host.Press("AnalyseQuantities", 34)));
-            }
-            finally
-            {
-                ApplicationData.DeleteFile("spap_Walls.xml");
-                ApplicationData.DeleteFile("grouping_Default.xml");
-            }
+                var browser = f.Find<PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.AnalyzeQuantities.ElementBrowserAQ1>("elementBrowser");
+                DataGridView grid = browser.bidBrowser.dataGridView;
+                browser.bidBrowser.FilterRows(r => "" + ((System.Data.DataRowView)r.DataBoundItem)["Type"] == "Interior - 150");
+                Ui.OpenContextMenu(grid).Items["miSelectInRevit"].PerformClick();
+                selected = browser.commandData.Application.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue).OrderBy(x => x).ToArray();
+                f.Find<Button>("buttonCancel").PerformClick();
+            });
             Document model = Host.Saved();
             int[] interior = new FilteredElementCollector(model).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Interior - 150").Select(w => w.Id.IntegerValue).OrderBy(x => x).ToArray();
             Assert.Equal(interior, selected);

@@ -312,17 +312,23 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.DoesNotContain("Cfg C", deleted);
         }
 
-        [Fact]
-        public void ModelessBrowserFollowsTheModelAndSavesAConfiguration()
+        /// <summary>Deletes the saved configuration files matching the pattern, then opens the modeless browser on wall 30.
+        /// The command leaves the form open; the host's message loop keeps it going.</summary>
+        private static MODIFY2_TEST OpenModeless(string savedFiles)
         {
-            foreach (string file in Directory.GetFiles(Host.AppData, "sp_Cfg M.xml", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(Host.AppData, savedFiles, SearchOption.AllDirectories))
             {
                 File.Delete(file);
             }
             Assert.Equal(Result.Succeeded, Host.Press("ModifyElementsModeless", 30));
-            // The command leaves the form open; the host's message loop keeps it going.
             Application.DoEvents();
-            MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            return Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+        }
+
+        [Fact]
+        public void ModelessBrowserFollowsTheModelAndSavesAConfiguration()
+        {
+            MODIFY2_TEST form = OpenModeless("sp_Cfg M.xml");
             Func<bool> listed = () => form.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>().Any(r => Id(r) == 34);
             bool before = listed();
             Document document = form.elementBrowser.commandData.Application.ActiveUIDocument.Document;
@@ -381,13 +387,7 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void ModelessRenameToAnotherSavedNameKeepsBothConfigurations()
         {
-            foreach (string file in Directory.GetFiles(Host.AppData, "*Cfg R*.xml", SearchOption.AllDirectories))
-            {
-                File.Delete(file);
-            }
-            Assert.Equal(Result.Succeeded, Host.Press("ModifyElementsModeless", 30));
-            Application.DoEvents();
-            MODIFY2_TEST form = Application.OpenForms.OfType<MODIFY2_TEST>().Single();
+            MODIFY2_TEST form = OpenModeless("*Cfg R*.xml");
             Action<string, string> press = (button, name) => Ui.Answer(f =>
             {
                 if (f is FormGetValue)
