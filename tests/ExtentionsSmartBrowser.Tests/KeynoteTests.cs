@@ -59,12 +59,24 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal("12 50 00.A2", Keynote(Host.Saved(), 2010));
         }
 
-        [Fact]
-        public void ChartFormulaGivesThePressureDropOfTheChartInEveryType()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ChartFormulaGivesThePressureDropOfTheChartInEveryType(bool widthsInverted)
         {
-            // The family's readings follow p = 2e6 q² / d⁴ (q m³/h, d mm, p Pa).
+            // The family's readings follow p = 2e6 q² / d⁴ (q m³/h, d mm, p Pa), d the type's name. With the
+            // widths set to 25000 mm² / d (Ø125 200 mm, Ø160 156.25 mm, Ø200 125 mm) B grows with the width.
+            string family = Host.RepositoryFile(System.IO.Path.Combine("examples", "duct_terminal_family.xml"));
+            if (widthsInverted)
+            {
+                string copy = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(copy, System.IO.File.ReadAllText(family).Replace("0.4101049868766404", "w200")
+                    .Replace("0.6561679790026247", "0.4101049868766404").Replace("w200", "0.6561679790026247")
+                    .Replace("0.5249343832020997", "0.5126312335958005"));
+                family = copy;
+            }
             HostSession host = Host.Open();
-            host.Open(Host.RepositoryFile(System.IO.Path.Combine("examples", "duct_terminal_family.xml")));
+            host.Open(family);
             string message = null;
             Result result = Result.Failed;
             Ui.AnswerClosingMessages(f =>

@@ -276,11 +276,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.RoomData.For
 
             // The formula sent to Revit keeps full precision. Dividing by the Length Help
             // parameter, set to 1 mm, turns the length into a number of mm that log can take.
-            string bFormula = linear.X + " " + linear.Y + " * log(" + GlobalParameters.ductWidthParameterName + "/ Length Help)";
+            string bFormula = linear.X + " + " + linear.Y + " * log(" + GlobalParameters.ductWidthParameterName + "/ Length Help)";
 
             // Rounded to 4 places for display only; the stored formula is the full-precision one
             // above.
-            BFormula = System.Math.Round(linear.X, 4) + " " + System.Math.Round(linear.Y, 4) + " * log(" + GlobalParameters.ductWidthParameterName + "/ Length Help)"; ;
+            BFormula = System.Math.Round(linear.X, 4) + " + " + System.Math.Round(linear.Y, 4) + " * log(" + GlobalParameters.ductWidthParameterName + "/ Length Help)"; ;
             BFormulaCofficients = linear;
             SetFamilyParameterFormulaForAllTypes(GlobalParameters.BFormulaParameterName, bFormula, doc);
 
