@@ -210,7 +210,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 							Parameter p = elem.get_Parameter(builtInParameter);
 							// The StorageType check must come first, because AsString only applies
 							// to string parameters.
-							if (p != null && p.StorageType == StorageType.String && p.AsString().ToLower().Equals(valueForCheck.ToLower()))
+							if (p != null && p.StorageType == StorageType.String && (p.AsString() ?? string.Empty).ToLower().Equals(valueForCheck.ToLower()))
 							{
 								return elem;
 							}
@@ -219,7 +219,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities
 							{
 								FamilySymbol fs = (elem as FamilyInstance).Symbol;
 								p = fs.get_Parameter(builtInParameter);
-								if (p != null && p.StorageType == StorageType.String && p.AsString().ToLower().Equals(valueForCheck.ToLower()))
+								if (p != null && p.StorageType == StorageType.String && (p.AsString() ?? string.Empty).ToLower().Equals(valueForCheck.ToLower()))
 								{
 									return elem;
 								}
