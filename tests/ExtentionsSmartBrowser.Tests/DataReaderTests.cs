@@ -127,5 +127,28 @@ namespace ExtentionsSmartBrowser.Tests
             File.Delete(copy);
             Assert.Contains("Office,O-1,6,30", lines);
         }
+
+        [Fact]
+        public void ATextWithACommaIsSavedSoThatTheFileOpensAgain()
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "Rooms.SN_0.PN_3.PG_GENERAL.OST_Rooms.txt");
+            File.Copy(Table("Rooms.SN_0.PN_3.PG_GENERAL.OST_Rooms.txt"), copy, true);
+            Press("DataReader", copy, (form, dataReader) =>
+            {
+                DataGridView grid = dataReader.Find<BidBrowser>("bidBrowser").dataGridView;
+                grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Type"].Value == "Office").Cells["HVAC ID"].Value = "O-1, \"north\"";
+                dataReader.menuItemSaveOpendFile.PerformClick();
+                form.Close();
+            });
+            string[] ids = null;
+            Press("DataReader", copy, (form, dataReader) =>
+            {
+                ids = dataReader.Find<BidBrowser>("bidBrowser").dataGridView.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["HVAC ID"].Value).ToArray();
+                form.Close();
+            });
+            File.Delete(copy);
+            Assert.Contains("O-1, \"north\"", ids);
+            Assert.Equal(2, ids.Length);
+        }
     }
 }

@@ -304,7 +304,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                     {
                         try
                         {
-                            string[] parameterValues = textLine.Split(',');
+                            string[] parameterValues = SplitLine(textLine);
 
                             bool equalityExists = true;
                             // A row is kept only if its leading fields match the project values in
@@ -357,6 +357,41 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
             
             return true;
         }
+        /// <summary>
+        /// Splits a data line at its commas. A field that starts with a quote runs to its closing
+        /// quote, commas included, and a doubled quote inside it is one quote (see SaveToFile).
+        /// </summary>
+        private static string[] SplitLine(string textLine)
+        {
+            List<string> values = new List<string>();
+            StringBuilder value = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < textLine.Length; i++)
+            {
+                char c = textLine[i];
+                if (c == '"' && quoted && i + 1 < textLine.Length && textLine[i + 1] == '"')
+                {
+                    value.Append(c);
+                    i++;
+                }
+                else if (c == '"' && (quoted || value.Length == 0))
+                {
+                    quoted = !quoted;
+                }
+                else if (c == ',' && !quoted)
+                {
+                    values.Add(value.ToString());
+                    value.Clear();
+                }
+                else
+                {
+                    value.Append(c);
+                }
+            }
+            values.Add(value.ToString());
+            return values.ToArray();
+        }
+
         public string RemoveDubliacateSpacesFromString(string phrase)
         {
             phrase = phrase.Trim();
@@ -410,10 +445,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls
                                 }
                                 else
                                 {
-                                    // Values are joined with commas and no quoting. A value that
-                                    // holds a comma will split into extra fields and fail the row
-                                    // length check the next time the file is read.
-                                    rowText += row[column].ToString();
+                                    // Values are joined with commas. A value that holds a comma
+                                    // or a quote is quoted, its quotes doubled, as SplitLine reads
+                                    // it back.
+                                    string value = row[column].ToString();
+                                    if (value.Contains(",") || value.Contains("\""))
+                                    {
+                                        value = "\"" + value.Replace("\"", "\"\"") + "\"";
+                                    }
+                                    rowText += value;
                                 }
                             }
                         }
