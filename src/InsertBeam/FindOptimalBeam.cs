@@ -91,10 +91,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.InsertBeam
                 if (SortOptimization == "W")
                 {
                     // The less-or-equal test lets a later type with the same width difference
-                    // replace an earlier one. minDif is tightened even when that type fails the
-                    // length test, so a closer-width but too-short type can block wider matches
-                    // later in the list.
-                    if (Math.Abs(difWidth) <= minDif)
+                    // replace an earlier one. Only a type long enough to span tightens minDif, so
+                    // a closer-width but too-short type does not block wider matches later in
+                    // the list.
+                    if (difLong >= 0 && Math.Abs(difWidth) <= minDif)
                     {
                         minDif = Math.Abs(difWidth);
                         if (difLong >= 0 && difLong < minLong)

@@ -125,6 +125,25 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void InsertBeamByWidthPassesOverACloserWidthTypeTooShortToSpan()
+        {
+            HostSession host = Host.Open();
+            using (Transaction t = host.Document.Transaction())
+            {
+                // A 2800 mm window: the 200 mm types and the 100 mm pair are too short; only a later 150 mm type spans it.
+                Host.E(host.Document, 1351).get_Parameter(BuiltInParameter.WINDOW_WIDTH).Set(2800 * Mm);
+                ElementType wide = ((FamilySymbol)Host.E(host.Document, 1363)).Duplicate("Lintel 3500 x 150");
+                wide.get_Parameter("Length").Set(3500 * Mm);
+                wide.get_Parameter("b").Set(150 * Mm);
+                t.Commit();
+            }
+            host.Select(new[] { 1351 });
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("InsertBeam", out message));
+            Assert.Equal("Lintel 3500 x 150", Beams(Host.Saved()).Single().Symbol.Name);
+        }
+
+        [Fact]
         public void InsertBeamOnACurtainWallPutsTheTypeLongEnoughOnItsTopMiddle()
         {
             Assert.Equal(Result.Succeeded, Host.Press("InsertBeam", 1330));

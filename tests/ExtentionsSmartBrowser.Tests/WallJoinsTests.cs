@@ -2,8 +2,10 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Configuration;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums;
+using PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.Controls.Modify2MenuCommands;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Utilities;
 using RevitHost;
 using Xunit;
@@ -120,6 +122,54 @@ namespace ExtentionsSmartBrowser.Tests
             Document saved = Host.Saved();
             Assert.True(LineOf(saved, 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
             Assert.True(LineOf(saved, 2104).GetEndPoint(0).IsAlmostEqualTo(new XYZ(215, 31.5, 0)));
+        }
+
+        [Fact]
+        public void ChangeGapMeasuresFromTheJoinedWallInLineWhenAnotherIsListedFirst()
+        {
+            Configure(0.25, WallShorteningType.AtStartPoint);
+            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
+            using (Transaction t = host.Document.Transaction())
+            {
+                // 2102's start record lists 2104, parallel to 2102 and so never in line with it, ahead of 2101.
+                WallEnds ends = WallJoinsPersistance.GetWallJoinInformation(WallOf(host.Document, 2102));
+                ends.wallEnds[WallEndType.Start].JoinsTo.Insert(0, new IdWallEndType(new ElementId(2104), WallEndType.Start));
+                WallJoinsPersistance.SetWallJoinInformation(WallOf(host.Document, 2102), ends);
+                t.Commit();
+            }
+            Configure(1, WallShorteningType.AtStartPoint);
+            Press(host, "ChangeWallJoinsGap", 2102);
+            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
+        }
+
+        [Fact]
+        public void ChangeGapLeavesAnEndWhoseJoinedWallWasDeleted()
+        {
+            Configure(0.25, WallShorteningType.AtStartPoint);
+            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
+            using (Transaction t = host.Document.Transaction())
+            {
+                host.Document.Delete(new ElementId(2101));
+                t.Commit();
+            }
+            Configure(1, WallShorteningType.AtStartPoint);
+            Press(host, "ChangeWallJoinsGap", 2102);
+            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
+        }
+
+        [Fact]
+        public void ChangeGapLeavesAShortenedWallThatIsNowAnArc()
+        {
+            Configure(0.25, WallShorteningType.AtStartPoint);
+            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
+            using (Transaction t = host.Document.Transaction())
+            {
+                ((LocationCurve)WallOf(host.Document, 2102).Location).Curve = Arc.Create(new XYZ(220, 0.75, 0), new XYZ(220, 15, 0), new XYZ(222, 7.875, 0));
+                t.Commit();
+            }
+            Configure(1, WallShorteningType.AtStartPoint);
+            Press(host, "ChangeWallJoinsGap", 2102);
+            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
         }
 
         [Fact]

@@ -337,18 +337,23 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
 
         /// <summary>
         /// Measures the current gap between this wall end and the first joined wall lying along
-        /// this wall's direction. Returns -1 when the end point is missing, no joined wall fits, or
-        /// an error occurs.
+        /// this wall's direction. Returns -1 when the end point is missing, this wall is not
+        /// straight, no joined wall fits, or an error occurs; joined walls no longer in the
+        /// document are skipped.
         /// </summary>
         private double RecalculateGapDistance(Wall wall0, WallEndType endType, ExternalCommandData commandData)
         {
             var p0 = WallUtilities.GetWallEndPoint(wall0, (int)endType);
             LocationCurve lc0 = Common.MyGeometry.GetLocationCurve(wall0);
-            if (p0 != null)
+            if (p0 != null && lc0.Curve is Line)
             {
                 foreach (var item in wallEnds[endType].JoinsTo)
                 {
                     Wall wall1 = item.GetWall(commandData.Application.ActiveUIDocument.Document);
+                    if (wall1 == null)
+                    {
+                        continue;
+                    }
                     LocationCurve lc1 = Common.MyGeometry.GetLocationCurve(wall1);
                     // The joined wall's curve is extended so the projection can still land when
                     // the shortened end lies beyond that wall's own ends.
@@ -368,8 +373,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                         else
                         {
                             // Fallback: intersect this wall's line with the joined wall's line.
-                            // The first joined wall that fits neither test ends the search with
-                            // -1; later entries are never tried.
+                            // A joined wall that fits neither test is passed over and the next
+                            // entry is tried.
                             try
                             {
                                 Line ulc1 = lc1.Curve as Line;
@@ -394,7 +399,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins
                                 }
                             }
                             catch { }
-                            return -1.0;
+                            continue;
                         }
                     }
                 }
