@@ -257,7 +257,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 BoundingBoxIntersectsFilter bbIntersectsFilter = new BoundingBoxIntersectsFilter(outline);
                 FilteredElementCollector collector = new FilteredElementCollector(doc);
                 // Finds walls near this piece through its bounding box in the active view. The
-                // first non-curtain wall among them becomes the host.
+                // first non-curtain wall among them that is not being replaced becomes the host.
                 IList<Element> walls = collector.WherePasses(bbIntersectsFilter).OfCategory(BuiltInCategory.OST_Walls).ToElements();
 
                 XYZ intersectionPoint = null;
@@ -265,11 +265,11 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 endPoint2 = new XYZ(insertionPoint.X, insertionPoint.Y, insertionPoint.Z);
                 ElementInsertionInfo elemIns = new ElementInsertionInfo();
-                // If no non-curtain wall is found, Host stays unset and intersectionPoint stays
-                // null.
+                // If no non-curtain wall is found, Host stays unset and this wall is left in
+                // place.
                 foreach (Element wallElem in walls)
                 {
-                    if (((Wall)wallElem).WallType.Kind != WallKind.Curtain)
+                    if (((Wall)wallElem).WallType.Kind != WallKind.Curtain && !_selectedElementsIds.Contains(wallElem.Id.IntegerValue))
                     {
                         XYZ normalize = ((Wall)wallElem).Orientation;
 
@@ -295,6 +295,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                         break;
                     }
                 }
+                if (elemIns.Host == null)
+                    continue;
 
                 elemIns.Id = wall.Id;
                 elemIns.Name = name;

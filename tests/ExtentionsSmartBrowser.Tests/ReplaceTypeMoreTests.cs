@@ -65,6 +65,52 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(1500 * Mm, TypeOf(saved, window).get_Parameter(BuiltInParameter.WINDOW_HEIGHT).AsDouble(), 3);
         }
 
+        /// <summary>The example model with a 2 ft wall 1949 of the type added, ahead of wall 1950 by id, and that wall selected.</summary>
+        private static RevitHost.HostSession OpenWithWall(string type, double x, double y)
+        {
+            RevitHost.HostSession host = Host.Open();
+            string folder = Path.Combine(Path.GetTempPath(), "esb-walls-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Host.RepositoryFile(Path.Combine("examples", "linked.xml")), Path.Combine(folder, "linked.xml"));
+            File.WriteAllText(Path.Combine(folder, "model.xml"), File.ReadAllText(Host.RepositoryFile(Path.Combine("examples", "model.xml"))).Replace("<Element id=\"1950\"",
+                "<Element id=\"1949\" class=\"Wall\" type=\"" + type + "\" level=\"2\"><Line x1=\"" + x + "\" y1=\"" + y + "\" z1=\"0\" x2=\"" + (x + 2) + "\" y2=\"" + y + "\" z2=\"0\" />"
+                + "<Param name=\"Base Offset\" bip=\"WALL_BASE_OFFSET\" type=\"Length\" value=\"0\" /><Param name=\"Unconnected Height\" bip=\"WALL_USER_HEIGHT_PARAM\" type=\"Length\" value=\"4.921259842519685\" /></Element>\n  <Element id=\"1950\""));
+            host.Open(Path.Combine(folder, "model.xml"));
+            Directory.Delete(folder, true);
+            host.Select(new[] { 1949 });
+            return host;
+        }
+
+        [Fact]
+        public void PlainWallInAHostWallBecomesAWindowOfTheHost()
+        {
+            RevitHost.HostSession host = OpenWithWall("20", 24, -100);
+            string message;
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Casement Window", "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => host.Press("ReplaceWallsWithWindows", out message));
+            Document saved = Host.Saved();
+            Assert.Null(saved.GetElement(new ElementId(1949)));
+            Assert.Equal(1950, InstancesOf(saved, "Casement Window").Single(i => TypeOf(saved, i).Name == "609 x 1500").Host.Id.IntegerValue);
+        }
+
+        [Fact]
+        public void WallWithNoHostWallIsLeftAsItWas()
+        {
+            RevitHost.HostSession host = OpenWithWall("1315", 5, -200);
+            string message;
+            Ui.Answer(f =>
+            {
+                ChooseType(f, "Casement Window", "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => host.Press("ReplaceWallsWithWindows", out message));
+            Document saved = Host.Saved();
+            Assert.NotNull(saved.GetElement(new ElementId(1949)));
+            Assert.DoesNotContain(saved.elements.Values, e => e.Name == "609 x 1500");
+        }
+
         [Fact]
         public void ChosenAssemblyIsLinkedInTheWindowsSize()
         {
