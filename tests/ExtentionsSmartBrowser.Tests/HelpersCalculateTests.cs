@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.BID.WallJoins.Enums;
 using PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Heating;
@@ -63,6 +65,35 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.Equal(Math.PI / 2, PolygonXYZ.GetAngle(1, 0, 0, 0, 0, 1), 5);
             Assert.Equal(-Math.PI / 2, PolygonXYZ.GetAngle(2, 1, 1, 1, 1, 0), 5);
             Assert.Equal(Math.PI, PolygonXYZ.GetAngle(1, 0, 0, 0, -3, 0), 5);
+        }
+
+        /// <summary>SpaceRectangle on space H4 (1112) with its boundary set to the points x, y, ...: the placed grid's point.</summary>
+        private static XYZ SpaceRectanglePoint(params string[] xy)
+        {
+            HostSession host = Host.Open();
+            string model = File.ReadAllText(host.Document.PathName);
+            int start = model.IndexOf("<Boundary>", model.IndexOf("name=\"Hall H4\""));
+            string points = "<Boundary>";
+            for (int i = 0; i < xy.Length; i += 2) points += "<P x=\"" + xy[i] + "\" y=\"" + xy[i + 1] + "\" />";
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, model.Substring(0, start) + points + model.Substring(model.IndexOf("</Boundary>", start)));
+            host.Open(path);
+            File.Delete(path);
+            host.Select(new[] { 1112 });
+            host.QueuePick(1113);
+            string message;
+            Assert.Equal(Result.Succeeded, host.Press("SpaceRectangle", out message));
+            FamilyInstance grid = new FilteredElementCollector(host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                .Single(f => f.Symbol.Id.IntegerValue == 628208);
+            return ((LocationPoint)grid.Location).Point;
+        }
+
+        [Fact]
+        public void SpaceRectangleTakesASpaceWithACornerCutByAHundredthOfAFoot()
+        {
+            XYZ point = SpaceRectanglePoint("200", "0", "210", "0", "210", "4.99", "209.99", "5", "200", "5");
+            Assert.Equal(200, point.X, 6);
+            Assert.Equal(0, point.Y, 6);
         }
 
         [Fact]

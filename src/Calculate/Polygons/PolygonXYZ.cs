@@ -409,9 +409,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
             double Nx3 = -dy;
             double Ny3 = dx;
 
-            // New corners start as null, so FindIntersection gives them Z = 0. For sides 0 and 1
-            // the parallel test value is dx² + dy². An edge shorter than about 0.0316 leaves a
-            // corner null, and the width step below throws on it.
+            // New corners start as null, so FindIntersection gives them Z = 0. The side lines are
+            // perpendicular, so every corner is found for a caliper edge of any non-zero length.
             m_CurrentRectangle = new XYZ[4];
             FindIntersection(X0, Y0, X0 + Nx0, Y0 + Ny0, X1, Y1, X1 + Nx1, Y1 + Ny1, ref m_CurrentRectangle[0]);
             FindIntersection(X1, Y1, X1 + Nx1, Y1 + Ny1, X2, Y2, X2 + Nx2, Y2 + Ny2, ref m_CurrentRectangle[1]);
@@ -466,7 +465,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
 
         /// <summary>
         /// Intersects the line through (X1,Y1)-(X2,Y2) with the line through (A1,B1)-(A2,B2).
-        /// Near-parallel lines (|cross| &lt; 0.001) return false and leave intersect unchanged.
+        /// Near-parallel lines (|cross| &lt; 0.001 of the product of the lengths) return false and
+        /// leave intersect unchanged.
         /// Example: (0,0) along (1,0) against (2,1) along (0,-1) gives t2 = 2, which is the point
         /// (2,0).
         /// </summary>
@@ -479,7 +479,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
             double dyBA = Y2 - Y1;
             double dxDC = A2 - A1;
             double dyDC = B2 - B1;
-            if (Math.Abs(dxDC * dyBA - dyDC * dxBA) < 0.001) return false;
+            if (Math.Abs(dxDC * dyBA - dyDC * dxBA) < 0.001 * Math.Sqrt((dxBA * dxBA + dyBA * dyBA) * (dxDC * dxDC + dyDC * dyDC))) return false;
 
             double t2 = (dxDC * (Y1 - B1) + dyDC * (A1 - X1)) / (dyDC * dxBA - dxDC * dyBA);
             if (intersect != null)
