@@ -97,6 +97,15 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void SpaceRectangleOfASmallTurnedSpaceKeepsItsFractionalCorners()
+        {
+            // A 1.5 x 1 ft space turned by 60°: its corner of least X is (200, 0.5).
+            XYZ point = SpaceRectanglePoint("201.62", "1.3", "200.75", "1.8", "200", "0.5", "200.87", "0");
+            Assert.Equal(200, point.X, 6);
+            Assert.Equal(0.5, point.Y, 6);
+        }
+
+        [Fact]
         public void LogarithmicRegressionFitsTheLogOfXInPlace()
         {
             bool ok;

@@ -509,7 +509,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
 
             // определяем P0 как точку с минимальной y либо, среди них, с минимальной x 
             foreach (XYZ p in points)
-                if (p.Y.RoundTruncate() < pivot.Y.RoundTruncate() || (p.Y.RoundTruncate() == pivot.Y.RoundTruncate() && p.X.RoundTruncate() < pivot.X.RoundTruncate()))
+                if (p.Y < pivot.Y || (p.Y == pivot.Y && p.X < pivot.X))
                     pivot = p;
 
             // стартуем наш обход из P0 
@@ -521,10 +521,9 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
             //от P0(pivot) до Pn-1
             do
             {
-                // The int casts truncate, so 2.9 and 2.1 both become 2 and angles are measured on
-                // a whole-unit grid.
-                int pivotX = (int)result[result.Count - 1].X;
-                int pivotY = (int)result[result.Count - 1].Y;
+                // Angles are measured from the exact coordinates of the last hull point.
+                double pivotX = result[result.Count - 1].X;
+                double pivotY = result[result.Count - 1].Y;
 
                 pivot = points[0];
                 // AngleValue returns 3600 only for a coincident point. With the strict > below,
@@ -532,8 +531,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
                 float minAngel = 3600;
                 foreach (var point in points)
                 {
-                    var pX = (int)point.X;
-                    var pY = (int)point.Y;
+                    var pX = point.X;
+                    var pY = point.Y;
                     var anglePiToP0Pn_1 = AngleValue(pivotX, pivotY, pX, pY);
                     // Angles below the previous step's angle are skipped, so the walk keeps
                     // turning one way.
@@ -548,7 +547,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
                 }
                 
                 //от Pn-1 до P0(pivot)
-                var confirm = AngleValue(pivotX, pivotY, (int)result[0].X, (int)result[0].Y);
+                var confirm = AngleValue(pivotX, pivotY, result[0].X, result[0].Y);
                 // The start point was removed from points, so it is tested here. If it comes no
                 // later than the best candidate, the hull is closed.
                 if (confirm >= lastAngel)
@@ -636,7 +635,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Calculate.Polygons
         /// Diamond pseudo-angle in [0, 360) that orders directions like the true angle. (1,0)→0,
         /// (1,1)→45, (0,1)→90, (-1,0)→180, (1,-1)→315.
         /// </summary>
-        private static float AngleValue(int x1, int y1, int x2, int y2)
+        private static float AngleValue(double x1, double y1, double x2, double y2)
         {
             var dX = (float)(x2 - x1);
             var dY = (float)(y2 - y1);
