@@ -151,8 +151,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 // With differing hosting behaviour, a level-based copy is added when the new
                 // family has hosting behaviour 0. The old instance is not deleted here. If the old
-                // family has hosting behaviour 0, the assembly check and commit are skipped by the
-                // continue, so the open transaction is left uncommitted.
+                // family has hosting behaviour 0, the transaction is committed and the assembly
+                // check is skipped by the continue.
                 if (hostingBehaviour2 != hostingBehaviour1)
                 {
                     if (hostingBehaviour1 == 0)
@@ -176,6 +176,13 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     }
                     if (hostingBehaviour2 == 0)
                     {
+                        try
+                        {
+                            trans.Commit();
+                        }
+                        catch
+                        {
+                        }
                         continue;
                     }
                 }
@@ -432,12 +439,12 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 else
                 {
                     // A reused type keeps its assembly link but is re-pointed to an assembly type
-                    // of the required size. AssemblyId is expected to be set here, because the
-                    // type was found through the assembly branch.
+                    // of the required size, in the chosen type's assembly family, or in the reused
+                    // type's own when the chosen type has no assembly.
                     ElementId idAss = GetAssemblyId(newType);
                     if (idAss != null)
                     {
-                        Element assemblyElement = _commandData.Application.ActiveUIDocument.Document.get_Element(AssemblyId);
+                        Element assemblyElement = _commandData.Application.ActiveUIDocument.Document.get_Element(AssemblyId ?? idAss);
                         FamilySymbol assemblyFS = (FamilySymbol)assemblyElement;
                         FamilySymbol foundFS = FindFamilySymbolInFamily(assemblyFS.Family, info.Length, info.Heigth, doc);
                         SubTransaction subtrans1 = new SubTransaction(_commandData.Application.ActiveUIDocument.Document);
@@ -474,7 +481,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 // Hosting behaviour is compared between the old family and the new one. When the
                 // new family has hosting behaviour 0, the old instance is deleted and a
                 // level-based one is placed in its place. When the old family has hosting
-                // behaviour 0, the transaction is left without a commit.
+                // behaviour 0, the transaction is committed without a type change.
                 if (hostingBehaviour2 != hostingBehaviour1)
                 {
                     if (hostingBehaviour2 == 0)
@@ -498,7 +505,18 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                     if (hostingBehaviour1 == 0)
                     {
                         doc.Delete(line3);
+                        try
+                        {
+                            trans.Commit();
+                        }
+                        catch
+                        {
+                        }
                         continue;
+                    }
+                    else if (hostingBehaviour2 != 0)
+                    {
+                        doc.Delete(line3);
                     }
 
                 }
@@ -1884,8 +1902,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
         /// <summary>
         /// Same placement as the overload without an assembly id, followed by linking the new
-        /// instance to realAssId. In the hosted branch a second instance, insertedInstance2, is
-        /// created at the same point and is not returned.
+        /// instance to realAssId.
         /// </summary>
         private int NewFamilyInstance(Document doc, int hostingBehaviour, FamilySymbol newType, Element element, ElementInsertionInfo insertInfo, ElementId realAssId)
         {
@@ -1908,7 +1925,6 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             else
             {
                 FamilyInstance insertedInstance = doc.Create.NewFamilyInstance(insertInfo.InsertionPoint, newType, insertInfo.Host, insertInfo.Host.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
-                FamilyInstance insertedInstance2 = doc.Create.NewFamilyInstance(insertInfo.InsertionPoint, newType, insertInfo.Host, insertInfo.Host.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
 
 
                 LocationPoint lcp = insertedInstance.Location as LocationPoint;
@@ -2112,8 +2128,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
         /// <summary>
         /// Matches a window type by size and by its assembly's family. The assembly type must
-        /// either have the same size or be unsized (0 x 0). Every same-sized type is expected to
-        /// have an assembly id, because it is looked up and cast without a null check.
+        /// either have the same size or be unsized (0 x 0). A same-sized type without an
+        /// assembly is skipped.
         /// </summary>
         private FamilySymbol FindFamilySymbolInFamilyHavingAssemblyNew(Family windowFamily, ElementId assemblyId, double requiredWidth, double requiredHeight)
         {
@@ -2128,6 +2144,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (Math.Abs(requiredWidth - currWidth) <= 0.0001 && Math.Abs(requiredHeight - currHeight) <= 0.0001)
                 {
                     ElementId fsElementId = GetAssemblyId(fs);
+                    if (fsElementId == null)
+                    {
+                        continue;
+                    }
                     Element fsAssemblyEl = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
                     FamilySymbol fss = (FamilySymbol)fsAssemblyEl;
                     Family fassembly = fss.Family;
@@ -2168,6 +2188,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                 if (Math.Abs(requiredWidth - currWidth) <= 0.0001 && Math.Abs(requiredHeight - currHeight) <= 0.0001)
                 {
                     ElementId fsElementId = GetAssemblyId(fs);
+                    if (fsElementId == null)
+                    {
+                        continue;
+                    }
                     Element fsAssemblyEl = _commandData.Application.ActiveUIDocument.Document.get_Element(fsElementId);
                     FamilySymbol fss = (FamilySymbol)fsAssemblyEl;
                     Family fassembly = fss.Family;

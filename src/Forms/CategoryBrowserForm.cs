@@ -457,8 +457,10 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
             _selectedElementsIds = selectedElementsIds;
             _BIDForm = parentForm;
 
+            catBrowser.Init(commandData, categoryId, null);
             // Event when a family is selected in catBrowser.familyTreeView node
             catBrowser.selectedItemChangedCallBack(new System.EventHandler(this.itemSelected));
+            catBrowser.treeAfterSelectCallBack(new System.EventHandler(this.treeAfterSelect));
 
             // Load and execute the last search request.
             DeserializeAndSetSearchRequest();

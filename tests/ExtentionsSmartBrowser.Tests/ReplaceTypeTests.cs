@@ -26,6 +26,27 @@ namespace ExtentionsSmartBrowser.Tests
             return document.GetElement(new ElementId(id)).GetTypeId().IntegerValue;
         }
 
+        /// <summary>The example model with the parameter of the element holding the value (null: no value).</summary>
+        private static RevitHost.HostSession Open(int id, string parameter, object value)
+        {
+            RevitHost.HostSession host = Host.Open();
+            host.Document.GetElement(new ElementId(id)).LookupParameter(parameter).Load(value);
+            return host;
+        }
+
+        /// <summary>Replaces window 52 (1200 x 1500) by the type of that name, keeping its size; the model is saved and read back.</summary>
+        private static Document ReplaceWindow52(RevitHost.HostSession host, string typeName)
+        {
+            host.Select(new[] { 52 });
+            string message;
+            Ui.Answer(f =>
+            {
+                ChooseType(f, typeName);
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => host.Press("ReplaceType", out message));
+            return Host.Saved();
+        }
+
         [Fact]
         public void ReplaceTypeGivesTheSelectedDeskTheChosenType()
         {
@@ -62,6 +83,46 @@ namespace ExtentionsSmartBrowser.Tests
                 f.Find<Button>("buttonOK").PerformClick();
             }, () => Host.Press("ReplaceType", 52));
             Assert.Equal(1901, TypeOf(Host.Saved(), 52));
+        }
+
+        [Fact]
+        public void ChosenTypeWithoutAssemblyReusesTheSizedTypeWithItsAssemblyResized()
+        {
+            Document saved = ReplaceWindow52(Open(1962, "Window Assembly", null), "A 900 x 1200");
+            Assert.Equal(1961, TypeOf(saved, 52));
+            Assert.Equal(1956, saved.GetElement(new ElementId(1961)).LookupParameter("Window Assembly").AsElementId().IntegerValue);
+        }
+
+        [Fact]
+        public void ChosenTypeWithAssemblySkipsASizedTypeWithout()
+        {
+            Document saved = ReplaceWindow52(Open(1961, "Window Assembly", null), "A 900 x 1200");
+            FamilySymbol type = (FamilySymbol)saved.GetElement(new ElementId(TypeOf(saved, 52)));
+            Assert.Equal("Assembly Window", type.Family.Name);
+            Assert.NotEqual(1961, type.Id.IntegerValue);
+            Assert.Equal(1956, type.LookupParameter("Window Assembly").AsElementId().IntegerValue);
+        }
+
+        [Fact]
+        public void ReplaceByAFamilyOfOtherHostingLeavesNoTemporaryLine()
+        {
+            // Casement Window hosted by roofs, the old window by walls: the window stays as it is.
+            Document saved = ReplaceWindow52(Open(1900, "Host", 4), "900 x 1200");
+            Assert.Equal(43, TypeOf(saved, 52));
+            Assert.Empty(saved.elements.Values.OfType<ModelLine>());
+        }
+
+        [Fact]
+        public void FixResizesAWindowToItsLockedAssemblyOnce()
+        {
+            // The sill's width is locked: window 1965 takes the sill's size, 900 x 1200, instead.
+            RevitHost.HostSession host = Host.Open();
+            host.Document.GetElement(new ElementId(1957)).get_Parameter(BuiltInParameter.WINDOW_WIDTH).IsReadOnly = true;
+            host.Select(new[] { 1965 });
+            string message;
+            host.Press("FixWindowAssemblies", out message);
+            FamilyInstance window = Host.Saved().elements.Values.OfType<FamilyInstance>().Single(i => i.Symbol.Family.Name == "Assembly Window");
+            Assert.Equal(1962, window.GetTypeId().IntegerValue);
         }
 
         [Fact]
