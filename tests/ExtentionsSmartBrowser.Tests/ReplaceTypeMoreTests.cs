@@ -81,16 +81,21 @@ namespace ExtentionsSmartBrowser.Tests
             return host;
         }
 
-        [Fact]
-        public void PlainWallInAHostWallBecomesAWindowOfTheHost()
+        /// <summary>Replaces the session's selected walls with windows, the casement window 900 x 1200 chosen.</summary>
+        private static void ReplaceWithCasement(RevitHost.HostSession host)
         {
-            RevitHost.HostSession host = OpenWithWall("20", 24, -100);
             string message;
             Ui.Answer(f =>
             {
                 ChooseType(f, "Casement Window", "900 x 1200");
                 f.Find<Button>("buttonOK").PerformClick();
             }, () => host.Press("ReplaceWallsWithWindows", out message));
+        }
+
+        [Fact]
+        public void PlainWallInAHostWallBecomesAWindowOfTheHost()
+        {
+            ReplaceWithCasement(OpenWithWall("20", 24, -100));
             Document saved = Host.Saved();
             Assert.Null(saved.GetElement(new ElementId(1949)));
             Assert.Equal(1950, InstancesOf(saved, "Casement Window").Single(i => TypeOf(saved, i).Name == "609 x 1500").Host.Id.IntegerValue);
@@ -99,13 +104,7 @@ namespace ExtentionsSmartBrowser.Tests
         [Fact]
         public void WallWithNoHostWallIsLeftAsItWas()
         {
-            RevitHost.HostSession host = OpenWithWall("1315", 5, -200);
-            string message;
-            Ui.Answer(f =>
-            {
-                ChooseType(f, "Casement Window", "900 x 1200");
-                f.Find<Button>("buttonOK").PerformClick();
-            }, () => host.Press("ReplaceWallsWithWindows", out message));
+            ReplaceWithCasement(OpenWithWall("1315", 5, -200));
             Document saved = Host.Saved();
             Assert.NotNull(saved.GetElement(new ElementId(1949)));
             Assert.DoesNotContain(saved.elements.Values, e => e.Name == "609 x 1500");
