@@ -124,52 +124,50 @@ namespace ExtentionsSmartBrowser.Tests
             Assert.True(LineOf(saved, 2104).GetEndPoint(0).IsAlmostEqualTo(new XYZ(215, 31.5, 0)));
         }
 
-        [Fact]
-        public void ChangeGapMeasuresFromTheJoinedWallInLineWhenAnotherIsListedFirst()
+        /// <summary>
+        /// Disallows the joins of 2101 and 2102 at a gap of 0.25, edits the model, then changes 2102's gap to 1: 2102's
+        /// saved start point.
+        /// </summary>
+        private static XYZ StartOf2102AfterGapChange(System.Action<Document> edit)
         {
             Configure(0.25, WallShorteningType.AtStartPoint);
             HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
             using (Transaction t = host.Document.Transaction())
             {
-                // 2102's start record lists 2104, parallel to 2102 and so never in line with it, ahead of 2101.
-                WallEnds ends = WallJoinsPersistance.GetWallJoinInformation(WallOf(host.Document, 2102));
-                ends.wallEnds[WallEndType.Start].JoinsTo.Insert(0, new IdWallEndType(new ElementId(2104), WallEndType.Start));
-                WallJoinsPersistance.SetWallJoinInformation(WallOf(host.Document, 2102), ends);
+                edit(host.Document);
                 t.Commit();
             }
             Configure(1, WallShorteningType.AtStartPoint);
             Press(host, "ChangeWallJoinsGap", 2102);
-            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
+            return LineOf(Host.Saved(), 2102).GetEndPoint(0);
+        }
+
+        [Fact]
+        public void ChangeGapMeasuresFromTheJoinedWallInLineWhenAnotherIsListedFirst()
+        {
+            XYZ start = StartOf2102AfterGapChange(document =>
+            {
+                // 2102's start record lists 2104, parallel to 2102 and so never in line with it, ahead of 2101.
+                WallEnds ends = WallJoinsPersistance.GetWallJoinInformation(WallOf(document, 2102));
+                ends.wallEnds[WallEndType.Start].JoinsTo.Insert(0, new IdWallEndType(new ElementId(2104), WallEndType.Start));
+                WallJoinsPersistance.SetWallJoinInformation(WallOf(document, 2102), ends);
+            });
+            Assert.True(start.IsAlmostEqualTo(new XYZ(220, 1.5, 0)));
         }
 
         [Fact]
         public void ChangeGapLeavesAnEndWhoseJoinedWallWasDeleted()
         {
-            Configure(0.25, WallShorteningType.AtStartPoint);
-            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
-            using (Transaction t = host.Document.Transaction())
-            {
-                host.Document.Delete(new ElementId(2101));
-                t.Commit();
-            }
-            Configure(1, WallShorteningType.AtStartPoint);
-            Press(host, "ChangeWallJoinsGap", 2102);
-            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
+            XYZ start = StartOf2102AfterGapChange(document => document.Delete(new ElementId(2101)));
+            Assert.True(start.IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
         }
 
         [Fact]
         public void ChangeGapLeavesAShortenedWallThatIsNowAnArc()
         {
-            Configure(0.25, WallShorteningType.AtStartPoint);
-            HostSession host = Press(Host.Open(), "DisallowWallJoins", 2101, 2102);
-            using (Transaction t = host.Document.Transaction())
-            {
-                ((LocationCurve)WallOf(host.Document, 2102).Location).Curve = Arc.Create(new XYZ(220, 0.75, 0), new XYZ(220, 15, 0), new XYZ(222, 7.875, 0));
-                t.Commit();
-            }
-            Configure(1, WallShorteningType.AtStartPoint);
-            Press(host, "ChangeWallJoinsGap", 2102);
-            Assert.True(LineOf(Host.Saved(), 2102).GetEndPoint(0).IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
+            XYZ start = StartOf2102AfterGapChange(document =>
+                ((LocationCurve)WallOf(document, 2102).Location).Curve = Arc.Create(new XYZ(220, 0.75, 0), new XYZ(220, 15, 0), new XYZ(222, 7.875, 0)));
+            Assert.True(start.IsAlmostEqualTo(new XYZ(220, 0.75, 0)));
         }
 
         [Fact]
