@@ -149,14 +149,15 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
                 int hostingBehaviour2 = (int) PelreLia.Revit.BID.ExtentionsSmartBrowser.Common.ElementInfoCS.GetParameterValue((currEnt as FamilyInstance).Symbol.Family, BuiltInParameter.FAMILY_HOSTING_BEHAVIOR);
 
-                // With differing hosting behaviour, a level-based copy is added when the new
-                // family has hosting behaviour 0. The old instance is not deleted here. If the old
-                // family has hosting behaviour 0, the transaction is committed and the assembly
-                // check is skipped by the continue.
+                // With differing hosting behaviour, the old instance is replaced by a level-based
+                // one when the new family has hosting behaviour 0; the assembly check then runs on
+                // the new instance. If the old family has hosting behaviour 0, the transaction is
+                // committed and the assembly check is skipped by the continue.
                 if (hostingBehaviour2 != hostingBehaviour1)
                 {
                     if (hostingBehaviour1 == 0)
                     {
+                        doc.Delete(info.Id);
                         FamilyInstance newInstanceBasedOnFloor = doc.Create.NewFamilyInstance(info.InsertionPoint, windowFamilysymbolF, windowElement.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
                         // Facing is matched before rotating. The rotation then applies the old
                         // instance's angle on top of the new instance's default orientation.
@@ -173,6 +174,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                         Line axis = doc.Application.Create.NewLineBound(start, end);
                         doc.Rotate(newInstanceBasedOnFloor, axis, info.Rotation);
                         ids.Add(newInstanceBasedOnFloor.Id.IntegerValue);
+                        currEnt = newInstanceBasedOnFloor;
                     }
                     if (hostingBehaviour2 == 0)
                     {
@@ -3928,8 +3930,8 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
 
         /// <summary>
         /// Syncs each window's assembly to the window size. When the assembly size is locked, the
-        /// windows are resized to the assembly instead, through replaceWindowByAssemblyDimension.
-        /// That call uses the stored selection, which was just set to these ids.
+        /// window is resized to the assembly instead, through replaceWindowByAssemblyDimension.
+        /// That call uses the stored selection, which is first set to this window alone.
         /// </summary>
         public void FixSelectedWindowsAssemblys(List<int> selectedWindowsIds)
         {
@@ -3984,6 +3986,7 @@ namespace PelreLia.Revit.BID.ExtentionsSmartBrowser.Forms
                         }
                         else
                         {
+                            _selectedElementsIds = new List<int> { selectedId };
                             replaceWindowByAssemblyDimension(assemblyFS.Id);
                         }
                     }

@@ -86,6 +86,23 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
+        public void ReplaceWindowTakingTheNewSizeByALevelBasedFamilyLeavesOneWindow()
+        {
+            RevitHost.HostSession host = Open(1900, "Host", 0);
+            host.Select(new[] { 52 });
+            string message;
+            Ui.Answer(f =>
+            {
+                f.Find<CheckBox>("checkBoxKeepOldDimensions").Checked = false;
+                ChooseType(f, "900 x 1200");
+                f.Find<Button>("buttonOK").PerformClick();
+            }, () => host.Press("ReplaceType", out message));
+            Document saved = Host.Saved();
+            Assert.Null(saved.GetElement(new ElementId(52)));
+            Assert.Single(saved.elements.Values.OfType<FamilyInstance>(), i => i.GetTypeId().IntegerValue == 1901);
+        }
+
+        [Fact]
         public void ChosenTypeWithoutAssemblyReusesTheSizedTypeWithItsAssemblyResized()
         {
             Document saved = ReplaceWindow52(Open(1962, "Window Assembly", null), "A 900 x 1200");
@@ -113,16 +130,23 @@ namespace ExtentionsSmartBrowser.Tests
         }
 
         [Fact]
-        public void FixResizesAWindowToItsLockedAssemblyOnce()
+        public void FixResizesEachWindowToItsLockedAssemblyOnce()
         {
-            // The sill's width is locked: window 1965 takes the sill's size, 900 x 1200, instead.
+            // The sill's width is locked: window 1965 and a second one of its type take the sill's size, 900 x 1200, instead.
             RevitHost.HostSession host = Host.Open();
             host.Document.GetElement(new ElementId(1957)).get_Parameter(BuiltInParameter.WINDOW_WIDTH).IsReadOnly = true;
-            host.Select(new[] { 1965 });
+            FamilyInstance second;
+            using (Transaction t = host.Document.Transaction())
+            {
+                second = host.Document.Create.NewFamilyInstance(new XYZ(10, -100, 3), (FamilySymbol)Host.E(host.Document, 1961), Host.E(host.Document, 1950), (Level)Host.E(host.Document, 2), Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                t.Commit();
+            }
+            host.Select(new[] { 1965, second.Id.IntegerValue });
             string message;
-            host.Press("FixWindowAssemblies", out message);
-            FamilyInstance window = Host.Saved().elements.Values.OfType<FamilyInstance>().Single(i => i.Symbol.Family.Name == "Assembly Window");
-            Assert.Equal(1962, window.GetTypeId().IntegerValue);
+            Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Press("FixWindowAssemblies", out message));
+            List<FamilyInstance> windows = Host.Saved().elements.Values.OfType<FamilyInstance>().Where(i => i.Symbol.Family.Name == "Assembly Window").ToList();
+            Assert.Equal(2, windows.Count);
+            Assert.All(windows, w => Assert.Equal(1962, w.GetTypeId().IntegerValue));
         }
 
         [Fact]
